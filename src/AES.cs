@@ -86,7 +86,9 @@ public class AES
                         // enough. decryptDataLen trims the slack left by padding.
                         byte[] bytesDecryptData = new byte[bytesCryptoText.Length];
 
-                        int decryptDataLen = csDecrypt.Read(bytesDecryptData, 0, bytesDecryptData.Length);
+                        int decryptDataLen = 0, read;
+                        while ((read = csDecrypt.Read(bytesDecryptData, decryptDataLen, bytesDecryptData.Length - decryptDataLen)) > 0)
+                            decryptDataLen += read;
                         decoeVal = Encoding.UTF8.GetString(bytesDecryptData, 0, decryptDataLen);
                     }
                 }

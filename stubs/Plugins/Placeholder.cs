@@ -1,0 +1,2 @@
+// Stand-ins for the Unity plug-ins (filled folder by folder).
+namespace Plugins { }
