@@ -3,7 +3,7 @@ using DorteTor;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static DorteTor.Service.Param;
+using DorteTor.Service.Param;
 
 public class InGameMasterCupRankingListUnit : MonoBehaviour
 {

@@ -11,6 +11,7 @@ using DG.Tweening;
 using DorteTor;
 using DorteTor.Data;
 using DorteTor.Service;
+using Param = DorteTor.Service.Param;
 using PathologicalGames;
 
 public class MailReceiveMessageSystem : MonoBehaviour

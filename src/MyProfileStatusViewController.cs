@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using BaseFrame;
 using DorteTor;
 using UnityEngine;
-using BaseFrame.DataObject;
 
 public class MyProfileStatusViewController : MonoBehaviour
 {

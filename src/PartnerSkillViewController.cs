@@ -14,7 +14,6 @@ using EnhancedUI.EnhancedScroller;
 using PathologicalGames;
 using DorteTor;
 using BaseFrame;
-using Table;
 using UniRx;
 
 public class PartnerSkillViewController : PopupViewController

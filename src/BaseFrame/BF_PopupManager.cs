@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DorteTor;
-using DorteTor.Service.Data;
 using UnityEngine;
 
 using BaseFrame;

@@ -1,6 +1,5 @@
 using BaseFrame;
 using DorteTor;
-using DorteTor.Event;
 using DorteTor.Service;
 using UnityEngine;
 using UnityEngine.UI;

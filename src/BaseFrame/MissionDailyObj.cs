@@ -68,6 +68,11 @@ namespace BaseFrame
 		}
 
 
+		public void Refresh()
+		{
+			OnCalcCompleteAll();
+		}
+
 		public void OnCalcCompleteAll()
 		{
 			for (int i = 0; i < tbDailyMission_Group_List.Count; i++)

@@ -8,7 +8,6 @@
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service.Param;
-using DorteTor.StageResult;
 using DorteTor.Data;
 using UnityEngine;
 using UnityEngine.Events;

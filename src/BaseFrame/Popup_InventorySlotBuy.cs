@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DorteTor;
-using DorteTor.Utility;
 
 namespace BaseFrame
 {

@@ -18,10 +18,10 @@ namespace BaseFrame
 		private MissionStageObj missionStageObj;
 
 		[SerializeField]
-		public MissionDailyObj missionDailyObj;
+		public DorteTor.UI.DailyMissionObj missionDailyObj;
 
 		[SerializeField]
-		private MissionAchieveObj missionAchieveObj;
+		private DorteTor.UI.AchieveMissionObj missionAchieveObj;
 
 		[SerializeField]
 		private Image[] rewardMark;

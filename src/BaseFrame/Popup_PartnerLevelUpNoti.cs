@@ -1,5 +1,4 @@
 using BaseFrame;
-using BaseFrame.Service;
 using DorteTor;
 using DorteTor.Data;
 using DorteTor.Service;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using BaseFrame;
 using DorteTor.Data;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 
 namespace DorteTor
 {

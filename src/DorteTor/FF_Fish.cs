@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using BaseFrame;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 using DG.Tweening;
 using DorteTor.Data;
 using HedgehogTeam.EasyTouch;

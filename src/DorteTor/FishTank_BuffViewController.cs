@@ -31,7 +31,7 @@ namespace DorteTor {
                 var fishTank_table = DorteTor.Data.tb_FishTank.Manager.GetItemByIndex(fishTankInfo.index);
                 
                 // Tanks with no buff type get no line at all, whether they are open or closed.
-                if (fishTank_table.FishtankBuffType == eFishTankBuffType.None) {
+                if (fishTank_table.FishtankBuffType == eFishtankBuffType.NONE) {
                     continue;
                 }
 

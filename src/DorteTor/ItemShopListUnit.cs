@@ -14,7 +14,6 @@ using DorteTor.Service;
 using DorteTor.Service.Param;
 using DorteTor.Data;
 using BaseFrame;
-using DorteTor.RankRule;
 
 namespace DorteTor 
 {

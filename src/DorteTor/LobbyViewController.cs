@@ -1,6 +1,6 @@
 using System;
 using BaseFrame;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 using DorteTor;
 using DorteTor.Data;
 using DorteTor.Service;
@@ -993,7 +993,7 @@ public class LobbyViewController : BaseFrame.ViewController
             {
                 if (itMission.state == 1 || itMission.state == 2)
                 {
-                    TB_Mission_Sudden stMissionS = TableData.Instance.GetMissionSudden(itMission.mission_idx);
+                    tb_MissionSudden stMissionS = TableData.Instance.GetMissionSudden(itMission.mission_idx);
                     int iUnlockStage = stMissionS.StageIndex;                    
                     BF_DataManager.Instance.missionData.SetMissionDataInfo(itMission, iUnlockStage);
                 }

@@ -19,7 +19,6 @@ namespace DorteTor
     using Newtonsoft.Json;
     using Jackpot;
     using Jackpot.Pirates;
-    using DorteTor.Fishing_Ui;
 
     public class PackageShopListUnit : BaseShopListUnit
     {

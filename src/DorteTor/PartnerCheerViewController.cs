@@ -16,7 +16,6 @@ using UnityEngine.UI;
 
 using DorteTor.Service;
 using BaseFrame;
-using BaseFrame.Data;
 using DorteTor.Data;
 using PathologicalGames;
 

@@ -18,7 +18,6 @@ namespace DorteTor
     using Newtonsoft.Json;
     using Jackpot;
     using Jackpot.Pirates;
-    using DorteTor.Fishing_Ui;
 
     public class PartnerShopListUnit : BaseShopListUnit
     {

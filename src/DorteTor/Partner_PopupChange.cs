@@ -6,7 +6,7 @@ namespace DorteTor
 	using System.Collections.Generic;
 
 	using BaseFrame;
-	using BaseFrame.BF_Enum;
+	using static BaseFrame.BF_Enum;
 
 	using DorteTor.Service;
 	using DorteTor.Data;

@@ -42,7 +42,7 @@ namespace DorteTor
         /// An index missing from the item table is treated as a partner item index. ResetTbData
         /// leaves gainItemCount alone, so the count set here survives the nested Open calls.
         /// </summary>
-        public void OpenGainItem(int _itemIndex, int _gainItemCount, eCommonItemInfo_ButtonType _eButtonType, Action _didOk = null)
+        public void OpenGainItem(int _itemIndex, int _gainItemCount, eCommonItemInfo_ButtonType _eButtonType = eCommonItemInfo_ButtonType.Normal, Action _didOk = null)
         {
             ResetTbData();
 

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BaseFrame;
 using UnityEngine;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 using DorteTor.Data;
 using DorteTor.Service;
 using UnityEngine.UI;

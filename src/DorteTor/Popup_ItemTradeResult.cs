@@ -4,7 +4,7 @@
  * tabs), then shows the popup with a freshly spawned parameter set.
  */
 using BaseFrame;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 using DorteTor.Data;
 using UnityEngine;
 using UnityEngine.UI;

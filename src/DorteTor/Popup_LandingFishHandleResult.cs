@@ -1,3 +1,4 @@
+using BaseFrame;
 using DG.Tweening;
 using System;
 using System.Linq;

@@ -11,7 +11,7 @@ using System;
 using UnityEngine;
 using UnityEngine.U2D;
 using UniRx;
-using BaseFrame.BF_Enum;
+using static BaseFrame.BF_Enum;
 using System.Linq;
 using DorteTor.Data;
 using BaseFrame;

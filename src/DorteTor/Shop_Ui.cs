@@ -82,7 +82,7 @@ namespace DorteTor
             _shopViewModel = GameIoc.ViewModel.GetInstance<ShopViewModel>();
             // Any RefreshShopMessage relists the current type and tab without moving the mark or
             // the tabs. The registration lasts until Hide.
-            GameMessenger.Instance.Register<RefreshShopMessage>(this, msg =>
+            GameMessenger.Instance.Register<ShopViewController.RefreshShopMessage>(this, msg =>
             {
                 RefreshShopList();
             });

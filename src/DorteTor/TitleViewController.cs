@@ -3,7 +3,7 @@ using System.Collections;
 using System.Security.Cryptography;
 using System.Text;
 using BaseFrame;
-using BaseFrame.PlatformService;
+using static BaseFrame.PlatformService;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BaseFrame
+{
+    /// <summary>
+    /// The sheet that a tab of a TabViewController shows.
+    /// </summary>
+    public class TabSheetView : MonoBehaviour
+    {
+    }
+}

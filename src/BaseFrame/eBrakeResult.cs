@@ -1,0 +1,9 @@
+namespace BaseFrame
+{
+	public enum eBrakeResult
+	{
+		Miss,
+		Good,
+		Perfect
+	}
+}

@@ -1,0 +1,9 @@
+namespace BaseFrame
+{
+	public enum eButtonMissionStageStartType
+	{
+		Start,
+		Later,
+		Reward
+	}
+}

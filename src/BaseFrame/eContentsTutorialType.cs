@@ -1,0 +1,6 @@
+namespace BaseFrame
+{
+	public enum eContentsTutorialType
+	{
+	}
+}

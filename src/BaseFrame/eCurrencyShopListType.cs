@@ -1,0 +1,7 @@
+namespace BaseFrame
+{
+	public enum eCurrencyShopListType
+	{
+		Hook
+	}
+}

@@ -1,0 +1,11 @@
+namespace BaseFrame
+{
+	public enum eFacebookEventType
+	{
+		Title,
+		Player,
+		Tutorial,
+		Level,
+		Item
+	}
+}

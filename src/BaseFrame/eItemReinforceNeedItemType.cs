@@ -1,0 +1,10 @@
+namespace BaseFrame
+{
+	public enum eItemReinforceNeedItemType
+	{
+		None,
+		Item,
+		StackItem,
+		Max
+	}
+}

@@ -1,0 +1,8 @@
+namespace BaseFrame
+{
+	public enum eMissionStageStoryType
+	{
+		StartMissionStageStory,
+		FinishMissionStageStory
+	}
+}

@@ -1,0 +1,10 @@
+namespace BaseFrame
+{
+	public enum eMissionStatus
+	{
+		Progress,
+		Complete,
+		Reward,
+		DontKnow
+	}
+}

@@ -1,0 +1,10 @@
+namespace BaseFrame
+{
+	public enum eMissionType
+	{
+		Story,
+		Daily,
+		Normal,
+		Sudden
+	}
+}

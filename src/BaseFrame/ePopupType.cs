@@ -1,0 +1,10 @@
+namespace BaseFrame
+{
+	public enum ePopupType
+	{
+		ButtonType0,
+		ButtonType1,
+		ButtonType2,
+		ExitPopupType
+	}
+}

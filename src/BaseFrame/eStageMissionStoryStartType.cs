@@ -1,0 +1,8 @@
+namespace BaseFrame
+{
+	public enum eStageMissionStoryStartType
+	{
+		Wait,
+		Reward
+	}
+}

@@ -1,0 +1,38 @@
+namespace BaseFrame
+{
+	public enum eTextCategory
+	{
+		Common,
+		Title,
+		Update,
+		Popup,
+		ProtocolResult,
+		Push,
+		Option,
+		OnlyEn,
+		Tutorial,
+		TutorialStory,
+		InGame,
+		Item,
+		tb_Item,
+		AbilityName,
+		StatusEffect,
+		Reinforce,
+		Itemtrade,
+		Shop,
+		tb_Shop,
+		SupplyBox,
+		Tier,
+		FishTank,
+		Partner,
+		PartnerFishing,
+		Mission,
+		MissionNpc,
+		MissionStageStory,
+		MissionSuddenStory,
+		MasterCup,
+		Ranking,
+		MailBox,
+		ContentsUnlock
+	}
+}

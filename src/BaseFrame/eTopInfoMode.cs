@@ -1,0 +1,9 @@
+namespace BaseFrame
+{
+	public enum eTopInfoMode
+	{
+		Lobby,
+		InGame,
+		Contents
+	}
+}

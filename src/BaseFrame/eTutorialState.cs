@@ -1,0 +1,7 @@
+namespace BaseFrame
+{
+	public enum eTutorialState
+	{
+		SelectMission = 1
+	}
+}

@@ -1,0 +1,7 @@
+namespace DorteTor.Data
+{
+    public class tb_DailyMission_Group : TableRecord
+    {
+        public int GroupId;
+    }
+}

@@ -1,0 +1,12 @@
+namespace DorteTor.Data
+{
+    public class tb_FishEventCondition : TableRecord
+    {
+        public int CondType;
+        public float MaxValue;
+        public int FishEventIndex;
+        public float FishEventRate;
+        public int MinTime;
+        public int MaxTime;
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorteTor.Data
+{
+    public class tb_MissionItem : TableRecord
+    {
+        public int MissionGroupIndex;
+    }
+}

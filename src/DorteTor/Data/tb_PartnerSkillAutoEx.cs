@@ -1,0 +1,23 @@
+namespace DorteTor.Data
+{
+    public class tb_PartnerSkillAutoEx : tb_PartnerSkillAuto
+    {
+        public int CostType;
+        public int CostAmount;
+        /// <summary>
+        /// Indexed by BF_Enum.eAbilityType.
+        /// </summary>
+        public float[] Ability;
+        /// <summary>
+        /// The materials of the upgrade to this level.
+        /// </summary>
+        public int[] NeedItemIndex;
+        public int[] NeedItemType;
+        public int[] NeedItemCount;
+        public float Damage;
+        public int SkillStatusEffect;
+        public int SkillStatusEffect2;
+        public float SkillTimeMin;
+        public float SkillTimeMax;
+    }
+}

@@ -1,0 +1,6 @@
+namespace DorteTor.Data
+{
+    public class tb_Shop : TableRecord
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorteTor.Data
+{
+    public class tb_UserGradeModelMatch : TableRecord
+    {
+        public int UsergradeLv;
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using BaseFrame;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace DorteTor
+{
+    /// <summary>
+    /// Keeps the views on screen in three layers (pages, popups, system popups), each a stack. A
+    /// view is its prefab "Ui/{layer}/{name}" instantiated under the layer's root; its component is
+    /// the type asked for, else the one the prefab carries ("UiViews" names it where the class isn't
+    /// named after the prefab). The top view is the last one of the highest layer that has any.
+    /// Changing the scene closes every view and hands the parameters to the new scene's
+    /// SceneController.
+    /// </summary>
+    public class FlowNavigation : MonoBehaviourSingleton<FlowNavigation>
+    {
+        public enum UiLayer
+        {
+            Page,
+            Popup,
+            System,
+        }
+
+        private class Entry
+        {
+            public string Name;
+            public UiLayer Layer;
+            public ViewController View;
+        }
+
+        private readonly List<Entry> _entries = new List<Entry>();
+        private readonly Dictionary<UiLayer, Transform> _layerRoots = new Dictionary<UiLayer, Transform>();
+        private Dictionary<string, string> _viewClassNames;
+
+        private string _loadingSceneName;
+        private Parameters _sceneParameters;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            SceneManager.sceneLoaded += OnSceneLoaded;
+        }
+
+        private void OnDestroy()
+        {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
+
+        public T Push<T>(UiLayer layer, string name, Parameters parameters, ViewController.HideCompleteDelegate onHideComplete = null) where T : ViewController
+        {
+            return (T)Push(layer, name, typeof(T), parameters, onHideComplete);
+        }
+
+        public ViewController Push(UiLayer layer, string name, Type viewType, Parameters parameters, ViewController.HideCompleteDelegate onHideComplete = null)
+        {
+            GameObject prefab = Resources.Load<GameObject>("Ui/" + layer + "/" + name);
+            GameObject go = Instantiate(prefab, GetLayerRoot(layer));
+            go.name = name;
+
+            ViewController view = null;
+            Type type = viewType ?? FindViewType(layer, name);
+            if (type != null && type != typeof(ViewController))
+                view = (ViewController)(go.GetComponent(type) ?? go.AddComponent(type));
+            if (view == null)
+                view = go.GetComponent<ViewController>() ?? go.AddComponent<ViewController>();
+
+            Entry below = GetTop();
+            _entries.Add(new Entry { Name = name, Layer = layer, View = view });
+            view.OnHideCompleteCallback = onHideComplete;
+
+            if (below != null)
+                below.View.OnBackground(name);
+
+            if (parameters != null)
+            {
+                view.Show(parameters);
+            }
+            else
+            {
+                Parameters empty = FlowNavigationHelper.SpawnParam();
+                view.Show(empty);
+                FlowNavigationHelper.DespawnParam(empty);
+            }
+
+            return view;
+        }
+
+        public void Pop(ViewController view)
+        {
+            Entry entry = _entries.Find(e => e.View == view);
+            if (entry == null)
+                return;
+
+            Close(entry);
+        }
+
+        public void Pop(UiLayer layer)
+        {
+            Entry entry = _entries.FindLast(e => e.Layer == layer);
+            if (entry == null)
+                return;
+
+            Close(entry);
+        }
+
+        /// <summary>
+        /// The back key goes to the top view, unless that view refuses it.
+        /// </summary>
+        public void BackKey()
+        {
+            Entry top = GetTop();
+            if (top == null)
+                return;
+
+            if (top.View.IsCloseableAsBackKey())
+                top.View.OnBackKey();
+        }
+
+        public bool Has(UiLayer layer, string name)
+        {
+            return _entries.Exists(e => e.Layer == layer && e.Name == name);
+        }
+
+        public T Get<T>(UiLayer layer, string name) where T : class
+        {
+            Entry entry = _entries.FindLast(e => e.Layer == layer && e.Name == name);
+            if (entry == null)
+                return null;
+
+            return entry.View as T;
+        }
+
+        public void ChangeScene(string sceneName, Parameters parameters)
+        {
+            SceneController current = FindObjectOfType<SceneController>();
+            if (current != null && current.IsInited)
+                current.Finalized();
+
+            for (int i = _entries.Count - 1; i >= 0; i--)
+            {
+                if (_entries[i].View != null)
+                    Destroy(_entries[i].View.gameObject);
+            }
+            _entries.Clear();
+
+            _loadingSceneName = sceneName;
+            _sceneParameters = parameters;
+            SceneManager.LoadScene(sceneName);
+        }
+
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != _loadingSceneName)
+                return;
+
+            Parameters parameters = _sceneParameters;
+            _loadingSceneName = null;
+            _sceneParameters = null;
+
+            SceneController controller = FindObjectOfType<SceneController>();
+            if (controller != null && controller.IsInited == false)
+                controller.Initialize(parameters);
+        }
+
+        private void Close(Entry entry)
+        {
+            bool wasTop = GetTop() == entry;
+            _entries.Remove(entry);
+
+            if (entry.View != null)
+            {
+                entry.View.Hide();
+                Destroy(entry.View.gameObject);
+            }
+
+            if (wasTop)
+            {
+                Entry top = GetTop();
+                if (top != null)
+                    top.View.OnForeground(entry.Name);
+            }
+        }
+
+        private Entry GetTop()
+        {
+            for (int layer = (int)UiLayer.System; layer >= (int)UiLayer.Page; layer--)
+            {
+                Entry entry = _entries.FindLast(e => e.Layer == (UiLayer)layer);
+                if (entry != null)
+                    return entry;
+            }
+            return null;
+        }
+
+        private Transform GetLayerRoot(UiLayer layer)
+        {
+            Transform root;
+            if (_layerRoots.TryGetValue(layer, out root) && root != null)
+                return root;
+
+            root = new GameObject(layer.ToString()).transform;
+            root.SetParent(transform, false);
+            _layerRoots[layer] = root;
+            return root;
+        }
+
+        private Type FindViewType(UiLayer layer, string name)
+        {
+            if (_viewClassNames == null)
+            {
+                TextAsset asset = Resources.Load<TextAsset>("UiViews");
+                _viewClassNames = asset != null
+                    ? JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text)
+                    : new Dictionary<string, string>();
+            }
+
+            string className;
+            if (_viewClassNames.TryGetValue(name, out className) == false)
+                className = name;
+
+            foreach (Type type in typeof(FlowNavigation).Assembly.GetTypes())
+            {
+                if (type.Name == className && typeof(ViewController).IsAssignableFrom(type))
+                    return type;
+            }
+
+            Debug.LogWarning("FlowNavigation: no view class for " + name);
+            return layer == UiLayer.Page ? typeof(ViewController) : typeof(PopupViewController);
+        }
+    }
+}

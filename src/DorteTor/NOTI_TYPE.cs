@@ -1,0 +1,7 @@
+namespace DorteTor
+{
+	public enum NOTI_TYPE
+	{
+		HOOK = 1
+	}
+}

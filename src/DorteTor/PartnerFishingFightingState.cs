@@ -1,0 +1,10 @@
+namespace DorteTor
+{
+	public enum PartnerFishingFightingState
+	{
+		Null,
+		Casting,
+		Fighting,
+		Result
+	}
+}

@@ -1,0 +1,10 @@
+namespace DorteTor
+{
+  public partial class PartnerFishingViewController
+  {
+    /// <summary>Published after a partner cast.</summary>
+    public class CastingMessage
+    {
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace DorteTor
+{
+	public partial class Popup_FishTankChange
+	{
+		/// <summary>Published on MessageBroker.Default after a tank was bought.</summary>
+		public class ChangedMessage
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace DorteTor.Service
+{
+	/// <summary>
+	/// Result codes of the server replies that the client names.
+	/// </summary>
+	public enum ProtocolResultCode
+	{
+		ErrNetConnect = 500,
+		Success = 1000,
+		ErrNetFishSendedToAquarium = 1601,
+	}
+}

@@ -1,0 +1,7 @@
+namespace DorteTor.Service
+{
+	[System.Serializable]
+	public class RequestContextBase
+	{
+	}
+}

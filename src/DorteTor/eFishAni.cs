@@ -1,0 +1,11 @@
+namespace DorteTor
+{
+	public enum eFishAni
+	{
+		f_swim,
+		f_bitten,
+		Struggle,
+		Landing_Struggle,
+		landing_idle
+	}
+}

@@ -1,0 +1,10 @@
+namespace DorteTor
+{
+	public enum eFishEventConditionType
+	{
+		None,
+		Distance,
+		FishHp,
+		TensionValue
+	}
+}

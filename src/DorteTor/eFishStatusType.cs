@@ -1,0 +1,7 @@
+namespace DorteTor
+{
+	public enum eFishStatusType
+	{
+		Stun = 1
+	}
+}

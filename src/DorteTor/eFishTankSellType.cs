@@ -1,0 +1,8 @@
+namespace DorteTor
+{
+	public enum eFishTankSellType
+	{
+		AllFish,
+		AllMaxFish
+	}
+}

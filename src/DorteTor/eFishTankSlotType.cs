@@ -1,0 +1,9 @@
+namespace DorteTor
+{
+	public enum eFishTankSlotType
+	{
+		NORMAL,
+		Empty,
+		AddSlot
+	}
+}

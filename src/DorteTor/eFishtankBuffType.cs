@@ -1,0 +1,7 @@
+namespace DorteTor
+{
+	public enum eFishtankBuffType
+	{
+		NONE
+	}
+}

@@ -1,0 +1,6 @@
+namespace DorteTor
+{
+	public enum eItemTradeSuccessType
+	{
+	}
+}

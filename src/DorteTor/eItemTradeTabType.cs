@@ -1,0 +1,9 @@
+namespace DorteTor
+{
+	public enum eItemTradeTabType
+	{
+		Rod,
+		PartnerItem,
+		Max
+	}
+}

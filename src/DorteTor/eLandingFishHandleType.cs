@@ -1,0 +1,9 @@
+namespace DorteTor
+{
+	public enum eLandingFishHandleType
+	{
+		Sell,
+		Contain,
+		Gift
+	}
+}

@@ -1,0 +1,7 @@
+namespace DorteTor
+{
+	public enum ePlayerGuideContents
+	{
+		Ranking = 6
+	}
+}

@@ -1,0 +1,10 @@
+namespace DorteTor
+{
+	public enum eScene
+	{
+		Title,
+		Lobby,
+		InGame,
+		FishTank
+	}
+}

@@ -1,0 +1,7 @@
+namespace DorteTor
+{
+	public enum eUiListItemType
+	{
+		EQUIP_LIST_MAX = 8
+	}
+}

@@ -1,0 +1,9 @@
+namespace DorteTor
+{
+	public enum eUiTabType
+	{
+		BOX = 4,
+		STACK,
+		MAX
+	}
+}

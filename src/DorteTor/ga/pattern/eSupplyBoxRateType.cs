@@ -1,0 +1,8 @@
+namespace DorteTor.ga.pattern
+{
+	public enum eSupplyBoxRateType
+	{
+		Random,
+		Confirmation
+	}
+}
