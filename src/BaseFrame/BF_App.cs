@@ -56,6 +56,7 @@ namespace BaseFrame
             language = PlayerPrefs.GetInt(KEY_LANGUAGE, systemLanguage < 0 ? 0 : systemLanguage);
             BF_Singleton<BF_Localization>.Instance.SetCurrentLanguage(BF_Define.aLanguage[language]);
 
+            BF_Singleton<BF_DataManager>.Instance.Init();
             BF_Singleton<BF_DataManager>.Instance.distanceUnitType =
                 (BF_Enum.eUnitType)PlayerPrefs.GetInt(KEY_DISTANCE_UNIT, (int)BF_Enum.eUnitType.cm);
 
