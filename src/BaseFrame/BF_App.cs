@@ -56,7 +56,6 @@ namespace BaseFrame
             language = PlayerPrefs.GetInt(KEY_LANGUAGE, systemLanguage < 0 ? 0 : systemLanguage);
             BF_Singleton<BF_Localization>.Instance.SetCurrentLanguage(BF_Define.aLanguage[language]);
 
-            BF_Singleton<BF_DataManager>.Instance.Init();
             BF_Singleton<BF_DataManager>.Instance.distanceUnitType =
                 (BF_Enum.eUnitType)PlayerPrefs.GetInt(KEY_DISTANCE_UNIT, (int)BF_Enum.eUnitType.cm);
 
@@ -70,7 +69,8 @@ namespace BaseFrame
 
         /// <summary>
         /// Runs once the patch check allows it (isStartUpdateData): the master data fill the first
-        /// half of the stepper's bar, the object pools the second; then the stepper finishes.
+        /// half of the stepper's bar (the data manager is set up from them), the object pools the
+        /// second; then the stepper finishes.
         /// </summary>
         public IEnumerator LoadDataAsync(ILoadingStepper stepper)
         {
@@ -78,6 +78,7 @@ namespace BaseFrame
                 yield return null;
 
             yield return StartCoroutine(TableData.Instance.LoadAsync(stepper, 0f, 0.5f));
+            BF_Singleton<BF_DataManager>.Instance.Init();
 
             BF_PoolManager pool = BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance;
             pool.Init(stepper, 0.5f, 1f);

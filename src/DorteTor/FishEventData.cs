@@ -153,7 +153,7 @@ namespace DorteTor
                 if (condType == eFishEventConditionType.TensionValue)
                     checkTarget = inGame.tensionBar.nowTensionValue;
 
-                if (condition.Value.MaxValue <= checkTarget && checkTarget <= condition.Value.MaxValue)
+                if (condition.Value.MinValue <= checkTarget && checkTarget <= condition.Value.MaxValue)
                 {
                     // While an already fired condition stays in range, the whole check for this
                     // tick ends, including the group roll below.

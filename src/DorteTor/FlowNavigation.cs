@@ -9,7 +9,8 @@ namespace DorteTor
 {
     /// <summary>
     /// Keeps the views on screen in three layers (pages, popups, system popups), each a stack. A
-    /// view is its prefab "Ui/{layer}/{name}" instantiated under the layer's root; its component is
+    /// view is its prefab "Ui/{layer}/{name}" instantiated under the layer's root (a canvas drawn
+    /// above the layers before it); its component is
     /// the type asked for, else the one the prefab carries ("UiViews" names it where the class isn't
     /// named after the prefab). The top view is the last one of the highest layer that has any.
     /// Changing the scene closes every view and hands the parameters to the new scene's
@@ -203,6 +204,7 @@ namespace DorteTor
 
             root = new GameObject(layer.ToString()).transform;
             root.SetParent(transform, false);
+            root.gameObject.AddComponent<Canvas>().sortingOrder = (int)layer;
             _layerRoots[layer] = root;
             return root;
         }

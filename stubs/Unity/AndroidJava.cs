@@ -46,6 +46,7 @@ namespace UnityEngine
                 case "getLaunchIntentForPackage": case "makeMainActivity": case "addFlags": return new AndroidJavaObject("android.content.Intent");
                 case "getComponent": return new AndroidJavaObject("android.content.ComponentName");
                 case "toByteArray": return (byte[])Certificate.Clone();
+                case "startActivity": Application.relaunchRequested = true; return null;
                 case "exit": Application.Quit(); return null;
                 default: Debug.Log("Android call " + _className + "." + method); return null;
             }

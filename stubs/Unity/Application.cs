@@ -55,6 +55,9 @@ namespace UnityEngine
             urlOpened?.Invoke(url);
         }
 
+        /// <summary>Set when the game started its own activity again before quitting; the host then relaunches it.</summary>
+        public static bool relaunchRequested { get; internal set; }
+
         static bool _quit;
         /// <summary>Raised once when the game quits (the host ends the run).</summary>
         public static event Action quitting;

@@ -47,7 +47,7 @@ namespace UnityEngine
 
         static Object Make(string path, Type type, string file)
         {
-            string name = Path.GetFileName(path);
+            string name = Path.GetFileName(path.Replace('\\', '/'));
             if (type == typeof(TextAsset))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
             if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -78,7 +78,7 @@ namespace UnityEngine
 
         static string FindFile(string path)
         {
-            string full = Path.Combine(RootPath, path.Replace('/', Path.DirectorySeparatorChar));
+            string full = Path.Combine(RootPath, path.Replace('\\', '/').Replace('/', Path.DirectorySeparatorChar));
             string dir = Path.GetDirectoryName(full);
             if (!Directory.Exists(dir)) return null;
             string fileName = Path.GetFileName(full);

@@ -3,6 +3,7 @@ namespace DorteTor.Data
     public class tb_FishEventCondition : TableRecord
     {
         public int CondType;
+        public float MinValue;
         public float MaxValue;
         public int FishEventIndex;
         public float FishEventRate;

@@ -5,7 +5,7 @@ namespace DorteTor.Service
 	/// </summary>
 	public enum ProtocolResultCode
 	{
-		ErrNetConnect = 500,
+		ErrNetConnect = 0,
 		Success = 1000,
 		ErrNetFishSendedToAquarium = 1601,
 	}
