@@ -12,7 +12,7 @@ namespace BaseFrame
     /// <summary>
     /// The app's state and entry points: language, server addresses, version, the data load of
     /// the title, quitting and restarting, and the icons drawn from the Resources textures. bInit
-    /// turns true once Awake has read the saved settings.
+    /// turns true once Awake has read the saved settings and set up the ads.
     /// </summary>
     public class BF_App : BF_Singleton_MonoBehaviour<BF_App>
     {
@@ -58,6 +58,7 @@ namespace BaseFrame
 
             BF_Singleton<BF_DataManager>.Instance.distanceUnitType =
                 (BF_Enum.eUnitType)PlayerPrefs.GetInt(KEY_DISTANCE_UNIT, (int)BF_Enum.eUnitType.cm);
+            OP_AdsManager.Instance.Init();
 
             bInit = true;
         }

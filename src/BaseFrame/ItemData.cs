@@ -38,9 +38,9 @@ namespace BaseFrame
         private static readonly BF_Enum.eAbilityType[,] _mainSubAbility = new BF_Enum.eAbilityType[,]
         {
             { BF_Enum.eAbilityType.Atk, BF_Enum.eAbilityType.CriDamage },
-            { BF_Enum.eAbilityType.LineLength, BF_Enum.eAbilityType.Str },
-            { BF_Enum.eAbilityType.Elasticity, BF_Enum.eAbilityType.DragLength },
-            { BF_Enum.eAbilityType.AccuracyRate, BF_Enum.eAbilityType.CriRate },
+            { BF_Enum.eAbilityType.Elasticity, BF_Enum.eAbilityType.Str },
+            { BF_Enum.eAbilityType.LineLength, BF_Enum.eAbilityType.DragLength },
+            { BF_Enum.eAbilityType.CriRate, BF_Enum.eAbilityType.AccuracyRate },
         };
 
         private static readonly BF_Enum.eAbilityType[] _percentAbility = new BF_Enum.eAbilityType[]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace BaseFrame
@@ -8,7 +9,7 @@ namespace BaseFrame
     /// The platform services: the game account (platform sign-in or a guest kept under the
     /// device's id), store products, analytics (Facebook) and local pushes (Adbrix). No platform
     /// sign-in or store can be reached here: a sign-in fails, so the game goes on as a guest, and
-    /// the store lists no product.
+    /// the store lists the game's products but takes no payment.
     /// </summary>
     public class PlatformService : MonoBehaviourSingleton<PlatformService>
     {
@@ -104,7 +105,20 @@ namespace BaseFrame
 
         public class Store
         {
-            public List<Product> Products = new List<Product>();
+            /// <summary>
+            /// The store's catalogue: the game's products that have a store id ("0" means none),
+            /// priced at their cost count.
+            /// </summary>
+            public List<Product> Products
+            {
+                get
+                {
+                    return DorteTor.Data.tb_ProductList.Objects
+                        .Where(x => !string.IsNullOrEmpty(x.InappId) && !x.InappId.Equals("0"))
+                        .Select(x => new Product { Id = x.InappId, LocalizedPrice = x.CostCount.ToString() })
+                        .ToList();
+                }
+            }
 
             /// <summary>
             /// Store billing; no store answers here, so the purchase is never paid and onFail runs.

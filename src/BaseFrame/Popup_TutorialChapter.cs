@@ -443,7 +443,7 @@ namespace BaseFrame
 
 			// The first tap finishes the line and the second tap advances. A step without a talk
 			// box advances on the first tap.
-			if (this.wholeText.Length <= this.currentTextIndex || this.chatImageId == 0)
+			if (this.chatImageId == 0 || this.wholeText.Length <= this.currentTextIndex)
 			{
 				if (this.autoProgressWaitTime == 0.0f)
 				{

@@ -35,6 +35,7 @@ namespace DorteTor
         private readonly List<Entry> _entries = new List<Entry>();
         private readonly Dictionary<UiLayer, Transform> _layerRoots = new Dictionary<UiLayer, Transform>();
         private Dictionary<string, string> _viewClassNames;
+        private Camera _uiCamera;
 
         private string _loadingSceneName;
         private Parameters _sceneParameters;
@@ -204,9 +205,26 @@ namespace DorteTor
 
             root = new GameObject(layer.ToString()).transform;
             root.SetParent(transform, false);
-            root.gameObject.AddComponent<Canvas>().sortingOrder = (int)layer;
+            Canvas canvas = root.gameObject.AddComponent<Canvas>();
+            canvas.sortingOrder = (int)layer;
+            canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.worldCamera = GetUiCamera();
             _layerRoots[layer] = root;
             return root;
+        }
+
+        /// <summary>
+        /// The camera the layers' canvases draw with; views turn 3D positions into UI positions through it.
+        /// </summary>
+        private Camera GetUiCamera()
+        {
+            if (_uiCamera == null)
+            {
+                _uiCamera = new GameObject("UiCamera").AddComponent<Camera>();
+                _uiCamera.orthographic = true;
+                _uiCamera.transform.SetParent(transform, false);
+            }
+            return _uiCamera;
         }
 
         private Type FindViewType(UiLayer layer, string name)

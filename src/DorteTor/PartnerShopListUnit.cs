@@ -72,6 +72,7 @@ namespace DorteTor
             // Cleared so that an entry which last showed a product now opens the grade shop popup.
             _shopRecord = null;
             _userGradeItem = gradeItem;
+            _partnerItemRecord = TableData.Instance.GetPartnerItem(gsRecord.ItemIndex);
             icon.spriteName = ResourceHelper.ItemSpriteName(gsRecord.ItemType, gsRecord.ItemIndex);
             textName.text   = tb_PartnerItem.Manager.GetItemByIndex(gsRecord.ItemIndex).GetName();
             // Grade items pass no sale amount and product index 0, so the price shown is the plain

@@ -7,13 +7,14 @@ namespace DorteTor
 {
 	/// <summary>
 	/// The language choice of the option popup: one toggle for each language of
-	/// BF_Define.aLanguage, the one in use on. OK sets the chosen language and calls the option
-	/// popup back (did_ok) so it shows the new language.
+	/// BF_Define.aLanguage, the chosen one on and its name shown. OK sets the chosen language and
+	/// calls the option popup back (did_ok) so it shows the new language.
 	/// </summary>
 	public class Popup_Language : PopupViewController
 	{
 		[SerializeField] private OptionViewModel _optionVm;
 		[SerializeField] private Toggle[] _languageToggles;
+		[SerializeField] private Text _textSelectLanguage;
 
 		private Action m_didOk;
 		private int _selectLanguage;
@@ -36,6 +37,7 @@ namespace DorteTor
 			_selectLanguage = _language;
 			for (int i = 0; i < _languageToggles.Length; i++)
 				_languageToggles[i].isOn = i == _selectLanguage;
+			_textSelectLanguage.text = BF_Define.aLanguage[_selectLanguage].ToString();
 		}
 
 		public void OnBtnOk()

@@ -1,6 +1,7 @@
 // Stand-in for the game server: the one player it keeps in memory, seeded from the data under src/Resources.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using DorteTor.Service.Param;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +12,9 @@ namespace GameServer
 		public const int HOOK = 6001, COIN = 6101, CORAL = 6201, PEARL = 6301, CASH = 6501, EXP = 6601, FRIENDSHIP = 6701;
 		private const int START_BAG_SIZE = 30;
 		private const int FISHBOWL_MAX_POINT = 100;
+		private const int SPARE_WEAR = 2;
+		// Item index and count pairs: better gear of each kind, reinforce material, coupons and an item found on a stage.
+		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5901, 3 };
 
 		public static bool hasAccount;
 		public static string platformId;
@@ -48,6 +52,30 @@ namespace GameServer
 		public static Fish landed;
 		private static int _nextIdx;
 
+		private static IEnumerable<FieldInfo> StateFields()
+		{
+			foreach (FieldInfo field in typeof(PlayerState).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral && !field.IsInitOnly)
+					yield return field;
+		}
+
+		/// <summary>The player as JSON, so that a restarted server still knows the account.</summary>
+		public static string Save()
+		{
+			JObject state = new JObject();
+			foreach (FieldInfo field in StateFields())
+				state[field.Name] = field.GetValue(null) == null ? JValue.CreateNull() : JToken.FromObject(field.GetValue(null));
+			return state.ToString();
+		}
+
+		public static void Load(string _json)
+		{
+			JObject state = JObject.Parse(_json);
+			foreach (FieldInfo field in StateFields())
+				if (state[field.Name] != null)
+					field.SetValue(null, state[field.Name].ToObject(field.FieldType));
+		}
+
 		public static string Now()
 		{
 			return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -60,15 +88,16 @@ namespace GameServer
 
 		/// <summary>
 		/// A new account: the data names no starting goods, so it gets some of each currency, the
-		/// lowest rod, line, reel and lure equipped, the free tank, the first partner with its
-		/// fishbowls, the daily and achievement missions running and two welcome mails.
+		/// lowest rod, line, reel and lure equipped, spares in the bag (STARTING_BAG, the last rod
+		/// worn by a few casts), the free tank, the first partner with its fishbowls, the daily and
+		/// achievement missions running and welcome mails (hooks, coins, material, two supply boxes).
 		/// </summary>
 		public static void NewAccount(string _nickname, string _platformId)
 		{
 			hasAccount = true;
 			platformId = _platformId;
 			withdrawnUntil = DateTime.MinValue;
-			player = new Player { nickname = _nickname, level = 1, tier = 1, grade = 1, coin = 3000, coral = 100, pearl = 50, hook = 10, bag_size = START_BAG_SIZE };
+			player = new Player { nickname = _nickname, level = 1, tier = 1, grade = 1, coin = 3000, coral = 100, pearl = 500, hook = 10, bag_size = START_BAG_SIZE };
 			friendship = 100;
 			tutorialStep = 0;
 			items = new List<Item>();
@@ -78,6 +107,11 @@ namespace GameServer
 				if (lowest != null)
 					items.Add(NewItem((int)lowest["Index"], type, 1, true));
 			}
+			Reward bag = new Reward();
+			for (int i = 0; i < STARTING_BAG.Length; i += 2)
+				Give(STARTING_BAG[i], STARTING_BAG[i + 1], bag);
+			Item spare = items.FindLast(x => x.item_type == (int)BaseFrame.BF_Enum.eItemType.Rod);
+			spare.durability -= SPARE_WEAR;
 			fishes = new List<Fish>();
 			aquariums = new List<Aquarium>();
 			JObject freeTank = GameData.Table("tb_FishTank").Find(x => (int)x["BuyCost"] == 0);
@@ -99,7 +133,10 @@ namespace GameServer
 			cheers = new List<PartnerCheer>();
 			gifts = new List<Gift>();
 			AddGift(HOOK, 5);
+			AddGift(HOOK, 3);
 			AddGift(COIN, 500);
+			AddGift(5601, 3);
+			AddGift(5801, 2);
 			supplyBoxes = new List<SupplyBox>();
 			partnerBitings = new List<PartnerBitingInfo>();
 			gradeItems = new List<UserGradeItem>();

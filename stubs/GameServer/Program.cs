@@ -18,6 +18,8 @@ namespace GameServer
 		private static readonly Dictionary<string, Func<string, ResponseContextBase>> _routes = new Dictionary<string, Func<string, ResponseContextBase>>();
 
 		public static Uri ServerUri;
+		/// <summary>The file the player is kept in between runs (the second argument); none keeps it in memory only.</summary>
+		public static string StateFile;
 
 		public static int Main(string[] args)
 		{
@@ -29,6 +31,9 @@ namespace GameServer
 			}
 			JObject setting = JObject.Parse(File.ReadAllText(Path.Combine(GameData.ResourcesDir, "ServerSetting.json")));
 			ServerUri = new Uri((string)setting["gameServerUrl"]);
+			StateFile = args.Length > 1 ? args[1] : null;
+			if (StateFile != null && File.Exists(StateFile))
+				PlayerState.Load(File.ReadAllText(StateFile));
 
 			AccountHandlers.Register();
 			LobbyHandlers.Register();
@@ -91,6 +96,8 @@ namespace GameServer
 					if (response.code == 0)
 						response.code = Codes.Success;
 					reply = JsonConvert.SerializeObject(response);
+					if (StateFile != null)
+						File.WriteAllText(StateFile, PlayerState.Save());
 				}
 				catch (Exception e)
 				{

@@ -20,7 +20,7 @@ namespace GameServer
 			Program.Route<ReadGradeItemService, ReadGradeItemService.RequestContext>(req =>
 			{
 				FillGradeShop();
-				return new ReadGradeItemService.ResponseContext { user_grade_item_list = PlayerState.gradeItems, reset_count = PlayerState.gradeResetCount, time = PlayerState.Now() };
+				return new ReadGradeItemService.ResponseContext { user_grade_item_list = PlayerState.gradeItems, reset_count = PlayerState.gradeResetCount, time = GradeShopResetTime() };
 			});
 			Program.Route<GradeShopRefreshService, GradeShopRefreshService.RequestContext>(RefreshGradeShop);
 			Program.Route<BuyGradeCurrencyItemService, BuyGradeCurrencyItemService.RequestContext>(req =>
@@ -97,26 +97,33 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The grade group is the first of tb_Definedvalue's rows 4 to 7 whose limit (Field2) is at or
-		/// above the player's grade, as the client counts it.
+		/// The grade shop's stock: every offer of tb_GradeShop under a purchase key; the client locks
+		/// those of a grade group above the player's grade.
 		/// </summary>
-		private static int GradeGroup()
-		{
-			List<JObject> limits = GameData.Table("tb_Definedvalue").FindAll(x => 4 <= (int)x["Index"] && (int)x["Index"] <= 7);
-			for (int i = 0; i < limits.Count; ++i)
-				if (PlayerState.player.grade <= (int)limits[i]["Field2"])
-					return i + 1;
-			return limits.Count;
-		}
-
 		private static void FillGradeShop()
 		{
 			if (PlayerState.gradeItems.Count > 0)
 				return;
-			int group = GradeGroup();
 			foreach (JObject row in GameData.Table("tb_GradeShop"))
-				if ((int)row["GradeGroup"] == group)
-					PlayerState.gradeItems.Add(new UserGradeItem { grade_shop_idx = (int)row["Index"], gs_purchase_key = PlayerState.NextIdx() });
+				PlayerState.gradeItems.Add(new UserGradeItem { grade_shop_idx = (int)row["Index"], gs_purchase_key = PlayerState.NextIdx() });
+		}
+
+		/// <summary>
+		/// The grade a grade group's offers need: the group's row of tb_Definedvalue's rows 4 to 7
+		/// (Field2), in order, as the client counts them.
+		/// </summary>
+		private static int GradeLimit(int _gradeGroup)
+		{
+			List<JObject> limits = GameData.Table("tb_Definedvalue").FindAll(x => 4 <= (int)x["Index"] && (int)x["Index"] <= 7);
+			return 0 < _gradeGroup && _gradeGroup <= limits.Count ? (int)limits[_gradeGroup - 1]["Field2"] : 0;
+		}
+
+		/// <summary>
+		/// When the stock is renewed by itself: the next midnight.
+		/// </summary>
+		private static string GradeShopResetTime()
+		{
+			return DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
 		}
 
 		/// <summary>
@@ -133,7 +140,7 @@ namespace GameServer
 			PlayerState.gradeResetCount++;
 			PlayerState.gradeItems.Clear();
 			FillGradeShop();
-			return new GradeShopRefreshService.ResponseContext { player = PlayerState.player, user_grade_item_list = PlayerState.gradeItems, reset_count = PlayerState.gradeResetCount, time = PlayerState.Now() };
+			return new GradeShopRefreshService.ResponseContext { player = PlayerState.player, user_grade_item_list = PlayerState.gradeItems, reset_count = PlayerState.gradeResetCount, time = GradeShopResetTime() };
 		}
 
 		private static T BuyGradeItem<T>(int _gradeShopIdx, int _purchaseKey) where T : ResponseContextBase, new()
@@ -145,6 +152,8 @@ namespace GameServer
 				return Program.Refuse<T>(Codes.NotFound);
 			if (stock.is_soldout)
 				return Program.Refuse<T>(Codes.AlreadyReceived);
+			if (PlayerState.player.grade < GradeLimit((int)row["GradeGroup"]))
+				return Program.Refuse<T>(Codes.NotAllowed);
 			int itemIndex = (int)row["ItemIndex"];
 			if (PlayerState.IsUidItem(GameData.ItemType(itemIndex)) && PlayerState.BagFull())
 				return Program.Refuse<T>(Codes.BagFull);

@@ -52,6 +52,8 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Flags))
                 {
                     if (!IsSerialized(f)) continue;
+                    // An object field hidden from the Inspector can't have been set there: the prefab holds null.
+                    if (f.IsDefined(typeof(HideInInspector), true) && typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     object v = f.GetValue(obj);
                     if (v is Object uo ? uo : v != null) continue;
                     object made = Make(f.FieldType, f.Name, owner, t.Assembly);
@@ -98,13 +100,17 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<Type, List<Type>> Concrete = new Dictionary<Type, List<Type>>();
+        static int _concreteAssemblies;
 
-        /// <summary>The concrete component classes of an abstract one (by name), standing in where a scene would hold one of them.</summary>
+        /// <summary>The concrete component classes of an abstract one (by name), standing in where a scene would hold one of them.
+        /// Found again once more assemblies are loaded.</summary>
         internal static List<Type> ConcreteTypes(Type baseType)
         {
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (assemblies.Length != _concreteAssemblies) { Concrete.Clear(); _concreteAssemblies = assemblies.Length; }
             if (Concrete.TryGetValue(baseType, out var list)) return list;
             list = new List<Type>();
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var asm in assemblies)
             {
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }

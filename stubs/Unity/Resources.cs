@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: Resources. Resources.Load<T>(path) reads the file under Resources.RootPath
-// (settable; default: found by walking up from AppContext.BaseDirectory to a folder holding src/Resources):
+// (settable, which drops what was loaded from the root before; default: found by walking up from
+// AppContext.BaseDirectory to a folder holding src/Resources):
 // a TextAsset gets the file's content, a ScriptableObject the file's JSON fields on a new instance; anything
-// else (prefabs, sprites, textures, atlases, audio) is a blank placeholder, the same one for the same path.
+// else (prefabs, sprites, textures, atlases, audio) is a blank placeholder, the same one for the same path; a
+// prefab shipped as JSON is built from its file (Prefab.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +31,7 @@ namespace UnityEngine
                 }
                 return _rootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             }
-            set => _rootPath = value;
+            set { if (_rootPath != value) Cache.Clear(); _rootPath = value; }
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -59,7 +61,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var go = new GameObject(name, true, true);
+                var go = file != null && file.EndsWith(".json") ? Prefab.Build(name, File.ReadAllText(file)) : new GameObject(name, true, true);
                 return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             if (type == typeof(Texture2D) || type == typeof(Texture))
@@ -91,7 +93,7 @@ namespace UnityEngine
         static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new SerializedFieldResolver() };
 
         /// <summary>Reads the fields Unity would serialize (public, or private with [SerializeField]).</summary>
-        sealed class SerializedFieldResolver : DefaultContractResolver
+        internal sealed class SerializedFieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {

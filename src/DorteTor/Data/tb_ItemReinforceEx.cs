@@ -15,7 +15,7 @@ namespace DorteTor.Data
         public int[] CouponIndex;
         public int[] CouponEffect;
         /// <summary>
-        /// Success rate in thousandths.
+        /// Success rate in thousandths of a percent (75000 = 75%).
         /// </summary>
         public int ReinforceRateTextkey;
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Igaworks analytics and LiveOps push SDK for Android (IgaworksUnityAOS). There is no
-// analytics or push service here: session, event and push calls are accepted and have no effect.
+// analytics or push service here: session, event and push calls are accepted and have no effect; a LiveOps
+// popup asked for is only logged.
 namespace IgaworksUnityAOS
 {
     public static class IgaworksUnityPluginAOS
@@ -26,7 +27,7 @@ namespace IgaworksUnityAOS
             public static void setNotificationIconStyle(string smallIcon, string largeIcon, string color) { }
             public static void setStackingNotificationOption(bool useStacking, bool useTitleForStacking, string contentTitle, string contentText, string bigContentTitle, string bigContentSummaryText) { }
             public static void requestPopupResource() { }
-            public static void showPopUp(string spaceKey) { }
+            public static void showPopUp(string spaceKey) { UnityEngine.Debug.Log("LiveOps: popup " + spaceKey + " (no LiveOps service here)"); }
             public static void enableService(bool enable) { }
             public static void setNormalClientPushEvent(int deliveryTime, string bodyText, int eventId, bool alwaysIsShown) { }
             public static void cancelClientPushEvent(int eventId) { }

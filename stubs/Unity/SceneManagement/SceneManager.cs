@@ -65,9 +65,19 @@ namespace UnityEngine.SceneManagement
                     if (go.transform.parent == null && !go._dontDestroy) Object.DestroyNow(go);
             _active = new Scene(name, _handles++);
             Time.LevelLoaded();
-            if (SceneBuilder != null) SceneBuilder(name);
-            else Debug.LogError("Scene '" + name + "' couldn't be loaded: no scene table");
-            sceneLoaded?.Invoke(_active, mode);
+            // As in the engine, a fault in a scene's start or a handler is logged and the loop goes on.
+            try
+            {
+                if (SceneBuilder != null) SceneBuilder(name);
+                else Debug.LogError("Scene '" + name + "' couldn't be loaded: no scene table");
+            }
+            catch (Exception ex) { Debug.LogException(ex); }
+            if (sceneLoaded != null)
+                foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+                {
+                    try { handler(_active, mode); }
+                    catch (Exception ex) { Debug.LogException(ex); }
+                }
             if (op != null) op.Finished = true;
         }
     }

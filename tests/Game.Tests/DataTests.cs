@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Data;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    internal class Stepper : ILoadingStepper
+    {
+        public readonly List<float> Steps = new List<float>();
+        public int Finished;
+        public void StartLoading() { }
+        public void SetLoadingStep(float value) { Steps.Add(value); }
+        public void FinishLoading() { Finished++; }
+    }
+
+    /// <summary>
+    /// A clean state, then the shipped data loaded the way the title loads it.
+    /// </summary>
+    internal static Stepper LoadShippedData()
+    {
+        CleanEngine.Reset();
+        BF_App app = BF_App.Instance;
+        app.isStartUpdateData = true;
+        Stepper stepper = new Stepper();
+        app.StartCoroutine(app.LoadDataAsync(stepper));
+        PlayerLoop.RunUntilIdle(30f);
+        Assert.Equal(1, stepper.Finished);
+        return stepper;
+    }
+
+    [Fact]
+    public void TitleLoadReadsEveryTableWhileTheBarRises()
+    {
+        Stepper stepper = LoadShippedData();
+
+        Assert.True(stepper.Steps.Count > 50);
+        Assert.Equal(1f, stepper.Steps.Last());
+        for (int i = 1; i < stepper.Steps.Count; i++)
+            Assert.True(stepper.Steps[i - 1] <= stepper.Steps[i]);
+        Assert.Equal(CountRows("tb_Item"), TableData.Instance.Table<tb_ItemEx>().Count);
+        Assert.Equal(CountRows("tb_Stage"), TableData.Instance.GetStageToList().Count);
+
+        tb_ItemEx rod = TableData.Instance.GetItem(1101);
+        Assert.Equal((int)BF_Enum.eItemType.Rod, rod.ItemType);
+        Assert.True(rod.Durability > 0);
+        Assert.Same(rod, tb_Item.Manager.GetItemByIndex(1101));
+        Assert.Null(TableData.Instance.GetItem(-1));
+    }
+
+    [Fact]
+    public void EveryStageResolvesItsTierFishRetryCostAndPins()
+    {
+        LoadShippedData();
+
+        List<tb_Stage> stages = TableData.Instance.GetStageToList();
+        Assert.NotEmpty(stages);
+        foreach (tb_Stage stage in stages)
+        {
+            Assert.NotNull(TableData.Instance.GetTier(stage.TierMatch));
+            Assert.NotEmpty(TableData.Instance.GetTbFinalPinInfo(stage.FinalFinGroupMatch));
+            Assert.NotEmpty(stage.FishIndex);
+            foreach (int fishIndex in stage.FishIndex)
+            {
+                tb_FishEx fish = TableData.Instance.GetFish(fishIndex);
+                Assert.NotNull(fish);
+                tb_Retry retry = TableData.Instance.GetRetry(fish.RetryType);
+                Assert.NotNull(retry);
+                Assert.Equal(retry.CostIndex.Length, retry.CostCount.Length);
+                Assert.All(retry.CostIndex, x => Assert.NotNull(TableData.Instance.GetItem(x)));
+            }
+        }
+
+        tb_Retry first = TableData.Instance.GetRetry(TableData.Instance.GetFish(1001).RetryType);
+        Assert.Equal(first.CostIndex[0], first.CostIndex[1]);
+        Assert.True(first.CostCount[0] < first.CostCount[1]);
+        Assert.NotNull(TableData.Instance.GetPredationInfo(101, 0));
+    }
+
+    [Fact]
+    public void OverLevelPenaltyCoversEveryLevelGap()
+    {
+        LoadShippedData();
+
+        List<tb_StagePenality> rows = TableData.Instance.GetStagePenalityRaw().Values.OrderBy(x => x.MinLevel).ToList();
+        Assert.Equal(1, rows[0].MinLevel);
+        for (int i = 1; i < rows.Count; i++)
+            Assert.Equal(rows[i - 1].MaxLevel + 1, rows[i].MinLevel);
+        Assert.True(rows.Last().MaxLevel >= 100);
+    }
+
+    [Fact]
+    public void EveryProductSellsAKnownItemForAKnownCurrencyOnAKnownTab()
+    {
+        LoadShippedData();
+
+        var tabs = TableData.Instance.Table<tb_ShopTap>();
+        Assert.NotEmpty(tb_ProductList.Objects);
+        foreach (tb_ProductList product in tb_ProductList.Objects)
+        {
+            Assert.True(tabs.ContainsKey(product.TapIndex), "tab of product " + product.Index);
+            Assert.NotNull(TableData.Instance.GetItem(product.CostIndex));
+            Assert.True(product.CostCount > 0);
+            if (ResourceHelper.IsPartnerItemType(product.ItemType))
+                Assert.NotNull(TableData.Instance.GetPartnerItem(product.ItemIndex));
+            else
+                Assert.NotNull(TableData.Instance.GetItem(product.ItemIndex));
+        }
+
+        foreach (tb_DailySupplies daily in TableData.Instance.Table<tb_DailySupplies>().Values)
+            Assert.NotNull(tb_ProductList.Manager.GetItemByIndex(daily.ProductId));
+        Assert.NotNull(tb_ProductList.Manager.GetItemByIndex((int)ShopDailyViewController.Daily_Supplies.DailySupply));
+        Assert.NotNull(tb_ProductList.Manager.GetItemByIndex((int)ShopDailyViewController.Daily_Supplies.SpDailySupply));
+    }
+
+    [Fact]
+    public void EverySupplyBoxDropsKnownItems()
+    {
+        LoadShippedData();
+
+        var boxes = TableData.Instance.Table<tb_ItemEx>().Values.Where(x => x.ItemType == (int)BF_Enum.eItemType.SupplyBox).ToList();
+        Assert.NotEmpty(boxes);
+        foreach (tb_ItemEx box in boxes)
+        {
+            var drops = tb_ItemDrop.Objects.Where(x => x.RewardGroupType == box.Index).ToList();
+            Assert.NotEmpty(drops);
+            foreach (tb_ItemDrop drop in drops)
+            {
+                Assert.True(TableData.Instance.GetItem(drop.DropItemIndex) != null || TableData.Instance.GetPartnerItem(drop.DropItemIndex) != null,
+                    "drop " + drop.Index);
+                Assert.True(drop.MinCount <= drop.MaxCount);
+            }
+        }
+    }
+
+    [Fact]
+    public void EveryRewardCostAndTradeNamesAKnownItem()
+    {
+        LoadShippedData();
+        TableData data = TableData.Instance;
+
+        var indexes = data.Table<tb_MissionAchieve>().Values.SelectMany(x => x.RewardIndex)
+            .Concat(data.Table<tb_MissionDaily>().Values.SelectMany(x => x.RewardIndex))
+            .Concat(data.Table<tb_MissionStage>().Values.SelectMany(x => x.RewardIndex))
+            .Concat(data.Table<tb_TutorialReward>().Values.SelectMany(x => x.RewardIndex))
+            .Concat(data.Table<tb_ItemTradeEx>().Values.SelectMany(x => x.NeedItemIndex_Normalized.Append(x.ItemIndex).Append(x.CostIndex)))
+            .Concat(data.Table<tb_GradeShop>().Values.SelectMany(x => new[] { x.ItemIndex, x.CostIndex }))
+            .Concat(tb_ContentsConnect.Objects.Select(x => x.ItemIndex)).ToList();
+        Assert.NotEmpty(indexes);
+        Assert.All(indexes, x => Assert.True(data.GetItem(x) != null || data.GetPartnerItem(x) != null, "item " + x));
+        Assert.All(data.Table<tb_MissionAchieve>().Values, x => Assert.True(x.TargetCount > 0));
+
+        foreach (var chapter in data.GetTutorialChapterRaw().Values.GroupBy(x => x.TutorialChapterIndex))
+        {
+            Assert.NotNull(data.GetTutorialReward(chapter.Key));
+            Assert.Equal(1, chapter.OrderBy(x => x.Index).Last().LastStory);
+        }
+    }
+
+    [Fact]
+    public void EveryTableFileFillsEveryFieldOfItsRows()
+    {
+        CleanEngine.Reset();
+        var problems = new List<string>();
+        foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot(), "src/Resources/Data"), "tb_*.json"))
+        {
+            string name = Path.GetFileNameWithoutExtension(file);
+            System.Type type = typeof(TableData).Assembly.GetType("DorteTor.Data." + name + "Ex") ?? typeof(TableData).Assembly.GetType("DorteTor.Data." + name);
+            Assert.True(type != null, name);
+            var rows = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(file));
+            Assert.NotEmpty(rows);
+            var fields = type.GetFields().Where(x => x.IsStatic == false).Select(x => x.Name).ToList();
+            foreach (Newtonsoft.Json.Linq.JObject row in rows)
+            {
+                var keys = row.Properties().Select(x => x.Name).ToList();
+                problems.AddRange(keys.Except(fields).Select(x => name + " has no field " + x));
+                problems.AddRange(fields.Except(keys).Select(x => name + " row " + row["Index"] + " lacks " + x));
+            }
+        }
+
+        Assert.Empty(problems.Distinct());
+    }
+
+    static int CountRows(string table)
+    {
+        return Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "src/Resources/Data", table + ".json"))).Count;
+    }
+
+    internal static string RepoRoot([CallerFilePath] string thisFile = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "../.."));
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Reflection;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class InGameTests : GameScene
+{
+    /// <summary>
+    /// The missing prefab of a screen gets the named widgets its code looks up (Labels["x"], Buttons["x"], ...).
+    /// </summary>
+    static void GiveWidgets(string prefabPath, string sourceFile)
+    {
+        var types = new Dictionary<string, Type> { ["Labels"] = typeof(Text), ["Buttons"] = typeof(Button), ["Sprites"] = typeof(Image), ["Textures"] = typeof(RawImage), ["RectTransforms"] = typeof(RectTransform) };
+        Transform prefab = Resources.Load<GameObject>(prefabPath).transform;
+        string code = File.ReadAllText(Path.Combine(SourceResources(), "..", sourceFile));
+        // A key built from a prefix and a number ("Text_Durability_" + itemType) stands for the numbers 1 to 8.
+        foreach (Match m in Regex.Matches(code, @"\b(Labels|Buttons|Sprites|Textures|RectTransforms)\[(?:string\.Concat\()?""([^""]+)""(\s*[+,])?"))
+        {
+            Type type = types[m.Groups[1].Value];
+            var names = new List<string>();
+            if (m.Groups[3].Success) for (int i = 1; i <= 8; i++) names.Add(m.Groups[2].Value + i);
+            else names.Add(m.Groups[2].Value);
+            foreach (string name in names)
+            {
+                bool has = false;
+                for (int i = 0; i < prefab.childCount; i++)
+                    has |= prefab.GetChild(i).name == name && prefab.GetChild(i).GetComponent(type);
+                if (!has)
+                    new GameObject(name, type).transform.SetParent(prefab, false);
+            }
+        }
+    }
+
+    /// <summary>The prefab's list of parts (an array field of a component of the screen) with n blank parts.</summary>
+    static void Sized(object owner, string field, int n)
+    {
+        FieldInfo info = owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        if (info.GetValue(owner) is Array had && had.Length >= n) return;
+        Type element = info.FieldType.GetElementType();
+        Array parts = Array.CreateInstance(element, n);
+        for (int i = 0; i < n; i++)
+        {
+            var go = new GameObject(field + i);
+            go.transform.SetParent(((Component)owner).transform, false);
+            if (element == typeof(GameObject)) parts.SetValue(go, i);
+            else if (typeof(Component).IsAssignableFrom(element)) parts.SetValue(go.AddComponent(element), i);
+        }
+        info.SetValue(owner, parts);
+    }
+
+    /// <summary>The stage map's start: the first stage in the fishing scene, at the cast ready.</summary>
+    static FF_InGame_Ui EnterStage()
+    {
+        FillPlayer();
+        GiveWidgets("Ui/Page/InGame_Ui", "BaseFrame/FF_InGame_Ui.cs");
+        FF_InGame_Ui prefab = Resources.Load<GameObject>("Ui/Page/InGame_Ui").GetComponent<FF_InGame_Ui>();
+        object tension = Part<object>(prefab, "tensionBar");
+        Sized(tension, "finalPinResultRange", 3);
+        Sized(tension, "finalPinResultObj", 3);
+        Sized(tension, "tensionBarComboColor", 10);
+        Sized(tension, "tensionDamageBaseLine", 5);
+        Sized(tension, "tensionDamageLine", 5);
+        Sized(prefab, "durabilityColor", 3);
+        Sized(prefab, "_equipIcons", 8);
+        Sized(prefab, "_equipBgs", 8);
+
+        BF_DataManager data = BF_Singleton<BF_DataManager>.Instance;
+        data.inGameType = BF_Enum.eInGameType.Stage;
+        data.isInGameStartSunglasses = false;
+        data.playerData.SetStageData(TableData.Instance.GetStageToList()[1]);
+        data.playerData.SaveLastPlayStageListIndex(1);
+        FlowNavigationHelper.ChangeScene(eScene.InGame);
+        PlayerLoop.RunUntilIdle(5f);
+        var ui = FlowNavigationHelper.GetPageViewController<FF_InGame_Ui>(ePageUi.InGame_Ui);
+        Assert.Equal(eInGameStatus.Cast_ready, ui.GetStatus());
+        return ui;
+    }
+
+    static readonly object BiteReply = new
+    {
+        code = 1000,
+        player = new { nickname = "tester", level = 1, tier = 1, coin = 1000, hook = 29, bag_size = 50 },
+        biteFish = new { bait_fish_idx = 1001, is_predator = 0, bite_fish = new { fish_idx = 1001, fish_length = 30f, exp = 1, coin = 10 } },
+    };
+
+    [Fact]
+    public void TheCastReachesAsFarAsThePinStoodWhenTouched()
+    {
+        FF_InGame_Ui ui = EnterStage();
+        var cast = Part<FF_InGameCast>(ui, "castBar");
+
+        ui.OnBtnStartFishing();
+        Assert.Equal(eInGameStatus.Cast_pinMove, ui.GetStatus());
+        Assert.True(cast.gameObject.activeSelf);
+        Vector3 start = Part<RectTransform>(cast, "pin").localPosition;
+        PlayerLoop.RunFrames(10);
+        Assert.NotEqual(start, Part<RectTransform>(cast, "pin").localPosition);
+
+        ui.OnReelPress();
+
+        // 10 frames of 1/30 s at 1.2 bars a second: the pin stood at 0.4 of the bar.
+        Assert.Equal(BF_Define.POINT_CASTING * 0.7f, ui.rod.lure.castingDistance, 3);
+        Assert.Equal(eInGameStatus.Casting, ui.GetStatus());
+        Assert.False(cast.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AfterTheCastTheBiteTimerCountsDownUntilTheFishBites()
+    {
+        FF_InGame_Ui ui = EnterStage();
+        using (new Server(new Dictionary<string, object> { ["/bitingfish"] = BiteReply }))
+        {
+            ui.OnBtnStartFishing();
+            PlayerLoop.RunFrames(5);
+            ui.OnReelPress();
+            for (int i = 0; i < 300 && !ui.BiteTimeBar.gameObject.activeSelf; i++)
+                PlayerLoop.RunFrame();
+        }
+        Text seconds = Part<Text>(ui.BiteTimeBar, "textTime");
+        Image bar = Part<Image>(ui.BiteTimeBar, "timeBar");
+        Assert.Equal(eInGameStatus.Bite_ready, ui.GetStatus());
+        Assert.Equal(Mathf.CeilToInt(BF_Define.MAX_BITING_TIME).ToString(), seconds.text);
+
+        PlayerLoop.RunFrames(31);
+        Assert.Equal(Mathf.CeilToInt(BF_Define.MAX_BITING_TIME - 1f).ToString(), seconds.text);
+        Assert.True(bar.fillAmount < 1f);
+
+        for (int i = 0; i < 30 * (int)BF_Define.MAX_BITING_TIME + 30 && ui.GetStatus() == eInGameStatus.Bite_ready; i++)
+            PlayerLoop.RunFrame();
+        Assert.NotEqual(eInGameStatus.Bite_ready, ui.GetStatus());
+        Assert.False(ui.BiteTimeBar.gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(10, eBrakeResult.Perfect)]
+    [InlineData(8, eBrakeResult.Good)]
+    [InlineData(2, eBrakeResult.Miss)]
+    public void TheBrakeResultIsWhereThePinStops(int frames, eBrakeResult expected)
+    {
+        FF_InGame_Ui ui = EnterStage();
+        var brake = Part<FF_InGameBrake>(ui, "brakeBar");
+
+        ui.SetFightingEvent(eFightingEvent.RunAway_pinMove);
+        Assert.True(brake.gameObject.activeSelf);
+        PlayerLoop.RunFrames(frames);
+        ui.StopMovePinForRunAway();
+
+        // 1.5 bars a second: after 10 frames the pin is in the middle.
+        Assert.Equal(expected, brake.areaResult);
+        Assert.Equal(eFightingEvent.RunAway_pinStop, ui.GetFightingEvent());
+    }
+
+    [Fact]
+    public void TheBrakePinStopsOnItsOwnWhenTheCountRunsOut()
+    {
+        FF_InGame_Ui ui = EnterStage();
+
+        ui.SetFightingEvent(eFightingEvent.RunAway_pinMove);
+        PlayerLoop.RunFrames(25);
+        Assert.Equal(eFightingEvent.RunAway_pinMove, ui.GetFightingEvent());
+        PlayerLoop.RunFrames(10);
+
+        Assert.NotEqual(eFightingEvent.RunAway_pinMove, ui.GetFightingEvent());
+        Assert.Equal("0", Part<Text>(Part<FF_InGameBrake>(ui, "brakeBar"), "textPinMoveTime").text);
+    }
+
+    [Fact]
+    public void TheDeviceBiteCheatHandsItsBiteToTheFishingScreen()
+    {
+        FF_InGame_Ui ui = EnterStage();
+        using (var server = new Server(new Dictionary<string, object> { ["/bitingfish"] = BiteReply }))
+        {
+            var cheat = FlowNavigation.Instance.Push<Popup_DeviceBiteCheat>(FlowNavigation.UiLayer.Popup, "Popup_DeviceBiteCheat", null);
+            cheat.OnBtnBite();
+            PlayerLoop.RunUntilIdle(2f);
+            Assert.False(FlowNavigation.Instance.Has(FlowNavigation.UiLayer.Popup, "Popup_DeviceBiteCheat"));
+
+            ui.OnBtnStartFishing();
+            PlayerLoop.RunFrames(5);
+            ui.OnReelPress();
+            for (int i = 0; i < 300 && ui.GetStatus() == eInGameStatus.Casting; i++)
+                PlayerLoop.RunFrame();
+
+            Assert.Equal(eInGameStatus.Bite_ready, ui.GetStatus());
+            Assert.True(ui.BiteTimeBar.gameObject.activeSelf);
+            Assert.Single(server.Paths, "/bitingfish");
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Xunit;
+
+// The start as ./start runs it: the server's stand-in and the Player, each a process, on a free
+// loopback port (a copy of the game's Resources names it), the Player's saved data in a temp folder.
+public class StartTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("start").FullName;
+    private readonly string _root;
+    private readonly string _resources;
+    private readonly Process _server;
+
+    public StartTests()
+    {
+        _root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Here()), "..", ".."));
+        _resources = Path.Combine(_dir, "Resources");
+        CopyDirectory(Path.Combine(_root, "src", "Resources"), _resources);
+        string url = "http://127.0.0.1:" + FreePort();
+        File.WriteAllText(Path.Combine(_resources, "ServerSetting.json"),
+            "{ \"serverType\": \"Dev\", \"statusServerUrl\": \"" + url + "\", \"gameServerUrl\": \"" + url + "\" }");
+
+        _server = Start(typeof(GameServer.Program), _resources);
+        var listening = new ManualResetEventSlim();
+        _server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
+        _server.BeginErrorReadLine();
+        Assert.True(listening.Wait(30000));
+    }
+
+    [Fact]
+    public void TheTitleChainReachesTheLobbyAndTheSavedGuestLogsInAgain()
+    {
+        string first = RunPlayer();
+        Assert.Contains("Player_NickName_Create Success", first);
+        Assert.Contains("(the game starts again)", first);
+        Assert.Matches("textCoin: \"[0-9,]+\"", first);
+        Assert.Contains("NickNameText: \"tempName1\"", first);
+
+        string second = RunPlayer();
+        Assert.DoesNotContain("Player_NickName_Create", second);
+        Assert.DoesNotContain("(the game starts again)", second);
+        Assert.Contains("NickNameText: \"tempName1\"", second);
+    }
+
+    private static string Here([CallerFilePath] string path = "") => path;
+
+    /// <summary>The Player's output for the title chain's commands, then those of a job (a file's lines) when given.</summary>
+    internal string RunPlayer(string jobCommands = null)
+    {
+        string commands = Path.Combine(_root, "stubs", "Player", "title-to-lobby.txt");
+        if (jobCommands != null)
+        {
+            string both = Path.Combine(_dir, "commands.txt");
+            File.WriteAllText(both, File.ReadAllText(commands) + "\n" + File.ReadAllText(jobCommands));
+            commands = both;
+        }
+        Process player = Start(typeof(UnityPlayer.Program), commands,
+            "--data", Path.Combine(_dir, "data"), "--resources", _resources);
+        var output = player.StandardOutput.ReadToEndAsync();
+        Assert.True(output.Wait(120000));
+        player.WaitForExit();
+        return output.Result;
+    }
+
+    private Process Start(Type program, params string[] args)
+    {
+        var start = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = program == typeof(GameServer.Program), WorkingDirectory = _root };
+        start.ArgumentList.Add(program.Assembly.Location);
+        foreach (string arg in args)
+            start.ArgumentList.Add(arg);
+        return Process.Start(start);
+    }
+
+    private static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static void CopyDirectory(string from, string to)
+    {
+        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+            Directory.CreateDirectory(dir.Replace(from, to));
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            File.Copy(file, file.Replace(from, to));
+    }
+
+    public void Dispose()
+    {
+        if (!_server.HasExited)
+            _server.Kill();
+        _server.Dispose();
+        Directory.Delete(_dir, true);
+    }
+}
