@@ -134,6 +134,9 @@ namespace DorteTor
 			else
 			{
 				_wait.Error(response);
+				// A refusal that the caller doesn't handle itself gets the protocol result's popup.
+				if (_wait.HasErrorCallback() == false)
+					DefaultErrorHandler(response);
 			}
 			_wait.Done();
 

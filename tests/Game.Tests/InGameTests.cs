@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.RegularExpressions;
-using System.Reflection;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Data;
@@ -12,65 +9,10 @@ using Xunit;
 
 public class InGameTests : GameScene
 {
-    /// <summary>
-    /// The missing prefab of a screen gets the named widgets its code looks up (Labels["x"], Buttons["x"], ...).
-    /// </summary>
-    static void GiveWidgets(string prefabPath, string sourceFile)
-    {
-        var types = new Dictionary<string, Type> { ["Labels"] = typeof(Text), ["Buttons"] = typeof(Button), ["Sprites"] = typeof(Image), ["Textures"] = typeof(RawImage), ["RectTransforms"] = typeof(RectTransform) };
-        Transform prefab = Resources.Load<GameObject>(prefabPath).transform;
-        string code = File.ReadAllText(Path.Combine(SourceResources(), "..", sourceFile));
-        // A key built from a prefix and a number ("Text_Durability_" + itemType) stands for the numbers 1 to 8.
-        foreach (Match m in Regex.Matches(code, @"\b(Labels|Buttons|Sprites|Textures|RectTransforms)\[(?:string\.Concat\()?""([^""]+)""(\s*[+,])?"))
-        {
-            Type type = types[m.Groups[1].Value];
-            var names = new List<string>();
-            if (m.Groups[3].Success) for (int i = 1; i <= 8; i++) names.Add(m.Groups[2].Value + i);
-            else names.Add(m.Groups[2].Value);
-            foreach (string name in names)
-            {
-                bool has = false;
-                for (int i = 0; i < prefab.childCount; i++)
-                    has |= prefab.GetChild(i).name == name && prefab.GetChild(i).GetComponent(type);
-                if (!has)
-                    new GameObject(name, type).transform.SetParent(prefab, false);
-            }
-        }
-    }
-
-    /// <summary>The prefab's list of parts (an array field of a component of the screen) with n blank parts.</summary>
-    static void Sized(object owner, string field, int n)
-    {
-        FieldInfo info = owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-        if (info.GetValue(owner) is Array had && had.Length >= n) return;
-        Type element = info.FieldType.GetElementType();
-        Array parts = Array.CreateInstance(element, n);
-        for (int i = 0; i < n; i++)
-        {
-            var go = new GameObject(field + i);
-            go.transform.SetParent(((Component)owner).transform, false);
-            if (element == typeof(GameObject)) parts.SetValue(go, i);
-            else if (typeof(Component).IsAssignableFrom(element)) parts.SetValue(go.AddComponent(element), i);
-        }
-        info.SetValue(owner, parts);
-    }
-
     /// <summary>The stage map's start: the first stage in the fishing scene, at the cast ready.</summary>
     static FF_InGame_Ui EnterStage()
     {
         FillPlayer();
-        GiveWidgets("Ui/Page/InGame_Ui", "BaseFrame/FF_InGame_Ui.cs");
-        FF_InGame_Ui prefab = Resources.Load<GameObject>("Ui/Page/InGame_Ui").GetComponent<FF_InGame_Ui>();
-        object tension = Part<object>(prefab, "tensionBar");
-        Sized(tension, "finalPinResultRange", 3);
-        Sized(tension, "finalPinResultObj", 3);
-        Sized(tension, "tensionBarComboColor", 10);
-        Sized(tension, "tensionDamageBaseLine", 5);
-        Sized(tension, "tensionDamageLine", 5);
-        Sized(prefab, "durabilityColor", 3);
-        Sized(prefab, "_equipIcons", 8);
-        Sized(prefab, "_equipBgs", 8);
-
         BF_DataManager data = BF_Singleton<BF_DataManager>.Instance;
         data.inGameType = BF_Enum.eInGameType.Stage;
         data.isInGameStartSunglasses = false;

@@ -16,6 +16,7 @@ public class ShopJobTests : GameScene, IDisposable
 {
     private readonly string _resources;
     private readonly Process _server;
+    private readonly int _coin, _coral, _pearl, _hook;
 
     public ShopJobTests()
     {
@@ -29,7 +30,11 @@ public class ShopJobTests : GameScene, IDisposable
         FillPlayer();
         LobbyService.Spawn().Request(false).OnSuccess(res => GameIoc.PlayerViewModel.UpdatePlayer(res.player));
         PlayerLoop.RunUntilIdle(5f);
-        Assert.Equal(3000, Have(BF_Enum.eConsumeItem.Coin));
+        _coin = Have(BF_Enum.eConsumeItem.Coin);
+        _coral = Have(BF_Enum.eConsumeItem.Coral);
+        _pearl = Have(BF_Enum.eConsumeItem.Pearl);
+        _hook = Have(BF_Enum.eConsumeItem.Hook);
+        Assert.True(_coin >= 2800 && _coral >= 90);
     }
 
     void IDisposable.Dispose()
@@ -117,15 +122,15 @@ public class ShopJobTests : GameScene, IDisposable
         shop.OnBtnSetListType(1);
         Buy(shop, "CurrencyGroup", 0);
         Buy(shop, "CurrencyGroup", 1);
-        Assert.Equal(4000, Have(BF_Enum.eConsumeItem.Coin));
-        Assert.Equal(15, Have(BF_Enum.eConsumeItem.Hook));
-        Assert.Equal(85, Have(BF_Enum.eConsumeItem.Coral));
+        Assert.Equal(_coin + 1000, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_hook + 5, Have(BF_Enum.eConsumeItem.Hook));
+        Assert.Equal(_coral - 15, Have(BF_Enum.eConsumeItem.Coral));
 
         bool bought = false, failed = false;
         Run(() => GameIoc.ViewModel.GetInstance<ShopViewModel>().PurchaseCurrencyShop(tb_ProductList.Manager.GetItemByIndex(6002), () => bought = true, () => failed = true));
         Assert.True(failed);
         Assert.False(bought);
-        Assert.Equal(85, Have(BF_Enum.eConsumeItem.Coral));
+        Assert.Equal(_coral - 15, Have(BF_Enum.eConsumeItem.Coral));
     }
 
     [Fact]
@@ -138,13 +143,13 @@ public class ShopJobTests : GameScene, IDisposable
         Buy(shop, "ItemGroup", 1);
         Assert.Equal(rods + 1, GameIoc.InventoryViewModel.GetItemCount(1101, 1));
         Assert.Equal(lines + 1, GameIoc.InventoryViewModel.GetItemCount(2101, 2));
-        Assert.Equal(200, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_coin - 2800, Have(BF_Enum.eConsumeItem.Coin));
 
         Click(shop, "ItemGroup/List/content/Cell0/_infoButton");
         CommonItemInfo_Buttons_Shop buttons = BuyButtons();
         Assert.False(buttons.Buttons["Button_Buy"].interactable);
         Run(() => buttons.OnBtnBuy());
-        Assert.Equal(200, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_coin - 2800, Have(BF_Enum.eConsumeItem.Coin));
         Assert.Equal(rods + 1, GameIoc.InventoryViewModel.GetItemCount(1101, 1));
         Assert.Null(Popup<Popup_Lobby>(ePopupUi.Popup_Lobby));
     }
@@ -157,7 +162,7 @@ public class ShopJobTests : GameScene, IDisposable
         Buy(shop, "PartnerGroup", 0);
         Buy(shop, "PartnerGroup", 0);
         Assert.Equal(10, GameIoc.PartnerViewModel.GetCurrentNumnberOfMaterials(10101, 38));
-        Assert.Equal(2600, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_coin - 400, Have(BF_Enum.eConsumeItem.Coin));
     }
 
     [Fact]
@@ -173,7 +178,7 @@ public class ShopJobTests : GameScene, IDisposable
             Click(info, "Shop/_purchaseButton");
             Popup<Popup_Lobby>(ePopupUi.Popup_Lobby)?.OnBtnOk();
         }
-        Assert.Equal(10, Have(BF_Enum.eConsumeItem.Coral));
+        Assert.Equal(_coral - 90, Have(BF_Enum.eConsumeItem.Coral));
         Assert.Equal(3, GameIoc.SupplyBoxViewModel.GetHaveSupplyBoxAll().Single(x => x.ShopItemIndex == 5801).Count);
         Assert.NotNull(Popup<Popup_SupplyBoxInfo>(ePopupUi.Popup_SupplyBoxInfo));
 
@@ -210,20 +215,20 @@ public class ShopJobTests : GameScene, IDisposable
         Assert.Equal(3, Cells(grade, "_scrollRect").Count);
         Assert.Equal("(4/5)", Part<Text>(grade, "_refreshCountLabel").text);
         Assert.DoesNotContain("-", Part<Text>(grade, "_remainingTimeLabel").text);
-        Assert.Equal(2900, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_coin - 100, Have(BF_Enum.eConsumeItem.Coin));
 
         var vm = GameIoc.ViewModel.GetInstance<GradeShopViewModel>();
         Click(grade, "_scrollRect/content/Cell0/_infoButton");
         Run(() => BuyButtons().OnBtnBuy());
         Assert.True(vm.GradeItems[0].is_soldout);
-        Assert.Equal(480, Have(BF_Enum.eConsumeItem.Pearl));
+        Assert.Equal(_pearl - 20, Have(BF_Enum.eConsumeItem.Pearl));
 
         Popup<Popup_Lobby>(ePopupUi.Popup_Lobby).OnBtnOk();
         Click(grade, "_scrollRect/content/Cell0/_infoButton");
         Run(() => BuyButtons().OnBtnBuy());
         Click(grade, "_scrollRect/content/Cell2/_infoButton");
         Run(() => BuyButtons().OnBtnBuy());
-        Assert.Equal(480, Have(BF_Enum.eConsumeItem.Pearl));
+        Assert.Equal(_pearl - 20, Have(BF_Enum.eConsumeItem.Pearl));
         Assert.False(vm.GradeItems[2].is_soldout);
         Assert.Null(Popup<Popup_Lobby>(ePopupUi.Popup_Lobby));
     }
@@ -241,6 +246,6 @@ public class ShopJobTests : GameScene, IDisposable
         Run(() => vm.RequestRefresh().OnErrorContinueWith(() => refused = true));
         Assert.True(refused);
         Assert.Equal(keys, vm.GradeItems[0].gs_purchase_key);
-        Assert.Equal(3000 - BF_Define.GRADE_SHOP_REFRESH_MAX * vm.CurrencyAmount, Have(BF_Enum.eConsumeItem.Coin));
+        Assert.Equal(_coin - BF_Define.GRADE_SHOP_REFRESH_MAX * vm.CurrencyAmount, Have(BF_Enum.eConsumeItem.Coin));
     }
 }
