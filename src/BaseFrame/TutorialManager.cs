@@ -39,10 +39,22 @@ namespace BaseFrame
         }
 
         /// <summary>
-        /// Plays the chapter from its first step group.
+        /// Plays the player's next tutorial: step 0 is the story intro (tb_TutorialIntro), the
+        /// first chapter starts with its prologue in the lobby, any other chapter from its first
+        /// step group.
         /// </summary>
         public void CheckTutorialChapter(int chapterIndex)
         {
+            if (chapterIndex == 0)
+            {
+                FlowNavigationHelper.PushSystem<Popup_TutorialIntro>("Popup_TutorialIntro");
+                return;
+            }
+            if (chapterIndex == TUTORIAL_CHAPTER1_PROLOGUE_INDEX)
+            {
+                SetTutorialPrologue(FindObjectOfType<LobbyViewController>(), chapterIndex);
+                return;
+            }
             nowChapterIndex = chapterIndex;
             nowStepGroupIndex = 1;
             PushTutorialChapter(nowChapterIndex, nowStepGroupIndex);

@@ -15,6 +15,8 @@ namespace GameServer
 		private const int SPARE_WEAR = 2;
 		// Item index and count pairs: better gear of each kind, reinforce material, coupons and an item found on a stage.
 		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5901, 3 };
+		// Fish index, length, catch price and hours since the catch of the fish in the free tank (a day to full growth, at twice the catch price): one grown, one half way, one new.
+		private static readonly int[] STARTING_FISH = { 1001, 25, 50, 30, 1002, 45, 100, 12, 1003, 62, 150, 0 };
 
 		public static bool hasAccount;
 		public static string platformId;
@@ -117,6 +119,11 @@ namespace GameServer
 			JObject freeTank = GameData.Table("tb_FishTank").Find(x => (int)x["BuyCost"] == 0);
 			if (freeTank != null)
 				aquariums.Add(new Aquarium { aquarium_idx = (int)freeTank["Index"], is_represent = true, slot_count = (int)freeTank["DefaultSlotCount"] });
+			for (int i = 0; freeTank != null && i < STARTING_FISH.Length; i += 4)
+			{
+				DateTime got = DateTime.Now.AddHours(-STARTING_FISH[i + 3]);
+				fishes.Add(new Fish { idx = NextIdx(), fish_idx = STARTING_FISH[i], fish_length = STARTING_FISH[i + 1], aquarium_idx = (int)freeTank["Index"], coin = STARTING_FISH[i + 2], max_growth_coin = STARTING_FISH[i + 2] * 2, get_date = got.ToString("yyyy-MM-dd HH:mm:ss"), max_growth_date = got.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss") });
+			}
 			missions = new List<Mission>();
 			foreach (JObject row in GameData.Table("tb_MissionDaily"))
 				missions.Add(new Mission { mission_idx = (int)row["Index"], type = MissionHandlers.TYPE_DAILY, group_idx = (int)row["GroupId"], state = MissionHandlers.STATE_PROGRESS });

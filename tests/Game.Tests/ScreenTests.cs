@@ -15,7 +15,6 @@ public class ScreenTests : GameScene
     public void StageMapListsTheStagesAndStartsTheChosenOneInTheFishingScene()
     {
         FillPlayer();
-        UnityEngine.SceneManagement.SceneManager.SceneBuilder = name => { };
         var map = FlowNavigationHelper.PushPage<SelectMap_Ui>(ePageUi.SelectMap_Ui);
         Assert.False(Part<Button>(map, "_startButton").gameObject.activeSelf);
 
@@ -34,6 +33,7 @@ public class ScreenTests : GameScene
         Part<Button>(map, "_startButton").onClick.Invoke();
         PlayerLoop.RunFrames(2);
         Assert.Equal(eScene.InGame.ToString(), UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.NotNull(FlowNavigationHelper.GetPageViewController<FF_InGame_Ui>(ePageUi.InGame_Ui));
         Assert.Same(first, BF_Singleton<BF_DataManager>.Instance.playerData.GetTbStage());
         Assert.Equal(1, BF_Singleton<BF_DataManager>.Instance.playerData.LoadLastPlayStageListIndex());
     }
