@@ -1017,7 +1017,7 @@ namespace BaseFrame
 					SetInvoke(eCoroutineType.InvokeFishing_Sunglasses_Info, 1.3f);
 					break;
 				case eInGameStatus.Fishing_Hifive:
-					BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.Object, sunGlasses);
+					BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.PlayerAccessories, sunGlasses);
 					SetInvoke(eCoroutineType.InvokeFishingHiFive_1, 0.8f);
 					break;
 				case eInGameStatus.Fishing_Hifive_1:

@@ -66,7 +66,7 @@ namespace BaseFrame
         /// </summary>
         public void CheckTutorialCondition(eTutorialNextConditionType condition, int count = 1)
         {
-            if (isTutorial == false || nextTbTutorialChapter == null)
+            if ((isTutorial == false && isTutorialPredatorRadar == false) || nextTbTutorialChapter == null)
                 return;
             if (nextTbTutorialChapter.NextStepConditionType != (int)condition)
                 return;
@@ -122,7 +122,9 @@ namespace BaseFrame
         public void SetTutorialPredatorRadar(int step)
         {
             isTutorialPredatorRadar = true;
-            PushTutorialChapter(PREDATOR_RADAR_CHAPTER_INDEX, step);
+            nowChapterIndex = PREDATOR_RADAR_CHAPTER_INDEX;
+            nowStepGroupIndex = step;
+            PushTutorialChapter(nowChapterIndex, nowStepGroupIndex);
         }
 
         public void SetEndTutorialPredatorRadar()

@@ -2,7 +2,7 @@ namespace BaseFrame
 {
 	public enum eTensionBarMoveType
 	{
-		Up,
-		Down
+		Up = 1,
+		Down = -1
 	}
 }

@@ -68,6 +68,7 @@ namespace DorteTor
 			for (int i = 0; i < infos.Count; i++)
 			{
 				GameObject go = Instantiate(_listUnitPrefab, _content);
+				go.name = "tank" + i;
 				go.SetActive(true);
 				FishTankListUnit unit = go.GetComponent<FishTankListUnit>();
 				_units.Add(unit);

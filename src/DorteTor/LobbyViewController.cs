@@ -797,7 +797,7 @@ public class LobbyViewController : BaseFrame.ViewController
                 // The inventory list type is reset to 0 before the page opens.
                 BF_DataManager.Instance.selectInventoryListType = 0;
                 // The switch block is one scope, so this declaration also serves the
-                // PartnerFishing, FishBook, ItemTrade and SupplyBox cases, which only assign
+                // FishBook, ItemTrade and SupplyBox cases, which only assign
                 // _parameters. Moving or deleting this case breaks those cases at compile time.
                 Parameters _parameters = FlowNavigationHelper.SpawnParam();
                 _parameters["did_ok"] = (System.Action)SetTopInfoMode;
@@ -833,9 +833,7 @@ public class LobbyViewController : BaseFrame.ViewController
 				break;
             // 파트너 낚시
             case eLobbyMenuType.PartnerFishing:
-                _parameters = FlowNavigationHelper.SpawnParam();
-                _parameters["did_ok"] = (System.Action)SetTopInfoMode;
-                FlowNavigationHelper.PushPopup(ePopupUi.Popup_PartnerFishing, _parameters);
+                StartCoroutine(RequestPartnerFishInfo());
                 break;
             // 환경설정
             case eLobbyMenuType.Option:

@@ -203,6 +203,7 @@ namespace DorteTor
 
             BF_DataManager dataManager = BF_Singleton<BF_DataManager>.Instance;
             dataManager.inGameType = BF_Enum.eInGameType.MasterCup;
+            dataManager.masterCupType = _cup.MasterCupType;
             dataManager.playerData.SetStageData(stageList[listIndex]);
             dataManager.playerData.SaveLastPlayStageListIndex(listIndex);
 

@@ -23,6 +23,7 @@ namespace DorteTor
         private readonly List<PartnerFishBowlDesc> _fishBowls = new List<PartnerFishBowlDesc>();
         private readonly Dictionary<int, PartnerStatus> _statuses = new Dictionary<int, PartnerStatus>();
         private readonly List<PartnerCheer> _cheers = new List<PartnerCheer>();
+        private readonly Dictionary<int, PartnerSkillDesc> _skills = new Dictionary<int, PartnerSkillDesc>();
 
         #region 파트너
         public PartnerDesc[] GetPartners()
@@ -83,6 +84,8 @@ namespace DorteTor
             partner.Selected = _status.selected;
             if (partner.Selected)
                 SelectedPartnerLevel.Value = partner.Level;
+            if (_skills.ContainsKey(partner.PartnerIndex))
+                CreateSkillDesc(partner);
         }
 
         private void SelectPartner(int _partnerIndex)
@@ -392,14 +395,46 @@ namespace DorteTor
             };
         }
 
+        private static void CopySkill(PartnerCommonSkillDesc _from, PartnerCommonSkillDesc _to)
+        {
+            _to.SkillId = _from.SkillId;
+            _to.SkillIndex = _from.SkillIndex;
+            _to.Level = _from.Level;
+            _to.Unlocked = _from.Unlocked;
+            _to.Item = _from.Item;
+            _to.NextItem = _from.NextItem;
+            _to.Buffs = _from.Buffs;
+            _to.Materials = _from.Materials;
+        }
+
+        /// <summary>
+        /// One skill description a partner, kept and refreshed in place when the partner's status
+        /// changes, so that open views holding it show the new levels and buffs.
+        /// </summary>
         private PartnerSkillDesc CreateSkillDesc(PartnerDesc _partner)
         {
             PartnerStatus status = GetStatusData(_partner.PartnerIndex) ?? new PartnerStatus { partner_idx = _partner.PartnerIndex };
+            PartnerSkillDesc desc = CreateSkillDesc(_partner, status);
+            PartnerSkillDesc kept;
+            if (_skills.TryGetValue(_partner.PartnerIndex, out kept) == false)
+            {
+                _skills[_partner.PartnerIndex] = desc;
+                return desc;
+            }
+
+            CopySkill(desc.Active, kept.Active);
+            CopySkill(desc.Auto, kept.Auto);
+            kept.Passive = desc.Passive;
+            return kept;
+        }
+
+        private PartnerSkillDesc CreateSkillDesc(PartnerDesc _partner, PartnerStatus _status)
+        {
             return new PartnerSkillDesc
             {
                 PartnerIndex = _partner.PartnerIndex,
-                Active = CreateActiveSkill(status),
-                Auto = CreateAutoSkill(status),
+                Active = CreateActiveSkill(_status),
+                Auto = CreateAutoSkill(_status),
                 Passive = TableData.Instance.Table<tb_PartnerSkillPassiveEx>().Values
                     .Where(x => x.PartnerIndex == _partner.PartnerIndex).OrderBy(x => x.PartnerLevel)
                     .Select(x => new PartnerPassiveSkillDesc { Item = x, Unlocked = x.PartnerLevel <= _partner.Level })

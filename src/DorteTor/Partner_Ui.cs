@@ -4,7 +4,7 @@
  * character (which the player turns by dragging), name and level, with the theme music of the
  * partner. The menu opens the partner popups, which are pushed by their class name; while one is
  * open the menu is hidden, and the popup shows it again on closing (ActivePartnerMainInteraction).
- * Changing the partner (ChangePartnerMessage) redraws the name and level.
+ * Changing the partner (ChangePartnerMessage) or its level redraws the name and level.
  */
 using System;
 using System.Collections.Generic;
@@ -46,7 +46,7 @@ namespace DorteTor
             GameIoc.PartnerViewModel.RequestPartnerRoom().OnSuccessContinueWith(() =>
             {
                 _partner3DObject.gameObject.SetActive(true);
-                SetPartnerInfo();
+                _disposables.Add(GameIoc.PartnerViewModel.SelectedPartnerLevel.Subscribe(_ => SetPartnerInfo()));
                 BF_Sound.Instance.JustStopNowBgm();
                 BF_Sound.Instance.PlayBgm("BGM_Theme_" + GameIoc.PartnerViewModel.GetSelectedPartner().PartnerIndex);
             });

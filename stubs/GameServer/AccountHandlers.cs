@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using BaseFrame;
 using DorteTor.Service;
+using Newtonsoft.Json.Linq;
 using DorteTor.Service.Param;
 
 namespace GameServer
@@ -78,14 +79,20 @@ namespace GameServer
 
 		private static ResponseContextBase TutorialStepUp(UserTutorialStepUpService.RequestContext req)
 		{
+			Reward reward = new Reward();
 			if (req.step_idx + 1 > PlayerState.tutorialStep)
+			{
 				PlayerState.tutorialStep = req.step_idx + 1;
+				JObject row = GameData.Row("tb_TutorialReward", req.step_idx);
+				if (row != null)
+					PlayerState.GiveAll(GameData.Ints(row, "RewardIndex"), GameData.Ints(row, "RewardCount"), reward);
+			}
 			return new UserTutorialStepUpService.ResponseContext
 			{
 				player = PlayerState.player,
-				reward_currencies = new Currency(),
-				reward_items = new List<Item>(),
-				reward_partner_invens = new List<PartnerInven>(),
+				reward_currencies = reward.currencies,
+				reward_items = reward.items,
+				reward_partner_invens = reward.partnerInvens,
 				reward_gifts = new List<Gift>(),
 				tutorial = new Tutorial { current_step = PlayerState.tutorialStep },
 			};

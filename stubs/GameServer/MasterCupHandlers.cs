@@ -1,4 +1,4 @@
-// Stand-in for the game server: the master cup (one cup running this week on the last stage of the data).
+// Stand-in for the game server: the master cup (last week's cup, ended, and this week's, open).
 using System;
 using System.Collections.Generic;
 using DorteTor.Service;
@@ -11,16 +11,23 @@ namespace GameServer
 	{
 		public const int STATUS_OPEN = 1;
 		private const int STATUS_END = 4;
-		private const int MTS_IDX = 1;
+		private const int ENDED_MTS_IDX = 1;
+		private const int OPEN_MTS_IDX = 2;
+		/// <summary>The player's score in the ended cup, in hundredths of a centimetre as the client shows it.</summary>
+		private const int ENDED_CUP_SCORE = 4250;
+		private const int CUP_RIVAL_SCORE = 6000;
 
 		public static void Register()
 		{
 			Program.Route<MastercupInfoService, MastercupInfoService.RequestContext>(req =>
 			{
 				List<MasterCupSchedule> schedules = new List<MasterCupSchedule>();
-				MasterCupSchedule schedule = Schedule(MTS_IDX);
-				if (schedule != null)
-					schedules.Add(schedule);
+				foreach (int idx in new[] { ENDED_MTS_IDX, OPEN_MTS_IDX })
+				{
+					MasterCupSchedule schedule = Schedule(idx);
+					if (schedule != null)
+						schedules.Add(schedule);
+				}
 				return new MastercupInfoService.ResponseContext { mastercup_schedules = schedules };
 			});
 			Program.Route<MastercupJoinService, MastercupJoinService.RequestContext>(Join);
@@ -32,24 +39,29 @@ namespace GameServer
 			Program.Route<MastercupRewardService, MastercupRewardService.RequestContext>(ReceiveReward);
 		}
 
+		/// <summary>
+		/// Two cups on the last stage of the data: last week's, ended, which the player took part in,
+		/// and this week's, open.
+		/// </summary>
 		public static MasterCupSchedule Schedule(int _mtsIdx)
 		{
 			List<JObject> cups = GameData.Table("tb_Mastercup");
 			List<JObject> stages = GameData.Table("tb_Stage");
-			if (_mtsIdx != MTS_IDX || cups.Count == 0 || stages.Count == 0)
+			if ((_mtsIdx != ENDED_MTS_IDX && _mtsIdx != OPEN_MTS_IDX) || cups.Count == 0 || stages.Count == 0)
 				return null;
 			JObject stage = stages[stages.Count - 1];
 			int[] fishes = GameData.Ints(stage, "FishIndex");
-			DateTime today = DateTime.Today;
+			DateTime begin = _mtsIdx == ENDED_MTS_IDX ? DateTime.Today.AddDays(-14) : DateTime.Today;
 			int cupIndex = (int)cups[0]["Index"];
+			List<Ranking> rankings = Rankings(_mtsIdx);
 			return new MasterCupSchedule
 			{
-				mts_idx = MTS_IDX,
-				mts_seq = 1,
+				mts_idx = _mtsIdx,
+				mts_seq = _mtsIdx,
 				mastercup_id = cupIndex,
-				status = STATUS_OPEN,
-				begin_date = today.ToString("yyyy-MM-dd HH:mm:ss"),
-				end_date = today.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"),
+				status = _mtsIdx == ENDED_MTS_IDX ? STATUS_END : STATUS_OPEN,
+				begin_date = begin.ToString("yyyy-MM-dd HH:mm:ss"),
+				end_date = begin.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"),
 				master_cup = new MasterCup
 				{
 					index = cupIndex,
@@ -60,34 +72,39 @@ namespace GameServer
 					stage = (int)stage["Index"],
 					min_level = 1,
 					max_level = 999,
-					player_joined = PlayerState.joinedCups.Contains(MTS_IDX),
-					player_rank = PlayerState.joinedCups.Contains(MTS_IDX) ? RankingHandlers.PlayerRank(CupScore(MTS_IDX)) : null,
+					player_joined = Joined(_mtsIdx),
+					player_rank = RankingHandlers.PlayerOf(rankings),
 				},
 			};
+		}
+
+		private static bool Joined(int _mtsIdx)
+		{
+			return _mtsIdx == ENDED_MTS_IDX || PlayerState.joinedCups.Contains(_mtsIdx);
 		}
 
 		private static int CupScore(int _mtsIdx)
 		{
 			int score;
+			if (_mtsIdx == ENDED_MTS_IDX)
+				return ENDED_CUP_SCORE;
 			return PlayerState.cupScores.TryGetValue(_mtsIdx, out score) ? score : 0;
 		}
 
 		private static List<Ranking> Rankings(int _mtsIdx)
 		{
-			List<Ranking> rankings = new List<Ranking>();
-			if (PlayerState.joinedCups.Contains(_mtsIdx))
-				rankings.Add(RankingHandlers.PlayerRank(CupScore(_mtsIdx)));
-			return rankings;
+			return Joined(_mtsIdx) ? RankingHandlers.Rankings(CupScore(_mtsIdx), CUP_RIVAL_SCORE) : new List<Ranking>();
 		}
 
 		/// <summary>
-		/// A cup's score is the length of its biggest fish; the reply lists the cup's rankings.
+		/// A cup's score is the length of its biggest fish in hundredths of a centimetre; the reply lists
+		/// the cup's rankings.
 		/// </summary>
 		public static List<Ranking> Score(int _mtsIdx, float _length)
 		{
 			if (_mtsIdx == 0 || !PlayerState.joinedCups.Contains(_mtsIdx))
 				return new List<Ranking>();
-			int score = (int)_length;
+			int score = (int)Math.Round(_length * 100);
 			if (score > CupScore(_mtsIdx))
 				PlayerState.cupScores[_mtsIdx] = score;
 			return Rankings(_mtsIdx);
@@ -107,14 +124,15 @@ namespace GameServer
 			MasterCupSchedule schedule = Schedule(req.mts_idx);
 			if (schedule == null)
 				return Program.Refuse<MastercupRankingInfoService.ResponseContext>(Codes.MasterCupClosed);
-			bool joined = PlayerState.joinedCups.Contains(req.mts_idx);
+			List<Ranking> rankings = Rankings(req.mts_idx);
+			Ranking player = RankingHandlers.PlayerOf(rankings);
 			return new MastercupRankingInfoService.ResponseContext
 			{
 				mts_status = schedule.status,
-				rankings = Rankings(req.mts_idx),
-				player_rank = joined ? RankingHandlers.PlayerRank(CupScore(req.mts_idx)) : null,
+				rankings = rankings,
+				player_rank = player,
 				next_renew_time = DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss"),
-				player_reward_index = joined ? 1 : 0,
+				player_reward_index = player != null ? RankingHandlers.RewardOf(player.rank).index : 0,
 				player_reward_received = PlayerState.cupRewards.Contains(req.mts_idx),
 			};
 		}
@@ -125,11 +143,11 @@ namespace GameServer
 		private static ResponseContextBase ReceiveReward(MastercupRewardService.RequestContext req)
 		{
 			MasterCupSchedule schedule = Schedule(req.mts_idx);
-			if (schedule == null || schedule.status != STATUS_END || !PlayerState.joinedCups.Contains(req.mts_idx))
+			if (schedule == null || schedule.status != STATUS_END || !Joined(req.mts_idx))
 				return Program.Refuse<MastercupRewardService.ResponseContext>(Codes.NotAllowed);
 			if (!PlayerState.cupRewards.Add(req.mts_idx))
 				return Program.Refuse<MastercupRewardService.ResponseContext>(Codes.AlreadyReceived);
-			RankRewardRecord record = RankingHandlers.RewardChart()[0];
+			RankRewardRecord record = RankingHandlers.RewardOf(RankingHandlers.PlayerOf(Rankings(req.mts_idx)).rank);
 			PlayerState.GiveAll(record.reward_index.ToArray(), record.reward_count.ToArray(), new Reward());
 			return new MastercupRewardService.ResponseContext();
 		}

@@ -1,5 +1,6 @@
-// Stand-in for the game server: missions (stage missions are accepted; daily and achievement ones run
-// from the start); each landing counts one for the running missions it concerns.
+// Stand-in for the game server: missions (each stage offers its next stage mission, which runs once
+// accepted; daily and achievement ones run from the start); each landing counts one for the running
+// missions it concerns.
 using System.Collections.Generic;
 using DorteTor.Service;
 using DorteTor.Service.Param;
@@ -10,7 +11,7 @@ namespace GameServer
 	public static class MissionHandlers
 	{
 		public const int TYPE_STORY = 0, TYPE_DAILY = 1, TYPE_NORMAL = 2, TYPE_SUDDEN = 3;
-		public const int STATE_PROGRESS = 1, STATE_REWARD = 2, STATE_COMPLETE = 3;
+		public const int STATE_OFFERED = 0, STATE_PROGRESS = 1, STATE_REWARD = 2, STATE_COMPLETE = 3;
 
 		public static void Register()
 		{
@@ -26,8 +27,11 @@ namespace GameServer
 			Program.Route<MissionAcceptService, MissionAcceptService.RequestContext>(Accept);
 			Program.Route<MissionGiveupService, MissionGiveupService.RequestContext>(req =>
 			{
-				if (PlayerState.missions.RemoveAll(x => x.mission_idx == req.mission_idx && x.state == STATE_PROGRESS) == 0)
+				Mission mission = PlayerState.missions.Find(x => x.mission_idx == req.mission_idx && x.state == STATE_PROGRESS);
+				if (mission == null)
 					return Program.Refuse<MissionGiveupService.ResponseContext>(Codes.NotFound);
+				mission.state = STATE_OFFERED;
+				mission.count = 0;
 				return new MissionGiveupService.ResponseContext();
 			});
 			Program.Route<MissionRewardService, MissionRewardService.RequestContext>(ReceiveReward);
@@ -57,13 +61,11 @@ namespace GameServer
 			if (PlayerState.missions.Exists(x => x.type == TYPE_STORY && x.state == STATE_PROGRESS && (int)Row(TYPE_STORY, x.mission_idx)["StageIndex"] == stage))
 				return Program.Refuse<MissionAcceptService.ResponseContext>(Codes.NotAllowed);
 			Mission mission = PlayerState.missions.Find(x => x.mission_idx == req.mission_idx);
-			if (mission != null && mission.state != STATE_PROGRESS)
-				return Program.Refuse<MissionAcceptService.ResponseContext>(Codes.AlreadyReceived);
 			if (mission == null)
-			{
-				mission = new Mission { mission_idx = req.mission_idx, type = TYPE_STORY, state = STATE_PROGRESS };
-				PlayerState.missions.Add(mission);
-			}
+				return Program.Refuse<MissionAcceptService.ResponseContext>(Codes.NotFound);
+			if (mission.state != STATE_OFFERED)
+				return Program.Refuse<MissionAcceptService.ResponseContext>(Codes.AlreadyReceived);
+			mission.state = STATE_PROGRESS;
 			return new MissionAcceptService.ResponseContext { mission = mission };
 		}
 
@@ -90,6 +92,33 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The stage's next mission of tb_MissionStage after _afterIdx (the first with 0), offered
+		/// to the player.
+		/// </summary>
+		public static void OfferNext(int _stageIdx, int _afterIdx)
+		{
+			JObject next = GameData.Table("tb_MissionStage").Find(x => (int)x["StageIndex"] == _stageIdx && (int)x["Index"] > _afterIdx);
+			if (next != null)
+				PlayerState.missions.Add(new Mission { mission_idx = (int)next["Index"], type = TYPE_STORY, state = STATE_OFFERED });
+		}
+
+		/// <summary>
+		/// The achievement after a claimed one in its chain (the next row of the same RepeatInfo)
+		/// takes its place, keeping the count reached so far.
+		/// </summary>
+		private static Mission NextAchievement(Mission _claimed, int _repeatInfo)
+		{
+			JObject next = GameData.Table("tb_MissionAchieve").Find(x => (int)x["RepeatInfo"] == _repeatInfo && (int)x["Index"] > _claimed.mission_idx);
+			if (next == null)
+				return null;
+			Mission mission = new Mission { mission_idx = (int)next["Index"], type = TYPE_NORMAL, count = _claimed.count };
+			mission.state = mission.count >= (int)next["TargetCount"] ? STATE_REWARD : STATE_PROGRESS;
+			PlayerState.missions.Remove(_claimed);
+			PlayerState.missions.Add(mission);
+			return mission;
+		}
+
+		/// <summary>
 		/// The reward of a mission that reached its target, once.
 		/// </summary>
 		private static ResponseContextBase ReceiveReward(MissionRewardService.RequestContext req)
@@ -103,12 +132,15 @@ namespace GameServer
 				return Program.Refuse<MissionRewardService.ResponseContext>(Codes.NotAllowed);
 			mission.state = STATE_COMPLETE;
 			JObject row = Row(mission.type, mission.mission_idx);
+			if (mission.type == TYPE_STORY)
+				OfferNext((int)row["StageIndex"], mission.mission_idx);
 			Reward reward = new Reward();
 			PlayerState.GiveAll(GameData.Ints(row, "RewardIndex"), GameData.Ints(row, "RewardCount"), reward);
 			return new MissionRewardService.ResponseContext
 			{
 				player = PlayerState.player,
 				mission = mission,
+				next_mission = mission.type == TYPE_NORMAL ? NextAchievement(mission, (int)row["RepeatInfo"]) : null,
 				reward_currencies = reward.currencies,
 				reward_exp = reward.exp,
 				reward_gifts = new List<Gift>(),

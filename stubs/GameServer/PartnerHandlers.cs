@@ -166,12 +166,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Unlocks a cheer (its level 0) or raises it a level, for that level's cost and materials.
+		/// Unlocks a cheer (level 1; level 0 is the locked cheer) or raises it a level, for that
+		/// level's cost and materials.
 		/// </summary>
 		private static ResponseContextBase CheerEnhance(PartnerCheerEnhanceService.RequestContext req)
 		{
 			PartnerCheer cheer = PlayerState.cheers.Find(x => x.partner_idx == req.partner_idx && x.cheer_id == req.cheer_id);
-			int level = cheer == null ? 0 : cheer.cheer_lv + 1;
+			int level = (cheer == null ? 0 : cheer.cheer_lv) + 1;
 			JObject row = GameData.Table("tb_PartnerCheer").Find(x => (int)x["PartnerIndex"] == req.partner_idx && (int)x["CheerId"] == req.cheer_id && (int)x["CheerLv"] == level);
 			if (Partner(req.partner_idx) == null || row == null)
 				return Program.Refuse<PartnerCheerEnhanceService.ResponseContext>(Codes.NotAllowed);

@@ -91,8 +91,9 @@ namespace GameServer
 		/// <summary>
 		/// A new account: the data names no starting goods, so it gets some of each currency, the
 		/// lowest rod, line, reel and lure equipped, spares in the bag (STARTING_BAG, the last rod
-		/// worn by a few casts), the free tank, the first partner with its fishbowls, the daily and
-		/// achievement missions running and welcome mails (hooks, coins, material, two supply boxes).
+		/// worn by a few casts), the free tank, the partners (the first one active) with a fishbowl each, each stage's
+		/// first mission offered, the daily missions and the first achievement of each chain running,
+		/// the contents tutorials unseen and welcome mails (hooks, coins, material, two supply boxes).
 		/// </summary>
 		public static void NewAccount(string _nickname, string _platformId)
 		{
@@ -127,16 +128,29 @@ namespace GameServer
 			missions = new List<Mission>();
 			foreach (JObject row in GameData.Table("tb_MissionDaily"))
 				missions.Add(new Mission { mission_idx = (int)row["Index"], type = MissionHandlers.TYPE_DAILY, group_idx = (int)row["GroupId"], state = MissionHandlers.STATE_PROGRESS });
+			foreach (JObject row in GameData.Table("tb_MissionStage"))
+			{
+				if (!missions.Exists(x => x.type == MissionHandlers.TYPE_STORY && (int)GameData.Row("tb_MissionStage", x.mission_idx)["StageIndex"] == (int)row["StageIndex"]))
+					MissionHandlers.OfferNext((int)row["StageIndex"], 0);
+			}
 			foreach (JObject row in GameData.Table("tb_MissionAchieve"))
-				missions.Add(new Mission { mission_idx = (int)row["Index"], type = MissionHandlers.TYPE_NORMAL, state = MissionHandlers.STATE_PROGRESS });
+			{
+				if (!missions.Exists(x => x.type == MissionHandlers.TYPE_NORMAL && (int)GameData.Row("tb_MissionAchieve", x.mission_idx)["RepeatInfo"] == (int)row["RepeatInfo"]))
+					missions.Add(new Mission { mission_idx = (int)row["Index"], type = MissionHandlers.TYPE_NORMAL, state = MissionHandlers.STATE_PROGRESS });
+			}
 			contentsTutorials = new List<ContentsTutorialType>();
+			foreach (JObject row in GameData.Table("tb_ContentstutorialContents"))
+			{
+				if (!contentsTutorials.Exists(x => x.contents_type == (int)row["ContentsType"]))
+					contentsTutorials.Add(new ContentsTutorialType { contents_type = (int)row["ContentsType"] });
+			}
 			partners = new List<PartnerStatus>();
-			if (GameData.Table("tb_Partner").Count > 0)
-				partners.Add(NewPartner((int)GameData.Table("tb_Partner")[0]["Index"], true));
+			foreach (JObject row in GameData.Table("tb_Partner"))
+				partners.Add(NewPartner((int)row["Index"], partners.Count == 0));
 			partnerInvens = new List<PartnerInven>();
 			fishbowls = new List<UserFishbowl>();
 			foreach (JObject row in GameData.Table("tb_PartnerFishBowl"))
-				fishbowls.Add(new UserFishbowl { fishbowl_id = (int)row["Index"], partner_idx = partners.Count > 0 ? partners[0].partner_idx : 0, max_point = FISHBOWL_MAX_POINT });
+				fishbowls.Add(new UserFishbowl { fishbowl_id = (int)row["Index"], partner_idx = partners.Count > fishbowls.Count ? partners[fishbowls.Count].partner_idx : 0, max_point = FISHBOWL_MAX_POINT });
 			cheers = new List<PartnerCheer>();
 			gifts = new List<Gift>();
 			AddGift(HOOK, 5);

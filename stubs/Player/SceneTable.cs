@@ -52,6 +52,8 @@ namespace UnityPlayer
                 MoreGamesView.SetValue(title, Resources.Load<GameObject>("Prefabs/0_Pool/UI/MoreSceneUI"));
             if (controller is TitleSceneController)
                 Atlases();
+            if (controller is InGame_SceneMain inGame)
+                GameObject.CreateBlank("R_Hand_Dummy").transform.SetParent(inGame.rod.transform, false);
         }
 
         /// <summary>The title's atlas manager (kept across scenes): one blank atlas for each kind.</summary>

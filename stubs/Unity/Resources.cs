@@ -40,7 +40,7 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             string file = FindFile(path);
-            if (type == null) type = file != null ? typeof(TextAsset) : typeof(GameObject);
+            if (type == null) type = file != null && !IsPrefabPath(path) ? typeof(TextAsset) : typeof(GameObject);
             if (Cache.TryGetValue((path, type), out var cached) && cached) return cached;
             Object result = Make(path, type, file);
             if (result != null) Cache[(path, type)] = result;
@@ -76,6 +76,13 @@ namespace UnityEngine
             var asset = (Object)Activator.CreateInstance(type);
             asset.name = name;
             return asset;
+        }
+
+        /// <summary>An untyped load under Prefabs/ or Ui/ is a prefab (its JSON), else the file's text.</summary>
+        static bool IsPrefabPath(string path)
+        {
+            string p = path.Replace('\\', '/');
+            return p.StartsWith("Prefabs/") || p.StartsWith("Ui/");
         }
 
         static string FindFile(string path)

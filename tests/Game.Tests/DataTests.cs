@@ -157,7 +157,9 @@ public class DataTests
 
         foreach (var chapter in data.GetTutorialChapterRaw().Values.GroupBy(x => x.TutorialChapterIndex))
         {
-            Assert.NotNull(data.GetTutorialReward(chapter.Key));
+            // The predator-radar tutorial (chapter 100) ends without a reward.
+            if (chapter.Key != 100)
+                Assert.NotNull(data.GetTutorialReward(chapter.Key));
             Assert.Equal(1, chapter.OrderBy(x => x.Index).Last().LastStory);
         }
     }

@@ -351,29 +351,29 @@ public class ViewModelTests : IDisposable
     public void AnAchievementRewardBringsTheNextOfItsChain()
     {
         MissionData missions = BF_DataManager.Instance.missionData;
-        var lobby = Reply<LobbyService.ResponseContext>(@"{""code"":1000,""missions"":[{""mission_idx"":1,""type"":2,""state"":1,""count"":9}]}");
+        var lobby = Reply<LobbyService.ResponseContext>(@"{""code"":1000,""missions"":[{""mission_idx"":3002,""type"":2,""state"":1,""count"":9}]}");
         missions.UpdateMissions(lobby.missions);
         MissionDataInfo first = missions.GetMissionDataInfolistForAchieve(1).Single();
         Assert.Equal(10, first.target_count);
         Assert.Equal(eMissionStatus.Progress, first.missionStatus);
 
-        var fishing = Reply<FishingSuccService.ResponseContext>(@"{""code"":1000,""perform_missions"":[{""mission_idx"":1,""type"":2,""state"":2,""count"":10}]}");
+        var fishing = Reply<FishingSuccService.ResponseContext>(@"{""code"":1000,""perform_missions"":[{""mission_idx"":3002,""type"":2,""state"":2,""count"":10}]}");
         missions.SetNotifyCompleteMissionList(fishing.perform_missions);
         Assert.Equal(eMissionStatus.Reward, first.missionStatus);
         Assert.Equal(10, first.nowCount);
         Assert.Equal(1, GameIoc.PlayerViewModel.MissionRewardCount.Value);
 
         var reward = Reply<MissionRewardService.ResponseContext>(@"{""code"":1000,
-            ""mission"":{""mission_idx"":1,""type"":2,""state"":3,""count"":10},""next_mission"":{""mission_idx"":2,""type"":2,""state"":1,""count"":10}}");
+            ""mission"":{""mission_idx"":3002,""type"":2,""state"":3,""count"":10},""next_mission"":{""mission_idx"":3003,""type"":2,""state"":1,""count"":10}}");
         missions.RemoveMissionDataInfo(reward.mission.mission_idx);
         missions.SetMissionDataInfo(reward.next_mission);
         missions.CheckPlatformAchievement(reward.next_mission);
 
         MissionDataInfo next = missions.GetMissionDataInfolistForAchieve(1).Single();
-        Assert.Equal(2, next.missionIndex);
+        Assert.Equal(3003, next.missionIndex);
         Assert.Equal(50, next.target_count);
         Assert.Equal(eMissionStatus.Progress, next.missionStatus);
-        Assert.Equal(TableData.Instance.GetMissionAchieve(2).RewardCount, next.rewardCount);
+        Assert.Equal(TableData.Instance.GetMissionAchieve(3003).RewardCount, next.rewardCount);
         Assert.Equal(0, GameIoc.PlayerViewModel.MissionRewardCount.Value);
     }
 

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Data;
+using DorteTor.Service.Param;
+using UnityEngine;
+using Xunit;
+
+// Jobs 9-20 as the Player plays them (Jobs/fishing.txt) against the server's stand-in on a new account:
+// the stage map, the ready screen, three casts fought to the landing, the catch sold, kept, given away;
+// a lost fish retried, lost again and given up.
+public class FishingJobTests : IClassFixture<FishingJobTests.Run>
+{
+    public sealed class Run
+    {
+        public readonly string Output;
+
+        public Run()
+        {
+            using (var start = new StartTests())
+                Output = start.RunPlayer(Path.Combine(Jobs(), "fishing.txt"));
+        }
+
+        static string Jobs([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Jobs");
+    }
+
+    private readonly string _output;
+
+    public FishingJobTests(Run run)
+    {
+        Assert.DoesNotContain("Exception", run.Output);
+        _output = run.Output.Substring(run.Output.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
+    }
+
+    /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
+    string After(string command, int n = 0)
+    {
+        int at = -1;
+        for (int i = 0; i <= n; i++)
+            at = _output.IndexOf("> " + command + "\n", at + 1);
+        Assert.True(at >= 0, command);
+        int end = _output.IndexOf("\n> ", at + 1);
+        return end < 0 ? _output.Substring(at) : _output.Substring(at, end - at);
+    }
+
+    static float Distance(string fishInfo) =>
+        float.Parse(Regex.Match(fishInfo, "textNowDistance: \"([0-9.]+)cm\"").Groups[1].Value, CultureInfo.InvariantCulture);
+
+    [Fact]
+    public void Job09_TheStageMapRefusesALockedStageAndStartsTheLakeWithItsMission()
+    {
+        Assert.Contains("_textStageName: \"계곡\"\n  _textTier: \"T2\"", After("show FlowNavigation/Page/SelectMap_Ui", 1));
+        Assert.Contains("_startButton: [button, not interactable]", After("show FlowNavigation/Page/SelectMap_Ui", 1));
+        Assert.Contains("not interactable: FlowNavigation/Page/SelectMap_Ui/_startButton", _output);
+        Assert.Contains("_textFishList: \"붕어, 잉어, 송어, 배스, 메기\"", After("show FlowNavigation/Page/SelectMap_Ui", 2));
+        Assert.Contains("Text_Progress: \"(0 / 3)\"", After("show FlowNavigation/System/Popup_MissionStageInfo"));
+        Assert.Contains("place_text: \"호수\"", After("show FlowNavigation/Page/InGame_Ui"));
+    }
+
+    [Fact]
+    public void Job12_TheReadyScreenShowsHookCostGearRadarAndMission()
+    {
+        string ready = After("show FlowNavigation/Page/InGame_Ui");
+        Assert.Contains("Text_needHookCount: \"1\"", ready);
+        Assert.Contains("Text_Durability_1: \"<color=#FFFFFF>100</color>/100\"", ready);
+        Assert.Contains("Text_RadarOnOff: \"꺼짐\"", ready);
+        Assert.Contains("Text_stageMissionProgress: \"(0 / 3)\"", ready);
+    }
+
+    [Fact]
+    public void Job13_14_TheCastBringsTheServersFishAndSpendsAHook()
+    {
+        string fish = After("show FlowNavigation/Page/InGame_Ui/fishInfo");
+        Assert.Matches("textFishName: \"(붕어|잉어|송어|배스|메기)\"", fish);
+        Assert.Contains("textMaxDistance: \"50.0cm\"", fish);
+        Assert.Contains("textHook: \"9/0\"", After("show BF_UiManager/topInfo"));
+    }
+
+    [Fact]
+    public void Job15_TheReelBringsTheHookedFishToTheLanding()
+    {
+        for (int cast = 0; cast < 3; cast++)
+        {
+            Assert.True(Distance(After("show FlowNavigation/Page/InGame_Ui/fishInfo", cast)) <= 50f);
+            Assert.Contains("fish_name_landing: \"", After("show FlowNavigation/Page/InGame_Ui/popupResult", cast));
+        }
+    }
+
+    [Fact]
+    public void Job18_TheLandingShowsTheFishItsSizeAndTheRecords()
+    {
+        for (int cast = 0; cast < 3; cast++)
+        {
+            string result = After("show FlowNavigation/Page/InGame_Ui/popupResult", cast);
+            Assert.Matches("fish_name_landing: \"(붕어|잉어|송어|배스|메기)\"", result);
+            Assert.Matches("fish_length_label: \"[0-9]+\\.[0-9]{2}\"", result);
+            Assert.Contains("textNickName: \"tempName1\"", result);
+        }
+        Assert.Contains("info: \"new\"", After("show FlowNavigation/Page/InGame_Ui/popupResult"));
+    }
+
+    [Fact]
+    public void Job19_TheCatchIsSoldKeptOrGivenToThePartner()
+    {
+        string sold = After("show FlowNavigation/Popup");
+        string price = Regex.Match(After("show FlowNavigation/Page/InGame_Ui/popupResult"), "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value;
+        Assert.Contains("textInfo: \"물고기를 판매했습니다.\"\n    price: \"" + price + "\"", sold);
+        int coin = int.Parse(Regex.Match(After("show BF_UiManager/topInfo"), "textCoin: \"([0-9,]+)\"").Groups[1].Value, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+        Assert.True(coin >= 3000 + int.Parse(price), coin.ToString());
+        Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", After("show FlowNavigation/Popup", 1));
+        Assert.Contains("textPartnerExp: \"", After("show FlowNavigation/Popup", 2));
+    }
+
+    [Fact]
+    public void Job20_ALostFishIsRetriedAtARisingCostThenGivenUp()
+    {
+        string lost = After("show FlowNavigation/Page/InGame_Ui/popupResult", 3);
+        string again = After("show FlowNavigation/Page/InGame_Ui/popupResult", 4);
+        Assert.Contains("Text_retry_cost_count: \"100\"", lost);
+        Assert.Contains("textInfo: \"같은 물고기에 다시 도전하시겠습니까?\"", After("show FlowNavigation/System"));
+        Assert.Contains("Text_retry_cost_count: \"200\"", again);
+        string fish = Regex.Match(lost, "fish_name_fail: \"([^\"]+)\"").Groups[1].Value;
+        Assert.Contains("fish_name_fail: \"" + fish + "\"", again);
+        string ready = _output.Substring(_output.LastIndexOf("> show FlowNavigation/Page/InGame_Ui\n"));
+        Assert.Contains("Text_needHookCount: \"1\"", ready);
+    }
+}
+
+// The rules the casts rest on, on the game's own fishing screen.
+public class FishingRuleTests : GameScene
+{
+    static FF_InGame_Ui EnterStage()
+    {
+        BF_DataManager data = BF_Singleton<BF_DataManager>.Instance;
+        data.inGameType = BF_Enum.eInGameType.Stage;
+        data.isInGameStartSunglasses = false;
+        data.playerData.SetStageData(TableData.Instance.GetStageToList()[1]);
+        data.playerData.SaveLastPlayStageListIndex(1);
+        FlowNavigationHelper.ChangeScene(eScene.InGame);
+        PlayerLoop.RunUntilIdle(5f);
+        return FlowNavigationHelper.GetPageViewController<FF_InGame_Ui>(ePageUi.InGame_Ui);
+    }
+
+    /// <summary>The cast stayed at its ready state and a refusal popup opened (closed again here).</summary>
+    static void Refused(FF_InGame_Ui ui)
+    {
+        Assert.Equal(eInGameStatus.Cast_ready, ui.GetStatus());
+        Assert.True(FlowNavigation.Instance.Has(FlowNavigation.UiLayer.System, "Popup"));
+        FlowNavigationHelper.Pop(FlowNavigation.UiLayer.System);
+        Assert.False(FlowNavigation.Instance.Has(FlowNavigation.UiLayer.System, "Popup"));
+    }
+
+    [Fact]
+    public void ACastIsRefusedWithoutHooksWithBrokenGearOrWithFullTanks()
+    {
+        FillPlayer();
+        FF_InGame_Ui ui = EnterStage();
+
+        GameIoc.PlayerViewModel.UpdatePlayer(new Player { nickname = "tester", level = 1, tier = 1, coin = 1000, hook = 0, bag_size = 50 });
+        ui.OnBtnStartFishing();
+        Refused(ui);
+
+        FillPlayer();
+        GameIoc.InventoryViewModel.UpdateItems(new List<Item> { new Item { idx = 1, item_idx = 1101, item_type = 1, count = 1, durability = 0, is_equip = true } });
+        ui.OnBtnStartFishing();
+        Refused(ui);
+
+        FillPlayer();
+        GameIoc.ViewModel.GetInstance<FishTankViewModel>().UpdateFishTanks(new List<Aquarium> { new Aquarium { aquarium_idx = 1, is_represent = true, slot_count = 0 } });
+        ui.OnBtnStartFishing();
+        Refused(ui);
+
+        FillPlayer();
+        ui.OnBtnStartFishing();
+        Assert.Equal(eInGameStatus.Cast_pinMove, ui.GetStatus());
+    }
+
+    [Fact]
+    public void TheStageMapKeepsToItsListAndALockedStageDoesNotStart()
+    {
+        FillPlayer();
+        var map = FlowNavigationHelper.PushPage<SelectMap_Ui>(ePageUi.SelectMap_Ui);
+        map.OnBtnSelectStage(-5);
+        Assert.Equal(0, map.nowSelectStageListIndex);
+        map.OnBtnSelectStage(99);
+        Assert.Equal(TableData.Instance.GetStageToList().Count - 1, map.nowSelectStageListIndex);
+
+        map.OnBtnSelectStage(3);
+        Assert.Equal(2, TableData.Instance.GetStageToList()[3].TierMatch);
+        map.OnBtnStart();
+        PlayerLoop.RunUntilIdle(2f);
+        Assert.NotEqual(3, BF_Singleton<BF_DataManager>.Instance.playerData.LoadLastPlayStageListIndex());
+        Assert.Null(GameObject.Find("InGame"));
+    }
+}

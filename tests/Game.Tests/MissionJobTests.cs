@@ -1,0 +1,224 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Data;
+using UnityEngine;
+using Xunit;
+
+// Jobs 27-30 and 73-76 as the Player plays them (Jobs/missions*.txt, radar-76.txt) against the server's stand-in,
+// each file on a new account: the intro and the prologue, a contents tutorial, the mission popup's tabs, an early
+// claim, a stage mission taken and given up; a landing's daily and achievement missions claimed; the radar tutorial.
+public class MissionJobTests : IClassFixture<MissionJobTests.Run>
+{
+    public sealed class Run
+    {
+        public readonly string Output;
+        public readonly string Radar;
+        public readonly string Claims;
+
+        public Run()
+        {
+            using (var start = new StartTests())
+                Output = start.RunPlayer(Path.Combine(Jobs(), "missions.txt"));
+            using (var start = new StartTests())
+                Radar = start.RunPlayer(Path.Combine(Jobs(), "radar-76.txt"));
+            using (var start = new StartTests())
+                Claims = start.RunPlayer(Path.Combine(Jobs(), "missions-28-29.txt"));
+        }
+
+        static string Jobs([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Jobs");
+    }
+
+    private readonly string _output;
+    private readonly string _radar;
+    private readonly string _claims;
+
+    public MissionJobTests(Run run)
+    {
+        Assert.DoesNotContain("Exception", run.Output + run.Radar + run.Claims);
+        _output = run.Output.Substring(run.Output.IndexOf("> show FlowNavigation/System/Popup_TutorialIntro"));
+        _radar = run.Radar.Substring(run.Radar.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
+        _claims = run.Claims.Substring(run.Claims.IndexOf("> call FlowNavigation/Page/InGame_Ui OnBtnMission"));
+    }
+
+    /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
+    string After(string command, int n = 0) => After(_output, command, n);
+
+    static string After(string output, string command, int n)
+    {
+        int at = -1;
+        for (int i = 0; i <= n; i++)
+            at = output.IndexOf("> " + command, at + 1);
+        Assert.True(at >= 0, command);
+        int end = output.IndexOf("\n> ", at + 1);
+        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+    }
+
+    [Fact]
+    public void Job73_74_TheIntroEndsStepZeroAndThePrologueAdvancesToItsEnd()
+    {
+        Assert.Contains("textStory: \"바다에", After("show FlowNavigation/System/Popup_TutorialIntro"));
+        Assert.Contains("Complete_Tutorial stage_tuto_0\nFacebook: Tutorial Progress_Tutorial 1 0", _output);
+        Assert.Contains("TalkBox1", After("show FlowNavigation/Popup/Popup_TutorialChapter"));
+        Assert.Contains("Progress_Tutorial 1 2", _output);
+        Assert.Equal("> show FlowNavigation/Popup\nPopup", After("show FlowNavigation/Popup\n").Trim());
+    }
+
+    [Fact]
+    public void Job75_TheSupplyBoxExplainsItselfOnTheFirstVisitOnly()
+    {
+        Assert.Contains("textStory: \"보급", After("show FlowNavigation/System/Popup_ContentsTutorial"));
+        Assert.DoesNotContain("Popup_ContentsTutorial", After("show FlowNavigation/System\n"));
+    }
+
+    [Fact]
+    public void Job27_28_TheTabsListTheMissionsAndAnEarlyClaimIsRefused()
+    {
+        Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage"));
+        string daily = After("show FlowNavigation/Popup/Popup_Mission/Daily");
+        Assert.Equal(3, daily.Split("Slot(Clone)").Length - 1);
+        Assert.Contains("txtName: \"물고기 1마리 낚기\"\n      txtAchieveCount: \"0 / 1\"", daily);
+        Assert.Contains("textInfo: \"아직 할 수 없습니다.\"", After("show FlowNavigation/System/Popup\n"));
+        Assert.Contains("txtTitle: \"첫 손맛\"", After("show FlowNavigation/Popup/Popup_Mission/Achieve"));
+        Assert.Contains("Name: \"수집가\"", After("show FlowNavigation/Popup/Popup_Mission/Achieve"));
+    }
+
+    [Fact]
+    public void Job28_29_AFinishedDailyAndAchievementPayOnceAndTheChainGoesOn()
+    {
+        Assert.Contains("Reward: \"\"", After(_claims, "show FlowNavigation/Popup/Popup_Mission/Daily", 0));
+        string claimed = After(_claims, "show FlowNavigation/Popup\n", 0);
+        Assert.Contains("Complete: \"\"", claimed);
+        Assert.Contains("_messageText: \"<color=#000000>100 코인\\n5 산호\\n</color>", claimed);
+        Assert.Contains("txtTitle: \"첫 손맛\"", After(_claims, "show FlowNavigation/Popup/Popup_Mission/Achieve/List", 0));
+        string next = After(_claims, "show FlowNavigation/Popup\n", 1);
+        Assert.Contains("txtTitle: \"초보 낚시꾼\"", next);
+        Assert.Contains("txtAchieveCount: \"1 / 10\"", next);
+        Assert.Contains("_messageText: \"<color=#000000>10 산호", next);
+    }
+
+    [Fact]
+    public void Job30_AStageMissionIsTakenOnEnteringAndGivenUpInGame()
+    {
+        Assert.Contains("StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo"));
+        string taken = After("show FlowNavigation/System/Popup_MissionStageInfo", 1);
+        Assert.Contains("StatusProgress", taken);
+        Assert.Contains("Text_Title: \"호수의 부탁\"", taken);
+        Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
+    }
+
+    [Fact]
+    public void Job76_TheRadarMissionStartsTheRadarTutorialWhichWaitsForTheRadar()
+    {
+        string[] parts = _radar.Split("> show FlowNavigation/Popup");
+        Assert.Contains("textStory: \"이 강에는 포식자가 살아요.\"", parts[1]);
+        Assert.DoesNotContain("Popup_TutorialChapter", parts[2]);
+        Assert.Contains("Popup_TutorialChapter\n  TalkBox1", parts[3]);
+        Assert.Contains("InGame_PopupRadar", parts[4]);
+        Assert.DoesNotContain("Popup_TutorialChapter", parts[4]);
+    }
+}
+
+// The tutorial, notice and mission rules the jobs rest on, in process.
+public class MissionRuleTests : GameScene
+{
+    [Fact]
+    public void StepZeroPlaysTheIntroAndStepOneThePrologueInTheLobby()
+    {
+        TutorialManager tutorial = TutorialManager.Instance;
+        tutorial.CheckTutorialChapter(0);
+        Assert.NotNull(Object.FindObjectOfType<Popup_TutorialIntro>());
+        Assert.False(tutorial.isTutorialPrologue);
+
+        tutorial.CheckTutorialChapter(tutorial.TUTORIAL_CHAPTER1_PROLOGUE_INDEX);
+        Assert.True(tutorial.isTutorialPrologue);
+        Assert.True(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+    }
+
+    [Fact]
+    public void EachLineOfTheChapterPlaysOnceAndTheLastEndsThePrologue()
+    {
+        FillPlayer();
+        TutorialManager tutorial = TutorialManager.Instance;
+        tutorial.CheckTutorialChapter(1);
+        var popup = FlowNavigationHelper.GetPopupViewController<Popup_TutorialChapter>(ePopupUi.Popup_TutorialChapter);
+        int lines = TableData.Instance.GetTutorialChapterRaw().Values.Count(x => x.TutorialChapterIndex == 1 && x.StepGroupIndex == 1);
+
+        int taps = 0;
+        while (FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter) && taps < 4 * lines)
+        {
+            PlayerLoop.RunUntilIdle(2f);
+            popup.OnBtnNext();
+            taps++;
+        }
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+        Assert.InRange(taps, lines, 2 * lines);
+        Assert.False(tutorial.isTutorialPrologue);
+    }
+
+    [Fact]
+    public void TheRadarTutorialGoesOnOnlyOnTheConditionItWaitsFor()
+    {
+        FillPlayer();
+        TutorialManager tutorial = TutorialManager.Instance;
+        tutorial.SetTutorialPredatorRadar((int)eTutorialState.SelectMission);
+        var popup = FlowNavigationHelper.GetPopupViewController<Popup_TutorialChapter>(ePopupUi.Popup_TutorialChapter);
+        for (int i = 0; i < 6 && FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter); i++)
+        {
+            PlayerLoop.RunUntilIdle(2f);
+            popup.OnBtnNext();
+        }
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+        Assert.Equal((int)eTutorialNextConditionType.InGame_Predator_Radar, tutorial.nextTbTutorialChapter.NextStepConditionType);
+
+        tutorial.CheckTutorialCondition(eTutorialNextConditionType.InGame_Success);
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+        tutorial.CheckTutorialCondition(eTutorialNextConditionType.InGame_Predator_Radar);
+        Assert.True(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+        Assert.Equal(2, tutorial.nowStepGroupIndex);
+        Assert.True(tutorial.isTutorialPredatorRadar);
+    }
+
+    [Fact]
+    public void ALevelUpAnnouncesEachFeatureItUnlocksInTurn()
+    {
+        FillPlayer();
+        GameIoc.PlayerViewModel.UpdatePlayer(new DorteTor.Service.Param.Player { nickname = "tester", level = 6, tier = 1, coin = 1000, hook = 30, bag_size = 50 });
+        bool done = false;
+        BF_PopupManager.PopupPlayerLevelUp(2, 1, () => done = true);
+        FlowNavigationHelper.GetPopupViewController<Popup_LevelUp>(ePopupUi.Popup_LevelUp).BtnOk();
+
+        // Levels 3 and 5 unlock features 1 and 2: one notice each, the last one records its feature.
+        var unlocks = TableData.Instance.GetContentsunlockRaw().Values.Where(x => x.ContentsUnlockCondType == 1 && 2 < x.ContentsUnlockCondCount && x.ContentsUnlockCondCount <= 6).ToList();
+        Assert.Equal(2, unlocks.Count);
+        for (int i = 0; i < unlocks.Count; i++)
+        {
+            Assert.False(done);
+            var notice = FlowNavigationHelper.GetPopupViewController<Popup_MissionRewardReceiveNotify>(ePopupUi.Popup_MissionRewardReceiveNotify);
+            notice.OnBtnOk();
+            PlayerLoop.RunUntilIdle(1f);
+        }
+        Assert.True(done);
+        Assert.Equal(unlocks.Max(x => x.ContentsCode), BF_Singleton<BF_DataManager>.Instance.unlockContentsType);
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_MissionRewardReceiveNotify));
+    }
+
+    [Fact]
+    public void AChapterWithoutRowsOpensNothing()
+    {
+        TutorialManager.Instance.CheckTutorialChapter(99);
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+    }
+
+    [Fact]
+    public void MissionIndexesAreUniqueAcrossTheMissionTables()
+    {
+        // The client keeps its missions by index alone and the reward request names only the index.
+        TableData data = TableData.Instance;
+        var indexes = data.Table<tb_MissionStage>().Keys.Concat(data.Table<tb_MissionSudden>().Keys)
+            .Concat(data.Table<tb_MissionDaily>().Keys).Concat(data.Table<tb_MissionAchieve>().Keys).ToList();
+        Assert.Equal(indexes.Count, indexes.Distinct().Count());
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Service;
+using UnityEngine;
+using Xunit;
+
+// The partner jobs (56-58, 60-64): the Player's commands (Jobs/partner-*.txt) on a new account
+// against the server's stand-in; then the rules they rest on and job 59 (its popup has no opener yet), in-process.
+public class PartnerJobTests
+{
+    static string Job(string name, [CallerFilePath] string here = "") =>
+        Path.Combine(Path.GetDirectoryName(here), "Jobs", name + ".txt");
+
+    static string Run(string name, string from)
+    {
+        using (var start = new StartTests())
+        {
+            string output = start.RunPlayer(Job(name)).Replace("\r", "");
+            Assert.DoesNotContain("Exception", output);
+            return output.Substring(output.IndexOf("> " + from));
+        }
+    }
+
+    static string Between(string output, string from, string to)
+    {
+        int start = output.IndexOf("> " + from);
+        return output.Substring(start, output.IndexOf("> " + to, start) - start);
+    }
+
+    [Fact]
+    public void Jobs56To63_TheRoomGiftsLevelUpProfileSkillAndCheersOfThePartner()
+    {
+        string output = Run("partner-room", "# 56");
+
+        // 56: the partner, the stats of this one and of all, the three packs of treats in the bag.
+        Assert.Contains("_textPartnerName: \"미오\"\n  _textPartnerLevel: \"Lv 1\"", output);
+        Assert.Contains("_titleStatusText: \"보너스 능력치\"", output);
+        Assert.Contains("_titleStatusText: \"모든 파트너 능력치\"", output);
+        Assert.Contains("_nameText: \"작은 간식\"\n    _countText: \"x15\"", output);
+
+        // 57: nothing chosen gives nothing; 2 treats are 20 affection; 8 more reach level 2.
+        Assert.Contains("> click FlowNavigation/Popup/Partner_PopupGift/_giveGiftBtn\nnot interactable", output);
+        Assert.Contains("_totalExp: \"+ 20\"", output);
+        Assert.Contains("textNowLevel: \"2\"", output);
+        Assert.Contains("_textPartnerName: \"미오\"\n  _textPartnerLevel: \"Lv 2\"", output);
+
+        // 63: the notice types the partner's line.
+        Assert.Contains("textNpcName: \"미오\"\n  textStory: \"고마워요! 더 열심히 할게요.\"", output);
+
+        // 58: the active partner's profile at level 2 (its age shown), then the second partner made active.
+        Assert.Contains("_infoLevelText: \"Lv 2\"", output);
+        Assert.Contains("_infoAgeText: \"스물두 살\"", output);
+        Assert.Contains("_selectBtn: [button, not interactable]", output);
+        Assert.Contains("_infoNameText: \"하나\"\n  _infoLevelText: \"Lv 1\"", output);
+        Assert.EndsWith("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
+
+        // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.
+        string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
+        Assert.Contains("CurrentLevel: \"Lv 2\"", skill);
+        Assert.Contains("NextLevel: \"Lv 3\"", skill);
+        Assert.Contains("_materialText: \"3/3\"", skill);
+
+        // 61: both cheers at level 1, the next level refused one treat short, the second cheer chosen.
+        Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
+        Assert.Contains("_levelpUpBtn\nnot interactable", output);
+        Assert.Contains("textCoin: \"1,000\"", output);
+    }
+
+    [Fact]
+    public void Job64_APartnerFishesAndTheCatchGoesToTheTankTheSaleAndTheBowl()
+    {
+        string output = Run("partner-fishing-64", "# Job 64");
+        Assert.Contains("Time: \"00:09:59\"", output);
+        Assert.Contains("textInfo: \"아직 할 수 없습니다.\"", output);
+        Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
+        Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
+        Assert.Contains("textFishbowlExp: \"", output);
+        Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
+    }
+
+    [Fact]
+    public void Job62_TenCatchesFillTheFishbowlWhoseRewardsArePaidOut()
+    {
+        string output = Run("partner-fishbowl-62", "# Job 62");
+        Assert.Contains("Title: \"미오의 어항\"", output);
+        Assert.Contains("_nameText: \"작은 간식\"\n      _countText: \"x1~3\"", output);
+        Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", output);
+    }
+}
+
+// The rules under the partner jobs, through the view models against the server's stand-in.
+public class PartnerRuleTests : GameScene, IDisposable
+{
+    private readonly string _resources;
+    private readonly Process _server;
+
+    public PartnerRuleTests()
+    {
+        _resources = Resources.RootPath;
+        _server = OptionsJobTests.StartServer();
+        var account = NewAccountService.Spawn();
+        account.Context.id = account.Context.platform_id = "device-1";
+        account.Context.nickname = "angler";
+        account.Request(false);
+        PlayerLoop.RunUntilIdle(5f);
+        FillPlayer();
+        LobbyService.Spawn().Request(false).OnSuccess(res => GameIoc.PlayerViewModel.UpdatePlayer(res.player));
+        PlayerLoop.RunUntilIdle(5f);
+        for (int i = 0; i < 3; i++)
+        {
+            BuyProductService buy = BuyProductService.Spawn();
+            buy.Context.product_idx = 2001;
+            Wait(buy.Request(false).OnSuccess(res => GameIoc.PlayerViewModel.UpdatePlayer(res.player)));
+        }
+        Assert.True(Wait(GameIoc.PartnerViewModel.RequestPartnerRoom()).IsSuccess());
+    }
+
+    void IDisposable.Dispose()
+    {
+        _server.Kill();
+        _server.Dispose();
+        Resources.RootPath = _resources;
+        Dispose();
+    }
+
+    static T Wait<T>(T wait) where T : WaitForResponse
+    {
+        PlayerLoop.RunUntilIdle(5f);
+        return wait;
+    }
+
+    static int Treats() => GameIoc.PartnerViewModel.GetCurrentNumnberOfMaterials(10101, 38);
+
+    static WaitForResponse Give(int count)
+    {
+        PartnerItemSlotDesc[] slots = GameIoc.PartnerViewModel.GetPartnerItems(PartnerInventoryCategory.Gift);
+        slots[0].GiftAmount.Value = count;
+        return Wait(GameIoc.PartnerViewModel.RequestGiveToGift(slots));
+    }
+
+    [Fact]
+    public void ASkillWaitsForThePartnerLevelAndTheDescriptionAViewHoldsFollowsEnhancesAndBuffs()
+    {
+        PartnerViewModel partner = GameIoc.PartnerViewModel;
+        PartnerSkillDesc held = partner.GetPartnerSkill();
+        Assert.Equal(1, held.Active.Level);
+
+        Assert.True(Wait(partner.RequestActiveSkillEnhance(held.Active.NextItem.SkillIndex)).IsError());
+        Assert.Equal(15, Treats());
+
+        Assert.True(Give(10).IsSuccess());
+        Assert.Equal(2, partner.GetPartnerLevel());
+        Assert.True(Give(6).IsError());
+        Assert.Equal(5, Treats());
+
+        Assert.True(Wait(partner.RequestActiveSkillEnhance(held.Active.NextItem.SkillIndex)).IsSuccess());
+        Assert.Equal(2, held.Active.Level);
+        Assert.Equal(3, held.Active.NextItem.SkillLevel);
+        Assert.Equal(3, Treats());
+
+        Assert.False(held.Active.Buffs[0].Unlocked);
+        Assert.True(Wait(partner.RequestActiveSkillBuffEnhance(held.Active.SkillId, held.Active.Buffs[0].SkillId)).IsSuccess());
+        Assert.True(held.Active.Buffs[0].Unlocked);
+        Assert.True(Wait(partner.RequestActiveSkillBuffEnhance(held.Active.SkillId, held.Active.Buffs[0].SkillId)).IsError());
+
+        Assert.False(held.Auto.Unlocked);
+        Assert.True(Wait(partner.RequestAutoSkillEnhance(held.Auto.NextItem.SkillIndex)).IsSuccess());
+        Assert.True(held.Auto.Unlocked);
+        Assert.Equal(1, held.Auto.Level);
+        Assert.Equal(2, Treats());
+    }
+
+    [Fact]
+    public void ACheerIsUnlockedAtLevelOneForThatLevelsCostAndTreats()
+    {
+        PartnerViewModel partner = GameIoc.PartnerViewModel;
+        int coin = GameIoc.PlayerViewModel.GetCoin();
+        PartnerCheerDesc cheer = partner.GetPartnerCheerData().First(x => x.CheerId == 1);
+        Assert.False(cheer.Unlocked);
+        Assert.Equal(1, cheer.NextItem.CheerLv);
+
+        Assert.True(Wait(partner.RequestCheerEnhance(cheer)).IsSuccess());
+        cheer = partner.GetPartnerCheerData().First(x => x.CheerId == 1);
+        Assert.True(cheer.Unlocked);
+        Assert.Equal(1, cheer.CheerLv);
+        Assert.Equal(coin - 400, GameIoc.PlayerViewModel.GetCoin());
+        Assert.Equal(14, Treats());
+        Assert.True(Wait(partner.RequestChangeCheer(2)).IsError());
+    }
+
+    /// <summary>Job 59: the name popup (no opener in the game yet) refuses a short, long or special name and returns a good one.</summary>
+    [Fact]
+    public void Job59_ThePartnerNameIsCheckedBeforeItGoesBackToTheCaller()
+    {
+        string named = null;
+        var popup = FlowNavigation.Instance.Push<Popup_InputPartnerName>(FlowNavigation.UiLayer.Popup, "Popup_InputPartnerName", null);
+        popup.Open(name => named = name);
+        Assert.Equal("0", popup.textCost.text);
+        Assert.True(popup.BtnOk.interactable);
+
+        foreach (var (name, refusal) in new[] { ("M", "2자 이상 입력해 주세요."), ("Mio12345678", "8자 이하로 입력해 주세요."), ("Mi o!", "쓸 수 없는 글자가 있습니다.") })
+        {
+            popup.input.text = name;
+            popup.OnBtnOk();
+            PlayerLoop.RunUntilIdle(1f);
+            Popup_Lobby lobby = FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby);
+            Assert.Equal(refusal, Part<UnityEngine.UI.Text>(lobby, "textInfo").text);
+            lobby.OnBtnOk();
+            PlayerLoop.RunUntilIdle(1f);
+            Assert.Null(named);
+        }
+
+        popup.input.text = "Mio";
+        popup.OnBtnOk();
+        Assert.Equal("Mio", named);
+    }
+}

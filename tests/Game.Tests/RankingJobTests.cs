@@ -1,0 +1,135 @@
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using BaseFrame;
+using DorteTor;
+using DorteTor.Service;
+using UnityEngine;
+using Xunit;
+
+// Season ranking and the master cup (jobs 65-66): the Player's commands (Jobs/ranking-N.txt) on a new
+// account against the server's stand-in, then the view models' rules in-process against the stand-in.
+public class RankingJobTests : GameScene
+{
+    static string Run(int job, [CallerFilePath] string here = "")
+    {
+        using (var start = new StartTests())
+        {
+            string output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(here), "Jobs", "ranking-" + job + ".txt"));
+            Assert.DoesNotContain("Exception", output);
+            return output.Substring(output.IndexOf("> # Job " + job)).Replace("\r", "");
+        }
+    }
+
+    [Fact]
+    public void Job65_TheSeasonListsTheTopThreeAndTheEndedSeasonPaysItsRewardOnce()
+    {
+        string output = Run(65);
+        Assert.Contains("Cell0\n  RankingText: \"\"\n  LevelText: \"Lv 10\"\n  NickNameText: \"Marlin\"", output);
+        Assert.Contains("Cell3\n  RankingText: \"4\"\n  LevelText: \"Lv 1\"\n  NickNameText: \"tempName1\"", output);
+        Assert.Contains("RewardedBtn: [button, not interactable]\n> # The season before", output);
+        Assert.Contains("SeasonText: \"1\"\n> show FlowNavigation/Page/Ranking_Ui/EndDateText\nEndDateText: \"시즌 종료\"", output);
+        Assert.Contains("textInfoCenter: \"시즌 보상을 받았습니다.\"", output);
+        Assert.Contains("textInfo: \"이미 받았습니다.\"", output);
+        Assert.Contains("Count: \"x30\"\n        _rankText: \"3위까지\"", output);
+        Assert.EndsWith("SeasonText: \"2\"\n> show FlowNavigation/Page/Ranking_Ui/PrevBtn\nPrevBtn: [button]\n> show FlowNavigation/Page/Ranking_Ui/NextBtn\nNextBtn: [button, not interactable]\n", output);
+    }
+
+    [Fact]
+    public void Job66_TheEndedCupRanksAndRewardsAndTheOpenOneIsJoinedAndFished()
+    {
+        string output = Run(66);
+        Assert.Contains("_textCupList: \"MasterCup_1 END\\n> MasterCup_1 IN_PROGRESS\"", output);
+        Assert.Contains("_textMyRank: \"2\"", output);
+        Assert.Contains("NickNameText: \"tempName1\"\n  GradeText: \"1\"\n  RankSroreText: \"42.5\"", output);
+        Assert.Contains("_title: \"빅피시 대회 순위 보상\"", output);
+        Assert.Contains("_receiveRewardButton\n_receiveRewardButton: [button, not interactable]", output);
+        Assert.Contains("OnBtnJoin\n> show FlowNavigation/Page/MasterCup_Ui/_textStatus\n_textStatus: \"END\"", output);
+        Assert.Contains("place_text: \"대회 연못\"", output);
+        Assert.Contains("Text_needHookCount: \"1\"", output);
+        Assert.Contains("Unit3\n    textRanking: \"4\"\n    textNickName: \"tempName1\"", output);
+    }
+
+    /// <summary>A new account on the server's stand-in, as the title makes it.</summary>
+    static void NewAccount()
+    {
+        var account = NewAccountService.Spawn();
+        account.Context.id = account.Context.platform_id = "device-1";
+        account.Context.nickname = "angler";
+        account.Request(false);
+        PlayerLoop.RunUntilIdle(5f);
+    }
+
+    static WaitForResponse Wait(WaitForResponse wait)
+    {
+        PlayerLoop.RunUntilIdle(5f);
+        return wait;
+    }
+
+    [Fact]
+    public void OnlyAnEndedSeasonsRewardCanBeClaimedAndOnlyOnce()
+    {
+        using (Process server = OptionsJobTests.StartServer())
+        try
+        {
+            NewAccount();
+            RankingViewModel ranking = GameIoc.RankingViewModel;
+
+            Assert.True(Wait(ranking.RequestSeasonRankingChart()).IsSuccess());
+            Assert.Equal(RankSeasonState.Ing, ranking.GetSelectRankingSeasonState());
+            Assert.True(ranking.IsPreviousSeason());
+            Assert.False(ranking.IsWhetherRankingReward());
+            Assert.Equal("Marlin", ranking.GetRankingInfo(0).UserNickname);
+            Assert.Equal(4, ranking.GetMyRankingData().Rank);
+            Assert.Equal(1206, Wait(ranking.RequestRankingReward()).code);
+
+            Assert.True(Wait(ranking.RequestSeasonRankingChart(1)).IsSuccess());
+            Assert.Equal(RankSeasonState.End, ranking.GetSelectRankingSeasonState());
+            Assert.True(ranking.IsWhetherRankingReward());
+            Assert.Equal(2, ranking.GetWiilRecieveRewardIndex());
+            Assert.True(Wait(ranking.RequestRankingReward()).IsSuccess());
+            Assert.Equal(1203, Wait(ranking.RequestRankingReward()).code);
+
+            Wait(ranking.RequestSeasonRankingChart(1));
+            Assert.False(ranking.IsWhetherRankingReward());
+            Assert.True(Wait(ranking.RequestRankingRewardChart()).IsSuccess());
+            Assert.Equal(2, ranking.GetRankingRewardChartCount());
+            Assert.Equal(RankRewardChartType.FixedValue_FixedValue, ranking.GetRankingRewardChart(1).RankRewardChartType);
+        }
+        finally { server.Kill(); }
+    }
+
+    [Fact]
+    public void OnlyTheRunningCupCanBeJoinedAndOnlyAnEndedOnePaysItsRankReward()
+    {
+        using (Process server = OptionsJobTests.StartServer())
+        try
+        {
+            NewAccount();
+            MasterCupViewModel cups = GameIoc.MasterCupViewModel;
+
+            Assert.True(Wait(cups.RequestMasterCupInfo()).IsSuccess());
+            Assert.Equal(new[] { MasterCupStatus.END, MasterCupStatus.IN_PROGRESS }, cups.GetMasterCupListDesc().ConvertAll(x => x.Status));
+            Assert.Equal(2, cups.GetNowMasterCupDesc().Idx);
+            Assert.False(cups.GetNowMasterCupDesc().MasterCups.IsPlayerJoined);
+
+            Assert.Equal(1402, Wait(cups.RequestMasterCupJoin(1)).code);
+            Assert.Equal(1206, Wait(cups.RequestMasterCupRecieveReward(2)).code);
+            Assert.True(Wait(cups.RequestMasterCupJoin(2)).IsSuccess());
+            Wait(cups.RequestMasterCupEstimatedRanking(2));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, cups.masterCupRankingForInGame.ConvertAll(x => x.rank));
+            Assert.Equal(0, cups.masterCupRankingForInGame[3].score);
+
+            Assert.True(Wait(cups.RequestMasterCupRankingChart(1)).IsSuccess());
+            Assert.Equal(MasterCupStatus.END, cups.GetSelectedMasterCupStatus());
+            Assert.Equal(2, cups.GetMyRankingData().Rank);
+            Assert.Equal(1, cups.GetWiilRecieveMasterCupRankRewardIndex());
+            Assert.False(cups.IsWhetherRankingReward());
+            Assert.True(Wait(cups.RequestMasterCupRecieveReward(1)).IsSuccess());
+            Assert.Equal(1203, Wait(cups.RequestMasterCupRecieveReward(1)).code);
+            Wait(cups.RequestMasterCupRankingChart(1));
+            Assert.True(cups.IsWhetherRankingReward());
+        }
+        finally { server.Kill(); }
+    }
+}
