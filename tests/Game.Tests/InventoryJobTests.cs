@@ -10,12 +10,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The bag and its items (jobs 41-49), each run as the Player types it (stubs/Player/jobs/inventory-NN.txt)
+// The bag and its items (jobs 41-49), each run as the Player types it (Jobs/inventory-NN.txt)
 // against the server's stand-in on a new account.
 public class InventoryJobTests
 {
     static string Jobs([CallerFilePath] string here = "") =>
-        Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "stubs", "Player", "jobs"));
+        Path.Combine(Path.GetDirectoryName(here), "Jobs");
 
     /// <summary>The Player's output from the job's first command on.</summary>
     static string Run(int job)
