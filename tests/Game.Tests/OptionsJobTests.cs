@@ -140,8 +140,11 @@ public class OptionsJobTests : GameScene
         Process server = Process.Start(start);
         server.ErrorDataReceived += (s, e) => { };
         server.BeginErrorReadLine();
-        for (int i = 0; i < 100; i++, Thread.Sleep(100))
+        for (int i = 0; i < 600; i++, Thread.Sleep(100))
             try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch (SocketException) { }
+        // A first request warms the server up, so the game's first request isn't slower than its frames' wait.
+        using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(60) })
+            http.PostAsync("http://127.0.0.1:" + port + "/servicestatus", new System.Net.Http.StringContent("{}")).Wait();
         return server;
     }
 
@@ -157,7 +160,7 @@ public class OptionsJobTests : GameScene
             account.Context.nickname = "angler";
             bool made = false;
             account.Request(false).OnSuccess(res => made = true);
-            PlayerLoop.RunUntilIdle(5f);
+            PlayerLoop.RunUntilIdle(30f);
             Assert.True(made);
 
             WithdrawAccountService.ResponseContext withdrawn = null;
