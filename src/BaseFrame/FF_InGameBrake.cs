@@ -8,10 +8,8 @@ namespace BaseFrame
 	/// count runs out); where it stops gives the result: inside the perfect area around the middle
 	/// Perfect, inside the good area Good, elsewhere Miss.
 	/// </summary>
-	public class FF_InGameBrake : MonoBehaviour
+	public class FF_InGameBrake : FF_InGamePinGauge
 	{
-		[SerializeField] private RectTransform bar;
-		[SerializeField] private RectTransform pin;
 		[SerializeField] private Text textPinMoveTime;
 		[SerializeField] private float pinMoveSpeed = 1.5f;
 		[SerializeField] private float perfectAreaRate = 0.1f;
@@ -21,9 +19,11 @@ namespace BaseFrame
 		public eBrakeResult areaResult;
 
 		private FF_InGame_Ui inGame;
-		private bool isMovePin;
-		private float pinRate;
-		private float pinDirect = 1f;
+
+		protected override float PinMoveSpeed
+		{
+			get { return pinMoveSpeed; }
+		}
 
 		public void Init(FF_InGame_Ui _inGame)
 		{
@@ -37,45 +37,15 @@ namespace BaseFrame
 			gameObject.SetActive(_isActive);
 			if (_isActive)
 			{
-				pinRate = 0f;
-				pinDirect = 1f;
 				areaResult = eBrakeResult.Miss;
 				textPinMoveTime.text = string.Empty;
-				isMovePin = true;
-				SetPinPosition();
+				StartMovePin();
 			}
 		}
 
 		public void SetPinMoveTime(float _time)
 		{
 			textPinMoveTime.text = ((int)_time).ToString();
-		}
-
-		private void Update()
-		{
-			if (!isMovePin)
-			{
-				return;
-			}
-
-			pinRate += pinDirect * pinMoveSpeed * Time.deltaTime;
-			if (1f <= pinRate)
-			{
-				pinRate = 1f;
-				pinDirect = -1f;
-			}
-			else if (pinRate <= 0f)
-			{
-				pinRate = 0f;
-				pinDirect = 1f;
-			}
-
-			SetPinPosition();
-		}
-
-		private void SetPinPosition()
-		{
-			pin.localPosition = new Vector3((pinRate - 0.5f) * bar.sizeDelta.x, pin.localPosition.y, pin.localPosition.z);
 		}
 
 		public void StopMovePin()

@@ -7,16 +7,16 @@ namespace BaseFrame
 	/// reaches as far as the pin stood on the bar, from half the casting point at the left end to the
 	/// full casting point at the right end.
 	/// </summary>
-	public class FF_InGameCast : MonoBehaviour
+	public class FF_InGameCast : FF_InGamePinGauge
 	{
-		[SerializeField] private RectTransform bar;
-		[SerializeField] private RectTransform pin;
 		[SerializeField] private float pinMoveSpeed = 1.2f;
 
 		private FF_InGame_Ui inGame;
-		private bool isMovePin;
-		private float pinRate;
-		private float pinDirect = 1f;
+
+		protected override float PinMoveSpeed
+		{
+			get { return pinMoveSpeed; }
+		}
 
 		public void Init(FF_InGame_Ui _inGame)
 		{
@@ -29,38 +29,8 @@ namespace BaseFrame
 			gameObject.SetActive(_isActive);
 			if (_isActive)
 			{
-				pinRate = 0f;
-				pinDirect = 1f;
-				isMovePin = true;
-				SetPinPosition();
+				StartMovePin();
 			}
-		}
-
-		private void Update()
-		{
-			if (!isMovePin)
-			{
-				return;
-			}
-
-			pinRate += pinDirect * pinMoveSpeed * Time.deltaTime;
-			if (1f <= pinRate)
-			{
-				pinRate = 1f;
-				pinDirect = -1f;
-			}
-			else if (pinRate <= 0f)
-			{
-				pinRate = 0f;
-				pinDirect = 1f;
-			}
-
-			SetPinPosition();
-		}
-
-		private void SetPinPosition()
-		{
-			pin.localPosition = new Vector3((pinRate - 0.5f) * bar.sizeDelta.x, pin.localPosition.y, pin.localPosition.z);
 		}
 
 		public float GetCastingDistance()
