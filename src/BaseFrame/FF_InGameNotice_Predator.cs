@@ -1,40 +1,15 @@
-using System.Collections;
-using UnityEngine;
-
 namespace BaseFrame
 {
 	/// <summary>
 	/// The predator notice. It shows while the predator's bite plays in slow motion and, a moment
 	/// later in real time, hides, makes the predator the hooked fish and restarts the fight.
 	/// </summary>
-	public class FF_InGameNotice_Predator : MonoBehaviour
+	public class FF_InGameNotice_Predator : FF_InGameNotice_Strike
 	{
-		private const float SHOW_TIME = 1f;
-
-		private FF_InGame_Ui inGame;
-
-		public void Init(FF_InGame_Ui _inGame)
+		protected override void OnHidden()
 		{
-			inGame = _inGame;
-			StopAllCoroutines();
-			gameObject.SetActive(false);
-		}
-
-		public void SetActive(bool _isActive)
-		{
-			gameObject.SetActive(_isActive);
-			if (_isActive)
-			{
-				StartCoroutine(CoHide());
-			}
-		}
-
-		private IEnumerator CoHide()
-		{
-			yield return new WaitForSecondsRealtime(SHOW_TIME);
-			gameObject.SetActive(false);
 			inGame.ApplyPredatorFishData();
-			inGame.SetFightingStatus();
+			base.OnHidden();
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace BaseFrame
 	{
 		private const float SHOW_TIME = 1f;
 
-		private FF_InGame_Ui inGame;
+		protected FF_InGame_Ui inGame;
 
 		public void Init(FF_InGame_Ui _inGame)
 		{
@@ -33,6 +33,11 @@ namespace BaseFrame
 		{
 			yield return new WaitForSecondsRealtime(SHOW_TIME);
 			gameObject.SetActive(false);
+			OnHidden();
+		}
+
+		protected virtual void OnHidden()
+		{
 			inGame.SetFightingStatus();
 		}
 	}
