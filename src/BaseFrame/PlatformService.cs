@@ -8,13 +8,14 @@ namespace BaseFrame
     /// <summary>
     /// The platform services: the game account (platform sign-in or a guest kept under the
     /// device's id), store products, analytics (Facebook) and local pushes (Adbrix). No platform
-    /// sign-in or store can be reached here: a sign-in fails, so the game goes on as a guest, and
-    /// the store lists the game's products but takes no payment.
+    /// sign-in or store can be reached here: a sign-in signs in the device's local stand-in
+    /// account, and the store lists the game's products but takes no payment.
     /// </summary>
     public class PlatformService : MonoBehaviourSingleton<PlatformService>
     {
         private const string KEY_UID = "KEY_UID";
         private const string KEY_GUEST_USER = "KEY_GUEST_USER";
+        private const string LOCAL_ACCOUNT = "local-";
 
         public static class Facebook
         {
@@ -46,6 +47,8 @@ namespace BaseFrame
 
         public class GameAccount
         {
+            private string _signedInId;
+
             public bool IsGuestUser
             {
                 get { return BF_PlayerPrefs.GetBool(KEY_GUEST_USER, true); }
@@ -56,9 +59,12 @@ namespace BaseFrame
                 get { return IsGuestUser ? "guest" : "google"; }
             }
 
+            /// <summary>
+            /// The guest's id, else the signed-in platform account's.
+            /// </summary>
             public string PlayerId
             {
-                get { return PlayerPrefs.GetString(KEY_UID, string.Empty); }
+                get { return IsGuestUser ? PlayerPrefs.GetString(KEY_UID, string.Empty) : _signedInId; }
             }
 
             public string PlayerImageUrl
@@ -84,16 +90,18 @@ namespace BaseFrame
             }
 
             /// <summary>
-            /// Platform sign-in; no platform answers here, so it reports a failure.
+            /// Platform sign-in; no platform answers here, so the device's local stand-in account
+            /// signs in.
             /// </summary>
             public void Login(Action<bool, string> callback)
             {
-                callback(false, "platform sign-in is not available");
+                _signedInId = LOCAL_ACCOUNT + SystemInfo.deviceUniqueIdentifier;
+                callback(true, string.Empty);
             }
 
             public void ShowAchievementsUi()
             {
-                Debug.Log("PlatformService: achievements need a platform sign-in");
+                Debug.Log("PlatformService: achievements of " + PlayerId);
             }
         }
 

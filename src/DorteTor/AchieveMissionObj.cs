@@ -63,21 +63,9 @@ namespace DorteTor.UI
 			missionObj.InSceneInit();
 		}
 
-		/// <summary>
-		/// The list getter overwrites tempMissionDataList, so it is put back afterwards.
-		/// </summary>
 		public bool ExistRewardMission()
 		{
-			var missionData = BF_Singleton<BF_DataManager>.Instance.missionData;
-			List<MissionDataInfo> shownList = missionData.tempMissionDataList;
-			bool exist = false;
-			int tabCount = missionData.GetRepeatInfoCountForAchieve();
-			for (int tab = 1; tab <= tabCount && exist == false; tab++)
-			{
-				exist = missionData.GetMissionDataInfolistForAchieve(tab).Exists(x => x.missionStatus == eMissionStatus.Reward);
-			}
-			missionData.tempMissionDataList = shownList;
-			return exist;
+			return BF_Singleton<BF_DataManager>.Instance.missionData.ExistRewardMission(eMissionType.Normal);
 		}
 
 		public void CreateCellList()

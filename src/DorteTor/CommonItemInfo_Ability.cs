@@ -57,6 +57,10 @@ namespace DorteTor
 		#region Private Function
 		public void RefreshData()
 		{
+			// A popup that showed no ability (a capsule) still refreshes this panel after an equip.
+			if (tbItem == null)
+				return;
+
 			if (listAbilityType == null)
 			{
 				listAbilityType = new List<int>();

@@ -53,21 +53,9 @@ namespace DorteTor.UI
 			missionObj.InSceneInit();
 		}
 
-		/// <summary>
-		/// The list getter overwrites tempMissionDataList, so it is put back afterwards.
-		/// </summary>
 		public bool ExistRewardMission()
 		{
-			var missionData = BF_Singleton<BF_DataManager>.Instance.missionData;
-			List<MissionDataInfo> shownList = missionData.tempMissionDataList;
-			bool exist = false;
-			int groupCount = missionData.GetMissionDailyGroupList().Count;
-			for (int group = 1; group <= groupCount && exist == false; group++)
-			{
-				exist = missionData.GetMissionDataInfoListFromGroup(group).Exists(x => x.missionStatus == eMissionStatus.Reward);
-			}
-			missionData.tempMissionDataList = shownList;
-			return exist;
+			return BF_Singleton<BF_DataManager>.Instance.missionData.ExistRewardMission(eMissionType.Daily);
 		}
 
 		public void CreateCellList()

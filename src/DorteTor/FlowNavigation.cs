@@ -13,8 +13,9 @@ namespace DorteTor
     /// above the layers before it); its component is
     /// the type asked for, else the one the prefab carries ("UiViews" names it where the class isn't
     /// named after the prefab). The top view is the last one of the highest layer that has any.
-    /// Changing the scene closes every view and hands the parameters to the new scene's
-    /// SceneController.
+    /// A closed view is hidden and kept, and the next push of its name shows it again (its Awake
+    /// ran once); the navigation lives across scenes, so do the views it keeps. Changing the scene
+    /// closes every view and hands the parameters to the new scene's SceneController.
     /// </summary>
     public class FlowNavigation : MonoBehaviourSingleton<FlowNavigation>
     {
@@ -34,6 +35,7 @@ namespace DorteTor
 
         private readonly List<Entry> _entries = new List<Entry>();
         private readonly Dictionary<UiLayer, Transform> _layerRoots = new Dictionary<UiLayer, Transform>();
+        private readonly Dictionary<string, ViewController> _closedViews = new Dictionary<string, ViewController>();
         private Dictionary<string, string> _viewClassNames;
         private Camera _uiCamera;
 
@@ -58,16 +60,17 @@ namespace DorteTor
 
         public ViewController Push(UiLayer layer, string name, Type viewType, Parameters parameters, ViewController.HideCompleteDelegate onHideComplete = null)
         {
-            GameObject prefab = Resources.Load<GameObject>("Ui/" + layer + "/" + name);
-            GameObject go = Instantiate(prefab, GetLayerRoot(layer));
-            go.name = name;
-
-            ViewController view = null;
-            Type type = viewType ?? FindViewType(layer, name);
-            if (type != null && type != typeof(ViewController))
-                view = (ViewController)(go.GetComponent(type) ?? go.AddComponent(type));
-            if (view == null)
-                view = go.GetComponent<ViewController>() ?? go.AddComponent<ViewController>();
+            ViewController view;
+            string key = layer + "/" + name;
+            if (_closedViews.TryGetValue(key, out view) && view != null && (viewType == null || viewType.IsInstanceOfType(view)))
+            {
+                _closedViews.Remove(key);
+                view.transform.SetAsLastSibling();
+            }
+            else
+            {
+                view = Create(layer, name, viewType);
+            }
 
             Entry below = GetTop();
             _entries.Add(new Entry { Name = name, Layer = layer, View = view });
@@ -141,12 +144,16 @@ namespace DorteTor
             if (current != null && current.IsInited)
                 current.Finalized();
 
-            for (int i = _entries.Count - 1; i >= 0; i--)
-            {
-                if (_entries[i].View != null)
-                    Destroy(_entries[i].View.gameObject);
-            }
+            List<Entry> entries = new List<Entry>(_entries);
             _entries.Clear();
+            for (int i = entries.Count - 1; i >= 0; i--)
+            {
+                if (entries[i].View != null)
+                {
+                    entries[i].View.Hide();
+                    Keep(entries[i]);
+                }
+            }
 
             _loadingSceneName = sceneName;
             _sceneParameters = parameters;
@@ -175,7 +182,7 @@ namespace DorteTor
             if (entry.View != null)
             {
                 entry.View.Hide();
-                Destroy(entry.View.gameObject);
+                Keep(entry);
             }
 
             if (wasTop)
@@ -184,6 +191,37 @@ namespace DorteTor
                 if (top != null)
                     top.View.OnForeground(entry.Name);
             }
+        }
+
+        private ViewController Create(UiLayer layer, string name, Type viewType)
+        {
+            GameObject prefab = Resources.Load<GameObject>("Ui/" + layer + "/" + name);
+            GameObject go = Instantiate(prefab, GetLayerRoot(layer));
+            go.name = name;
+
+            ViewController view = null;
+            Type type = viewType ?? FindViewType(layer, name);
+            if (type != null && type != typeof(ViewController))
+                view = (ViewController)(go.GetComponent(type) ?? go.AddComponent(type));
+            if (view == null)
+                view = go.GetComponent<ViewController>() ?? go.AddComponent<ViewController>();
+            return view;
+        }
+
+        /// <summary>
+        /// One closed view of each name is kept; a second is destroyed.
+        /// </summary>
+        private void Keep(Entry entry)
+        {
+            string key = entry.Layer + "/" + entry.Name;
+            ViewController kept;
+            if (_closedViews.TryGetValue(key, out kept) && kept != null && kept != entry.View)
+            {
+                Destroy(entry.View.gameObject);
+                return;
+            }
+
+            _closedViews[key] = entry.View;
         }
 
         private Entry GetTop()

@@ -15,6 +15,7 @@ namespace DorteTor
     {
         private readonly List<ItemInfo> _haveItems = new List<ItemInfo>();
         private readonly List<ItemInfo> _listItems = new List<ItemInfo>();
+        private readonly List<ItemInfo> _equipItems = new List<ItemInfo>();
 
         private ItemData itemData
         {
@@ -190,9 +191,15 @@ namespace DorteTor
             return _haveItems.FindAll(x => x.itemIndex == _itemIndex);
         }
 
+        /// <summary>
+        /// The worn items: one list that the equip changes keep up to date, so a screen holding it
+        /// (the in-game gear slots) sees them.
+        /// </summary>
         public List<ItemInfo> GetEquipItemList()
         {
-            return _haveItems.FindAll(x => x.isEquipment);
+            _equipItems.Clear();
+            _equipItems.AddRange(_haveItems.Where(x => x.isEquipment));
+            return _equipItems;
         }
 
         public ItemInfo GetEquipItemByType(int _itemType)
@@ -291,6 +298,7 @@ namespace DorteTor
                 if (item.itemType == _itemType)
                     item.isEquipment = item.itemUId == _itemUId;
             }
+            GetEquipItemList();
         }
 
         public void SetUnEquipItem(int _itemType, int _itemUId)
@@ -298,6 +306,7 @@ namespace DorteTor
             ItemInfo item = _haveItems.Find(x => x.itemType == _itemType && x.itemUId == _itemUId);
             if (item != null)
                 item.isEquipment = false;
+            GetEquipItemList();
         }
 
         /// <summary>

@@ -21,9 +21,26 @@ namespace DorteTor
 
         private readonly List<PartnerFishingStageDesc> _stages = new List<PartnerFishingStageDesc>();
         private readonly List<PartnerFishingFightingDesc> _fightings = new List<PartnerFishingFightingDesc>();
+        private int _hookMaxMultiple = 1;
 
+        /// <summary>
+        /// The stages open to the player's tier, listed anew for each showing of the popup (the
+        /// unlock guide shows it without asking the server first); a cast may take up to the hook
+        /// multiple of the server's last info, one before any.
+        /// </summary>
         public List<PartnerFishingStageDesc> GetFishingStages()
         {
+            _stages.Clear();
+            int tier = BF_DataManager.Instance.playerData.GetPlayerTier();
+            foreach (tb_Stage stage in tb_Stage.Objects.Skip(1).Where(x => x.TierMatch <= tier))
+            {
+                _stages.Add(new PartnerFishingStageDesc
+                {
+                    Stage = stage,
+                    CostHook = stage.CostHook,
+                    HookMaxMultiple = _hookMaxMultiple
+                });
+            }
             return _stages;
         }
 
@@ -65,24 +82,14 @@ namespace DorteTor
 
         #region 요청
         /// <summary>
-        /// The stages open to the player's tier and the catches under way.
+        /// The hook multiple a cast may take and the catches under way.
         /// </summary>
         public WaitForResponse RequestFishing()
         {
             var service = PartnerFishingInfoService.Spawn();
             return service.Request(true).OnSuccess(res =>
             {
-                _stages.Clear();
-                int tier = BF_DataManager.Instance.playerData.GetPlayerTier();
-                foreach (tb_Stage stage in tb_Stage.Objects.Skip(1).Where(x => x.TierMatch <= tier))
-                {
-                    _stages.Add(new PartnerFishingStageDesc
-                    {
-                        Stage = stage,
-                        CostHook = stage.CostHook,
-                        HookMaxMultiple = res.hook_max_multiple
-                    });
-                }
+                _hookMaxMultiple = res.hook_max_multiple;
 
                 _fightings.Clear();
                 foreach (PartnerBitingInfo biting in res.biting_infos)

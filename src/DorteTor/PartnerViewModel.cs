@@ -687,53 +687,43 @@ namespace DorteTor
         /// </summary>
         public WaitForResponse RequestActiveSkillEnhance(int _nextSkillIndex)
         {
-            PartnerMaterialDesc[] materials = GetPartnerSkill().Active.Materials;
-            var service = PartnerSkillEnhanceService.Spawn();
-            service.Context.partner_idx = GetSelectedPartner().PartnerIndex;
-            service.Context.skill_type = (int)BF_Enum.ePartnerSkillType.ActiveSkill;
-            service.Context.skill_idx = _nextSkillIndex;
-            return service.Request(true).OnSuccess(res =>
-            {
-                GameIoc.PlayerViewModel.UpdatePlayer(res.player);
-                UpdatePartnerInfo(res.partner_status);
-                UseMaterials(materials);
-            });
+            return RequestSkillEnhance(BF_Enum.ePartnerSkillType.ActiveSkill, GetPartnerSkill().Active.Materials, _nextSkillIndex);
         }
 
         public WaitForResponse RequestAutoSkillEnhance(int _nextSkillIndex)
         {
-            PartnerMaterialDesc[] materials = GetPartnerSkill().Auto.Materials;
+            return RequestSkillEnhance(BF_Enum.ePartnerSkillType.AutoSkill, GetPartnerSkill().Auto.Materials, _nextSkillIndex);
+        }
+
+        private WaitForResponse RequestSkillEnhance(BF_Enum.ePartnerSkillType _skillType, PartnerMaterialDesc[] _materials, int _nextSkillIndex)
+        {
             var service = PartnerSkillEnhanceService.Spawn();
             service.Context.partner_idx = GetSelectedPartner().PartnerIndex;
-            service.Context.skill_type = (int)BF_Enum.ePartnerSkillType.AutoSkill;
+            service.Context.skill_type = (int)_skillType;
             service.Context.skill_idx = _nextSkillIndex;
             return service.Request(true).OnSuccess(res =>
             {
                 GameIoc.PlayerViewModel.UpdatePlayer(res.player);
                 UpdatePartnerInfo(res.partner_status);
-                UseMaterials(materials);
+                UseMaterials(_materials);
             });
         }
 
         public WaitForResponse RequestActiveSkillBuffEnhance(int _skillId, int _buffSkillId)
         {
-            var service = PartnerSkillBuffUnlockService.Spawn();
-            service.Context.partner_idx = GetSelectedPartner().PartnerIndex;
-            service.Context.skill_type = (int)BF_Enum.ePartnerSkillType.ActiveSkill;
-            service.Context.skill_id = _skillId;
-            service.Context.buff_skill_id = _buffSkillId;
-            return service.Request(true).OnSuccess(res =>
-            {
-                GameIoc.PlayerViewModel.UpdatePlayer(res.player);
-                UpdatePartnerInfo(res.partner_status);
-            });
+            return RequestSkillBuffEnhance(BF_Enum.ePartnerSkillType.ActiveSkill, _skillId, _buffSkillId);
         }
 
         public WaitForResponse RequestAutoSkillBuffEnhance(int _skillId, int _buffSkillId)
         {
+            return RequestSkillBuffEnhance(BF_Enum.ePartnerSkillType.AutoSkill, _skillId, _buffSkillId);
+        }
+
+        private WaitForResponse RequestSkillBuffEnhance(BF_Enum.ePartnerSkillType _skillType, int _skillId, int _buffSkillId)
+        {
             var service = PartnerSkillBuffUnlockService.Spawn();
             service.Context.partner_idx = GetSelectedPartner().PartnerIndex;
-            service.Context.skill_type = (int)BF_Enum.ePartnerSkillType.AutoSkill;
+            service.Context.skill_type = (int)_skillType;
             service.Context.skill_id = _skillId;
             service.Context.buff_skill_id = _buffSkillId;
             return service.Request(true).OnSuccess(res =>

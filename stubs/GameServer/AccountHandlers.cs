@@ -52,17 +52,17 @@ namespace GameServer
 				return Program.Refuse<NewAccountService.ResponseContext>(Codes.Withdrawn);
 			if (string.IsNullOrEmpty(req.nickname) || req.nickname.Length < BF_Define.PLAYER_NAME_MIN_CHAR || req.nickname.Length > BF_Define.PLAYER_NAME_MAX_CHAR)
 				return Program.Refuse<NewAccountService.ResponseContext>(Codes.WrongNickname);
-			PlayerState.NewAccount(req.nickname, req.platform_id);
+			PlayerState.NewAccount(req.nickname, req.platform == "guest" ? null : req.platform_id);
 			return new NewAccountService.ResponseContext();
 		}
 
 		/// <summary>
-		/// Links the sign-in platform; an account already linked to another platform id answers
-		/// 1133 with its level and nickname.
+		/// Links the sign-in platform to a guest account; an account linked already answers 1133
+		/// with its level and nickname.
 		/// </summary>
 		private static ResponseContextBase LinkPlatform(LinkPlatformService.RequestContext req)
 		{
-			if (!string.IsNullOrEmpty(PlayerState.platformId) && PlayerState.platformId != req.platform_id)
+			if (!string.IsNullOrEmpty(PlayerState.platformId))
 				return new LinkPlatformService.ResponseContext { code = Codes.PlatformLinked, level = PlayerState.player.level, nickname = PlayerState.player.nickname };
 			PlayerState.platformId = req.platform_id;
 			return new LinkPlatformService.ResponseContext { level = PlayerState.player.level, nickname = PlayerState.player.nickname };

@@ -10,6 +10,8 @@ namespace GameServer
 	public static class FishingHandlers
 	{
 		private const int COIN_PER_RANK_POINT = 5;
+		private const int FISH_GRADE_PREDATOR = 2;
+		private const int MAX_BAIT_RARITY = 2;
 		private static readonly Random _random = new Random();
 		private static readonly Dictionary<int, float> _maxLengths = new Dictionary<int, float>();
 
@@ -40,9 +42,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Spends the stage's hooks (or the master cup's entry cost) and the radar's cost, and picks a
-		/// fish of the stage (of the player's tier); a used radar brings a predator at its rate. A
-		/// paid retry bites the same fish again with the hp it got away with.
+		/// Spends the stage's hooks (or the master cup's entry cost) and the radar's cost (coins, or its
+		/// ticket), and picks a fish of the stage (of the player's tier); a used radar brings, at its rate,
+		/// a predator of the stage that swallows a small fish (the bait) on the hook. A paid retry bites
+		/// the same fish again with the hp it got away with.
 		/// </summary>
 		private static ResponseContextBase BitingFish(BitingFishService.RequestContext req)
 		{
@@ -75,15 +78,15 @@ namespace GameServer
 				if (req.radar_use == 1)
 				{
 					radar = GameData.Table("tb_PredationInfo").Find(x => (int)x["StageIndex"] == req.stage_idx && (int)x["RadarType"] == req.radar_type);
-					if (radar != null && req.cost_type == (int)BaseFrame.BF_Enum.eRadarCostType.Gold)
-					{
-						radarCostIndex = (int)radar["CostIndex"];
-						radarCostCount = (int)radar["CostCount"];
-					}
-					else if (radar != null && req.cost_type == (int)BaseFrame.BF_Enum.eRadarCostType.Ticket)
+					if (radar != null && req.cost_type == (int)BaseFrame.BF_Enum.eRadarCostType.Ticket)
 					{
 						radarCostIndex = (int)radar["TicketIndex"];
 						radarCostCount = (int)radar["TicketCount"];
+					}
+					else if (radar != null)
+					{
+						radarCostIndex = (int)radar["CostIndex"];
+						radarCostCount = (int)radar["CostCount"];
 					}
 				}
 				if (PlayerState.Count(costIndex) < costCount || (radarCostCount > 0 && PlayerState.Count(radarCostIndex) < radarCostCount))
@@ -93,6 +96,15 @@ namespace GameServer
 
 				int[] fishIndexes = GameData.Ints(stage, "FishIndex");
 				int fishIdx = fishIndexes[_random.Next(fishIndexes.Length)];
+				PlayerState.biteBait = fishIdx;
+				int[] predators = Array.FindAll(fishIndexes, x => FishValue(x, "FishGrade") == FISH_GRADE_PREDATOR);
+				int[] baits = Array.FindAll(fishIndexes, x => FishValue(x, "Rarity") <= MAX_BAIT_RARITY);
+				PlayerState.biteIsPredator = radar != null && predators.Length > 0 && baits.Length > 0 && _random.Next(100) < (int)radar["MaxRate"];
+				if (PlayerState.biteIsPredator)
+				{
+					fishIdx = predators[_random.Next(predators.Length)];
+					PlayerState.biteBait = baits[_random.Next(baits.Length)];
+				}
 				JObject fish = GameData.Row("tb_Fish", fishIdx);
 				float minLength = fish == null ? 10f : (float)fish["MinLength"];
 				int rankPoint = fish == null ? 1 : (int)fish["RankPoint"];
@@ -106,7 +118,6 @@ namespace GameServer
 				PlayerState.biteStage = req.stage_idx;
 				PlayerState.biteCup = req.ig_type == (int)BaseFrame.BF_Enum.eInGameType.MasterCup ? req.mts_idx : 0;
 				PlayerState.biteRemainHp = 0;
-				PlayerState.biteIsPredator = radar != null && _random.Next(100) < (int)radar["MaxRate"];
 			}
 
 			foreach (Item item in PlayerState.items)
@@ -116,11 +127,17 @@ namespace GameServer
 			return new BitingFishService.ResponseContext
 			{
 				player = PlayerState.player,
-				biteFish = new BiteFish { bait_fish_idx = PlayerState.bite.fish_idx, bite_fish = PlayerState.bite, is_predator = PlayerState.biteIsPredator ? 1 : 0 },
+				biteFish = new BiteFish { bait_fish_idx = PlayerState.biteBait, bite_fish = PlayerState.bite, is_predator = PlayerState.biteIsPredator ? 1 : 0 },
 				retry_info = new RetryInfo { count = RetryCount(req.stage_idx), remain_hp = PlayerState.biteRemainHp },
 				predator_rate = PredatorRates(req.stage_idx),
 				server_time = PlayerState.Now(),
 			};
+		}
+
+		private static int FishValue(int _fishIdx, string _field)
+		{
+			JObject fish = GameData.Row("tb_Fish", _fishIdx);
+			return fish == null ? 0 : (int)fish[_field];
 		}
 
 		/// <summary>

@@ -96,7 +96,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Restores the items' durability for DurabilityRepair coins a missing point.
+		/// Restores the items' durability for DurabilityRepair coins a missing point; a slot sent as
+		/// 0 or -1 (nothing worn, or already whole) is left out.
 		/// </summary>
 		private static T Repair<T>(int[] _idxs) where T : ResponseContextBase, new()
 		{
@@ -104,7 +105,7 @@ namespace GameServer
 			int cost = 0;
 			foreach (int idx in _idxs)
 			{
-				if (idx == 0)
+				if (idx <= 0)
 					continue;
 				Item item = Find(idx);
 				JObject row = item == null ? null : GameData.Item(item.item_idx);
@@ -237,14 +238,19 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The next tier of tb_Tier, when the level reaches it and it is not barred, for its cost.
+		/// The next tier of tb_Tier, when it is not barred, paid before its level: the cost falls linearly
+		/// from the current tier's level to zero at the next one's (as the client's lock overlay shows it).
 		/// </summary>
 		private static ResponseContextBase TierUp(TierUpService.RequestContext req)
 		{
 			JObject row = GameData.Row("tb_Tier", PlayerState.player.tier + 1);
-			if (row == null || (int)row["UnlockBan"] != 0 || PlayerState.player.level < (int)row["UnlockLv"])
+			if (row == null || (int)row["UnlockBan"] != 0)
 				return Program.Refuse<TierUpService.ResponseContext>(Codes.NotAllowed);
-			if (!PlayerState.Pay((int)row["UnlockCostIndex"], (int)row["UnlockCostCount"]))
+			int level = PlayerState.player.level, nextLv = (int)row["UnlockLv"], curLv = (int)GameData.Row("tb_Tier", PlayerState.player.tier)["UnlockLv"];
+			int cost = (int)row["UnlockCostCount"];
+			if (curLv <= level)
+				cost = (int)Math.Floor((nextLv - level) / (float)(nextLv - curLv) * cost);
+			if (!PlayerState.Pay((int)row["UnlockCostIndex"], cost))
 				return Program.Refuse<TierUpService.ResponseContext>(Codes.NotEnough);
 			PlayerState.player.tier++;
 			return new TierUpService.ResponseContext { player = PlayerState.player };

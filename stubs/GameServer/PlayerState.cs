@@ -17,6 +17,8 @@ namespace GameServer
 		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5901, 3 };
 		// Fish index, length, catch price and hours since the catch of the fish in the free tank (a day to full growth, at twice the catch price): one grown, one half way, one new.
 		private static readonly int[] STARTING_FISH = { 1001, 25, 50, 30, 1002, 45, 100, 12, 1003, 62, 150, 0 };
+		// The total experience at which each level from 2 on starts: any first catch makes level 2.
+		private static readonly int[] LEVEL_EXP = { 10, 60, 150, 300, 500, 750, 1050, 1400, 1800 };
 
 		public static bool hasAccount;
 		public static string platformId;
@@ -51,6 +53,7 @@ namespace GameServer
 		public static int biteCup;
 		public static int biteRemainHp;
 		public static bool biteIsPredator;
+		public static int biteBait;
 		public static Fish landed;
 		private static int _nextIdx;
 
@@ -93,7 +96,7 @@ namespace GameServer
 		/// lowest rod, line, reel and lure equipped, spares in the bag (STARTING_BAG, the last rod
 		/// worn by a few casts), the free tank, the partners (the first one active) with a fishbowl each, each stage's
 		/// first mission offered, the daily missions and the first achievement of each chain running,
-		/// the contents tutorials unseen and welcome mails (hooks, coins, material, two supply boxes).
+		/// the contents tutorials unseen and welcome mails (hooks, coins, material, a coin capsule, two supply boxes).
 		/// </summary>
 		public static void NewAccount(string _nickname, string _platformId)
 		{
@@ -157,6 +160,7 @@ namespace GameServer
 			AddGift(HOOK, 3);
 			AddGift(COIN, 500);
 			AddGift(5601, 3);
+			AddGift(5101, 1);
 			AddGift(5801, 2);
 			supplyBoxes = new List<SupplyBox>();
 			partnerBitings = new List<PartnerBitingInfo>();
@@ -283,7 +287,7 @@ namespace GameServer
 				case COIN: player.coin += _count; _reward.currencies.coin += _count; return;
 				case CORAL: player.coral += _count; _reward.currencies.coral += _count; return;
 				case PEARL: player.pearl += _count; _reward.currencies.pearl += _count; return;
-				case EXP: player.exp += _count; _reward.exp += _count; return;
+				case EXP: player.exp += _count; _reward.exp += _count; RaiseLevel(); return;
 				case FRIENDSHIP: friendship += _count; return;
 				case CASH: return;
 			}
@@ -340,6 +344,15 @@ namespace GameServer
 				item.count += _count;
 				_reward.items.Add(new Item { idx = item.idx, item_idx = _itemIndex, item_type = itemType, count = _count, durability = item.durability });
 			}
+		}
+
+		/// <summary>
+		/// Raises the level to the highest one whose total experience the player has reached.
+		/// </summary>
+		private static void RaiseLevel()
+		{
+			while (player.level - 1 < LEVEL_EXP.Length && LEVEL_EXP[player.level - 1] <= player.exp)
+				player.level++;
 		}
 
 		public static void GiveAll(int[] _indexes, int[] _counts, Reward _reward)

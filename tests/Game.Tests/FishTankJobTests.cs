@@ -46,7 +46,9 @@ public class FishTankJobTests : GameScene
         Assert.Matches("_maxGrowthPriceLabel: \"200\"\n  _remainTimeLabel: \"11:5\\d:\\d\\d\"\n  _nowGrowthPriceLabel: \"150\"\n  _fishGrowthBar: \\[slider 0.5\\]", output);
         Assert.Contains("_explainText: \"<color=#808080ff>물고기 성장 속도 10% 증가</color>\\n\"", output);
         Assert.Contains("_enjoyButton\n> show BF_UiManager/topInfo\n> call", output);
-        Assert.EndsWith("> show FlowNavigation/Page/Lobby_Ui/_fishTankButton\n_fishTankButton: [button]\n", output.Replace("\r", ""));
+        Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_fishTankButton\n_fishTankButton: [button]\n", output);
+        Assert.Matches("_fishNameLabel: \"잉어\"\n  _maxGrowthPriceLabel: \"200\"\n  _remainTimeLabel: \"11:5\\d:\\d\\d\"\n  _nowGrowthPriceLabel: \"150\"\n  _fishGrowthBar: \\[slider 0.5\\]\n$",
+            output.Substring(output.LastIndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishTankButton")).Replace("\r", ""));
     }
 
     [Fact]

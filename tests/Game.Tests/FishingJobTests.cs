@@ -13,7 +13,8 @@ using Xunit;
 
 // Jobs 9-20 as the Player plays them (Jobs/fishing.txt) against the server's stand-in on a new account:
 // the stage map, the ready screen, three casts fought to the landing, the catch sold, kept, given away;
-// a lost fish retried, lost again and given up.
+// a lost fish retried, lost again and given up. Jobs 15-17 each on a new account of their own
+// (Jobs/fishing-NN.txt): a line broken over the limit, the partner's runaway brake, the predator radar.
 public class FishingJobTests : IClassFixture<FishingJobTests.Run>
 {
     public sealed class Run
@@ -38,14 +39,27 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
     }
 
     /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
-    string After(string command, int n = 0)
+    string After(string command, int n = 0) => After(_output, command, n);
+
+    static string After(string output, string command, int n = 0)
     {
         int at = -1;
         for (int i = 0; i <= n; i++)
-            at = _output.IndexOf("> " + command + "\n", at + 1);
+            at = output.IndexOf("> " + command + "\n", at + 1);
         Assert.True(at >= 0, command);
-        int end = _output.IndexOf("\n> ", at + 1);
-        return end < 0 ? _output.Substring(at) : _output.Substring(at, end - at);
+        int end = output.IndexOf("\n> ", at + 1);
+        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+    }
+
+    /// <summary>The Player's output for a job's own command file (Jobs/fishing-NN.txt) on a new account, from the fishing on.</summary>
+    static string Play(string jobFile, [CallerFilePath] string here = "")
+    {
+        using (var start = new StartTests())
+        {
+            string output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(here), "Jobs", jobFile));
+            Assert.DoesNotContain("Exception", output);
+            return output.Substring(output.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
+        }
     }
 
     static float Distance(string fishInfo) =>
@@ -89,6 +103,44 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
             Assert.True(Distance(After("show FlowNavigation/Page/InGame_Ui/fishInfo", cast)) <= 50f);
             Assert.Contains("fish_name_landing: \"", After("show FlowNavigation/Page/InGame_Ui/popupResult", cast));
         }
+    }
+
+    [Fact]
+    public void Job15_AReelHeldOnALongCastBreaksTheLineOverTheLimit()
+    {
+        string output = Play("fishing-15.txt");
+        float reeled = Distance(After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo"));
+        Assert.InRange(reeled, 31.2f, 59f);
+        string lost = After(output, "show FlowNavigation/Page/InGame_Ui/popupResult");
+        Assert.Matches("fish_name_fail: \"(붕어|잉어|송어|배스|메기)\"", lost);
+        Assert.Contains("fish_name_landing: \"\"", lost);
+        Assert.Contains("Text_retry_cost_count: \"100\"", lost);
+    }
+
+    [Fact]
+    public void Job16_ThePartnersSkillStartsARunawayAPerfectBrakeStunsTheFish()
+    {
+        string output = Play("fishing-16.txt");
+        Assert.DoesNotContain(": FlowNavigation/Page/InGame_Ui/partnerInfo/activeSkillInfo/buttonActiveSkill", output);
+        Assert.Contains("brakeBar\n  textPinMoveTime: \"\"", After(output, "show FlowNavigation/Page/InGame_Ui/brakeBar"));
+        Assert.Contains("\nstunObj", After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo/stunObj"));
+        Assert.Matches("fish_name_landing: \"(붕어|잉어|송어|배스|메기)\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
+    }
+
+    [Fact]
+    public void Job17_TheRadarBringsAPredatorThatSwallowsTheBaitAndIsLanded()
+    {
+        string output = Play("fishing-17.txt");
+        string radar = After(output, "show FlowNavigation/Popup/InGame_PopupRadar");
+        Assert.Contains("txtRadarName: \"레이더\"\n      txtRadarRate: \"탐지율 100%\"\n      txtDefaultCost: \"x100\"", radar);
+        string ready = After(output, "show FlowNavigation/Page/InGame_Ui");
+        Assert.Contains("Text_RadarRateInfo: \"100%\"\n  Text_RadarCost: \"x100\"\n  Text_RadarOnOff: \"켜짐\"", ready);
+        Assert.Contains("textFishName: \"메기\"", After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo"));
+        string landed = After(output, "show FlowNavigation/Page/InGame_Ui/popupResult");
+        Assert.Contains("fish_name_landing: \"메기\"", landed);
+        Assert.Contains("info: \"predt\"", landed);
+        int price = int.Parse(Regex.Match(landed, "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value);
+        Assert.Contains("textCoin: \"" + (3000 - 100 + price).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo"));
     }
 
     [Fact]
@@ -178,6 +230,36 @@ public class FishingRuleTests : GameScene
         FillPlayer();
         ui.OnBtnStartFishing();
         Assert.Equal(eInGameStatus.Cast_pinMove, ui.GetStatus());
+    }
+
+    [Fact]
+    public void TheRadarIsOnOnlyWhileItsCoinsCanBePaid()
+    {
+        FillPlayer();
+        FF_InGame_Ui ui = EnterStage();
+        PredatorRadarData radar = BF_Singleton<BF_DataManager>.Instance.playerData.GetPredatorRadar(ui.tbStage.Index);
+
+        GameIoc.PlayerViewModel.UpdatePlayer(new Player { nickname = "tester", level = 1, tier = 1, coin = 50, hook = 30, bag_size = 50 });
+        ui.OnBtnRadarSetting();
+        PlayerLoop.RunUntilIdle(2f);
+        InGame_PopupRadar popup = UnityEngine.Object.FindObjectOfType<InGame_PopupRadar>();
+        InGame_RadarInfo slot = popup.transform.Find("content/slot0").GetComponent<InGame_RadarInfo>();
+        slot.OnBtnUse();
+        Assert.False(radar.active);
+        Assert.True(FlowNavigation.Instance.Has(FlowNavigation.UiLayer.System, "Popup"));
+        FlowNavigationHelper.Pop(FlowNavigation.UiLayer.System);
+
+        FillPlayer();
+        slot.OnBtnUse();
+        popup.OnBtnCancel();
+        Assert.True(radar.active);
+        Assert.Equal(BF_Enum.eRadarCostType.Gold, radar.selectRadarCostType);
+
+        GameIoc.PlayerViewModel.UpdatePlayer(new Player { nickname = "tester", level = 1, tier = 1, coin = 50, hook = 30, bag_size = 50 });
+        ui.OnBtnRadarSetting();
+        PlayerLoop.RunUntilIdle(2f);
+        UnityEngine.Object.FindObjectOfType<InGame_PopupRadar>().OnBtnCancel();
+        Assert.False(radar.active);
     }
 
     [Fact]

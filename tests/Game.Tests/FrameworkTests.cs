@@ -38,10 +38,13 @@ public class FrameworkTests
         PlayerLoop.RunFrame();
 
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
-        Assert.True(popup == null);
+        Assert.False(popup.gameObject.activeSelf);
         Assert.Same(page, FlowNavigationHelper.GetPageViewController<Shop_Ui>(ePageUi.Shop_Ui));
         Assert.True(page.IsVisible);
         Assert.Equal(0, _shopClosed);
+        // The closed view is kept: the next push shows it again.
+        Assert.Same(popup, FlowNavigationHelper.PushPopup(ePopupUi.Popup_Attendance));
+        Assert.True(popup.IsVisible);
     }
 
     [Fact]
@@ -95,7 +98,7 @@ public class FrameworkTests
         Assert.Equal("Lobby", lobby.name);
         Assert.Equal(3, lobby.Received.GetValue<int>("stage"));
         Assert.False(title.IsInited);
-        Assert.True(popup == null);
+        Assert.False(popup.IsVisible);
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Help));
     }
 

@@ -40,18 +40,22 @@ public class LobbyJobTests : GameScene
         Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_masterEffectObj\n> ", output);
         Assert.Contains("> call FlowNavigation/Page/Lobby_Ui OnBackKey\n> show FlowNavigation/Page/Lobby_Ui/SubMenuObj\n> ", output);
         Assert.Contains("textInfo: \"게임을 종료하시겠습니까?\"", output);
-        Assert.Contains("OnBtnCancel\n> show FlowNavigation/Popup/Popup_Lobby\nnot found", output);
+        Assert.Contains("OnBtnCancel\n> show FlowNavigation/Popup/Popup_Lobby\n> ", output);
         Assert.EndsWith("> call FlowNavigation/Popup/Popup_Lobby OnBtnOk\n", output.Replace("\r", ""));
     }
 
     [Fact]
-    public void Job4_TouchingTheSelectedPartnerKeepsItsMarkAndFoldsTheSubMenu()
+    public void Job4_TheSelectedPartnerKeepsItsMarkAndTheOtherPartnersBubbleFoldsTheSubMenuAndSelectsIt()
     {
-        string output = Run(4);
+        string output = Run(4).Replace("\r", "");
+        const string lobby = "FlowNavigation/Page/Lobby_Ui/";
         Assert.Contains("textPartnerLevel: \"1\"", output);
-        Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/partnerMenu\n> show FlowNavigation/Page/Lobby_Ui/partnerSelectedMark\npartnerSelectedMark\n", output);
-        Assert.Contains("> call FlowNavigation/Page/Lobby_Ui OnBtnTrans\n> show FlowNavigation/Page/Lobby_Ui/SubMenuObj\nSubMenuObj\n", output);
-        Assert.EndsWith("> call Lobby/npc0 OnBtnNpc\n> show FlowNavigation/Page/Lobby_Ui/SubMenuObj\n", output.Replace("\r", ""));
+        Assert.Contains("> show " + lobby + "partnerMenu\n> show " + lobby + "partnerSelectedMark\npartnerSelectedMark\n", output);
+        Assert.Contains("> call FlowNavigation/Page/Lobby_Ui OnBtnTrans\n> show " + lobby + "SubMenuObj\nSubMenuObj\n", output);
+        Assert.Contains("> call Lobby/npc1 OnBtnNpc\n> show " + lobby + "SubMenuObj\n> show " + lobby + "partnerMenu\npartnerMenu\n  textName: \"하나\"\n  textLevel: \"Lv.1\"\n", output);
+        Assert.Contains("OnBtnTrans\n> show " + lobby + "partnerMenu\n> #", output);
+        Assert.Contains("OnBtnSelect\n> show " + lobby + "partnerMenu\n> show " + lobby + "partnerSelectedMark\npartnerSelectedMark\n", output);
+        Assert.EndsWith("> call Lobby/npc0 OnBtnNpc\n> show " + lobby + "partnerMenu\npartnerMenu\n  textName: \"미오\"\n  textLevel: \"Lv.1\"\n", output);
     }
 
     [Fact]
@@ -69,9 +73,25 @@ public class LobbyJobTests : GameScene
     public void Job7_MoreGamesAndHelpOpenAndCloseAndFriendsDoesNothing()
     {
         string output = Run(7);
-        Assert.Contains("OnClickClose\n> click FlowNavigation/Page/Lobby_Ui/_helpButton\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\nnot found", output);
+        Assert.Contains("OnClickClose\n> click FlowNavigation/Page/Lobby_Ui/_helpButton\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> click", output);
         Assert.DoesNotContain("Popup_Help", After(output, "click FlowNavigation/Page/Lobby_Ui/_friendsButton"));
         Assert.DoesNotContain("OpenURL", output);
+    }
+
+    [Fact]
+    public void Job8_TheFirstCatchUnlocksPartnerFishingAndTheGuidesLeadThroughTheLobbyToIt()
+    {
+        string output;
+        using (var start = new StartTests())
+            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Job(8)), "level-8.txt"));
+        Assert.DoesNotContain("Exception", output);
+        string[] parts = output.Substring(output.IndexOf("> call FlowNavigation/Popup/Popup_Attendance OnBtnClose")).Split("> show FlowNavigation/Popup\n");
+        Assert.Contains("txtGuide: \"레벨 2에 파트너 낚시가 열렸어요. 로비로 갈까요?\"", parts[1]);
+        Assert.Contains("Popup_LobbyContentsOpen\n    txtGuide: \"파트너 낚시가 열렸어요!\"", parts[2]);
+        Assert.Contains("btnPartnerFishing: [button]", parts[3]);
+        Assert.DoesNotContain("Popup_LobbyContentsOpen", parts[4]);
+        Assert.Contains("Popup_PartnerFishing", parts[4]);
+        Assert.Contains("Name: \"호수\"", parts[4]);
     }
 
     /// <summary>The lobby of a new account on the server's stand-in, entered as the title does.</summary>
@@ -79,6 +99,7 @@ public class LobbyJobTests : GameScene
     {
         var account = NewAccountService.Spawn();
         account.Context.id = account.Context.platform_id = "device-1";
+        account.Context.platform = "guest";
         account.Context.nickname = "angler";
         account.Request(false);
         PlayerLoop.RunUntilIdle(5f);
@@ -169,19 +190,40 @@ public class LobbyJobTests : GameScene
     }
 
     [Fact]
-    public void Job6_TheLinkWarningsOkTriesTheSignInWhichFailsSoTheGuestStaysAndNothingRestarts()
+    public void Job6_TheGuestLinksTheSignedInAccountThenRestartsAndTheLinkedButtonShowsTheAchievements()
+    {
+        string output = Run(6);
+        Assert.Contains("textInfo: \"계정을 연동하면 게임을 다시 시작합니다. 계속하시겠습니까?\"", output);
+        Assert.Contains("textInfoCenter: \"계정 연동이 끝났습니다. 게임을 다시 시작합니다.\"", output);
+        Assert.Contains("PlatformService: achievements of local-", After(output, "show BF_UiManager/topInfo/textCoral"));
+    }
+
+    [Fact]
+    public void ASecondLinkOfTheLinkedAccountAsksToSwitchAndItsCancelKeepsTheGuest()
     {
         WithServer(() =>
         {
             var lobby = EnterLobby(2, 0);
-            Part<Button>(lobby, "_googleButton").onClick.Invoke();
-            var warning = FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby);
-            Assert.Equal(BF_Localization.Instance.GetText("Option_Login_Warning", eTextCategory.Option), Part<Text>(warning, "textInfo").text);
-            warning.OnBtnOk();
+            Button google = Part<Button>(lobby, "_googleButton");
+            google.onClick.Invoke();
+            FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby).OnBtnOk();
             PlayerLoop.RunUntilIdle(1f);
+            Assert.False(PlatformService.Instance.Game.IsGuestUser);
+            Assert.True(BF_App.Instance.isAppRestart);
+            Assert.Null(FlowNavigation.Instance.Get<Popup_2did>(FlowNavigation.UiLayer.System, "Popup_2did"));
+
+            PlatformService.Instance.Game.LoginGuest(BF_SystemInformation.USER_ID);
+            google.onClick.Invoke();
+            FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby).OnBtnOk();
+            PlayerLoop.RunUntilIdle(1f);
+            var ask = FlowNavigation.Instance.Get<Popup_2did>(FlowNavigation.UiLayer.System, "Popup_2did");
+            string warning = BF_Localization.Instance.GetText("Option_Login_Warning_Error", eTextCategory.Option);
+            Assert.Equal(string.Format(warning, 1, "angler"), Part<Text>(ask, "textInfo").text);
+            ask.BtnCancel();
             Assert.True(PlatformService.Instance.Game.IsGuestUser);
-            Assert.False(BF_App.Instance.isAppRestart);
-            Assert.Null(FlowNavigation.Instance.Get<BasePopup>(FlowNavigation.UiLayer.System, "Popup"));
+            Assert.Equal(BF_SystemInformation.USER_ID, PlatformService.Instance.Game.PlayerId);
+            // The first link's restart isn't run here.
+            BF_App.Instance.isAppRestart = false;
         });
     }
 

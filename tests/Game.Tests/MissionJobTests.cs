@@ -7,9 +7,10 @@ using DorteTor.Data;
 using UnityEngine;
 using Xunit;
 
-// Jobs 27-30 and 73-76 as the Player plays them (Jobs/missions*.txt, radar-76.txt) against the server's stand-in,
-// each file on a new account: the intro and the prologue, a contents tutorial, the mission popup's tabs, an early
-// claim, a stage mission taken and given up; a landing's daily and achievement missions claimed; the radar tutorial.
+// Jobs 27-30 and 73-77 as the Player plays them (Jobs/missions*.txt, radar-76.txt, level-74/77.txt) against the server's
+// stand-in, each file on a new account: the intro and the prologue, a contents tutorial, the mission popup's tabs, an
+// early claim, a stage mission taken and given up; a landing's daily and achievement missions claimed; the radar
+// tutorial; the first level-up and its unlock notice; chapter 1 from the stage map and its rewards.
 public class MissionJobTests : IClassFixture<MissionJobTests.Run>
 {
     public sealed class Run
@@ -17,6 +18,8 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         public readonly string Output;
         public readonly string Radar;
         public readonly string Claims;
+        public readonly string Level;
+        public readonly string Chapter;
 
         public Run()
         {
@@ -26,6 +29,10 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
                 Radar = start.RunPlayer(Path.Combine(Jobs(), "radar-76.txt"));
             using (var start = new StartTests())
                 Claims = start.RunPlayer(Path.Combine(Jobs(), "missions-28-29.txt"));
+            using (var start = new StartTests())
+                Level = start.RunPlayer(Path.Combine(Jobs(), "level-77.txt"));
+            using (var start = new StartTests())
+                Chapter = start.RunPlayer(Path.Combine(Jobs(), "level-74.txt"));
         }
 
         static string Jobs([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Jobs");
@@ -34,13 +41,17 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     private readonly string _output;
     private readonly string _radar;
     private readonly string _claims;
+    private readonly string _level;
+    private readonly string _chapter;
 
     public MissionJobTests(Run run)
     {
-        Assert.DoesNotContain("Exception", run.Output + run.Radar + run.Claims);
+        Assert.DoesNotContain("Exception", run.Output + run.Radar + run.Claims + run.Level + run.Chapter);
         _output = run.Output.Substring(run.Output.IndexOf("> show FlowNavigation/System/Popup_TutorialIntro"));
         _radar = run.Radar.Substring(run.Radar.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
         _claims = run.Claims.Substring(run.Claims.IndexOf("> call FlowNavigation/Page/InGame_Ui OnBtnMission"));
+        _level = run.Level.Substring(run.Level.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
+        _chapter = run.Chapter.Substring(run.Chapter.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
     }
 
     /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
@@ -119,6 +130,30 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("InGame_PopupRadar", parts[4]);
         Assert.DoesNotContain("Popup_TutorialChapter", parts[4]);
     }
+
+    [Fact]
+    public void Job77_TheFirstCatchRaisesTheLevelAndAnnouncesTheFeatureItUnlocks()
+    {
+        string[] parts = _level.Split("> show FlowNavigation/Popup\n");
+        Assert.Contains("Popup_LevelUp\n    textNowLevel: \"2\"", parts[1]);
+        Assert.Contains("Facebook: Level Achieve_Level 2", _level);
+        Assert.Contains("_messageText: \"파트너 낚시가 열렸습니다.\"", parts[2]);
+        Assert.Contains("txtGuide: \"레벨 2에 파트너 낚시가 열렸어요. 로비로 갈까요?\"", parts[3]);
+        Assert.DoesNotContain("Popup_ContentsOpenGuide", parts[4]);
+    }
+
+    [Fact]
+    public void Job74_ChapterOneAsksForACastAndItsEndPaysTheChapterRewardsBeforeTheLobby()
+    {
+        string[] parts = _chapter.Split("> show FlowNavigation/Popup\n");
+        Assert.Contains("textStory: \"낚시 버튼을 눌러 낚싯대를 던져 보세요.\"", parts[1]);
+        Assert.Contains("textStory: \"잘 던졌어요! 첫 연습은 여기까지예요.\"", parts[2]);
+        Assert.Contains("Facebook: Tutorial Complete_Tutorial tutorial_chapter_1", parts[2]);
+        Assert.Contains("textItemCount: \"20\"\n        textItemName: \"산호\"", parts[3]);
+        Assert.Contains("textItemName: \"중급 낚싯대\"", parts[3]);
+        Assert.Contains("Popup_Attendance", parts[4]);
+        Assert.Contains("textCoral: \"120\"", parts[4]);
+    }
 }
 
 // The tutorial, notice and mission rules the jobs rest on, in process.
@@ -187,11 +222,11 @@ public class MissionRuleTests : GameScene
         FillPlayer();
         GameIoc.PlayerViewModel.UpdatePlayer(new DorteTor.Service.Param.Player { nickname = "tester", level = 6, tier = 1, coin = 1000, hook = 30, bag_size = 50 });
         bool done = false;
-        BF_PopupManager.PopupPlayerLevelUp(2, 1, () => done = true);
+        BF_PopupManager.PopupPlayerLevelUp(1, 1, () => done = true);
         FlowNavigationHelper.GetPopupViewController<Popup_LevelUp>(ePopupUi.Popup_LevelUp).BtnOk();
 
-        // Levels 3 and 5 unlock features 1 and 2: one notice each, the last one records its feature.
-        var unlocks = TableData.Instance.GetContentsunlockRaw().Values.Where(x => x.ContentsUnlockCondType == 1 && 2 < x.ContentsUnlockCondCount && x.ContentsUnlockCondCount <= 6).ToList();
+        // Levels 2 and 4 unlock features 1 and 2: one notice each, the last one records its feature.
+        var unlocks = TableData.Instance.GetContentsunlockRaw().Values.Where(x => x.ContentsUnlockCondType == 1 && 1 < x.ContentsUnlockCondCount && x.ContentsUnlockCondCount <= 6).ToList();
         Assert.Equal(2, unlocks.Count);
         for (int i = 0; i < unlocks.Count; i++)
         {
@@ -203,6 +238,21 @@ public class MissionRuleTests : GameScene
         Assert.True(done);
         Assert.Equal(unlocks.Max(x => x.ContentsCode), BF_Singleton<BF_DataManager>.Instance.unlockContentsType);
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_MissionRewardReceiveNotify));
+    }
+
+    [Fact]
+    public void ALevelUpToTheReviewLevelThatUnlocksNothingAsksForAReview()
+    {
+        FillPlayer();
+        GameIoc.PlayerViewModel.UpdatePlayer(new DorteTor.Service.Param.Player { nickname = "tester", level = BF_Define.REVIEW_LEVEL, tier = 1, coin = 1000, hook = 30, bag_size = 50 });
+        bool done = false;
+        BF_PopupManager.PopupPlayerLevelUp(BF_Define.REVIEW_LEVEL - 1, 1, () => done = true);
+        FlowNavigationHelper.GetPopupViewController<Popup_LevelUp>(ePopupUi.Popup_LevelUp).BtnOk();
+
+        Assert.True(done);
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_MissionRewardReceiveNotify));
+        var review = FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby);
+        Assert.Equal("낚시가 즐거우신가요? 스토어에 평가를 남겨 주세요.", Part<UnityEngine.UI.Text>(review, "textInfo").text);
     }
 
     [Fact]

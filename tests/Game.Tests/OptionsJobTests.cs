@@ -66,7 +66,7 @@ public class OptionsJobTests : GameScene
     }
 
     [Fact]
-    public void SupportClosesItsPopupAndTheAccountLinkNeedsThePlatformSignIn()
+    public void SupportClosesItsPopupAndTheAccountLinkFirstSignsInTheDevicesAccount()
     {
         var option = OpenOption();
         option.OnBtnOption("Button_Cs");
@@ -78,9 +78,8 @@ public class OptionsJobTests : GameScene
         Assert.Equal(BF_Localization.Instance.GetText("Option_Login_Warning", eTextCategory.Option), TextOf(warning, "textInfo"));
         warning.OnBtnOk();
         PlayerLoop.RunUntilIdle(1f);
-        Assert.True(PlatformService.Instance.Game.IsGuestUser);
-        Assert.Equal("guest", TextOf(option, "_textPlatform"));
-        Assert.False(BF_App.Instance.isAppRestart);
+        Assert.False(PlatformService.Instance.Game.IsGuestUser);
+        Assert.StartsWith("local-", PlatformService.Instance.Game.PlayerId);
     }
 
     [Fact]

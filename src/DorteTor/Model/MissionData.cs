@@ -206,6 +206,11 @@ namespace DorteTor.Model
         }
         #endregion
 
+        public bool ExistRewardMission(eMissionType _missionType)
+        {
+            return _missions.Exists(x => x.missionType == (int)_missionType && x.missionStatus == eMissionStatus.Reward);
+        }
+
         #region 업적
         public List<MissionDataInfo> GetMissionDataInfolistForAchieve(int _repeatInfo)
         {

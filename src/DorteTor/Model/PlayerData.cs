@@ -160,6 +160,7 @@ namespace DorteTor.Model
             {
                 data = new PredatorRadarData();
                 data.stageIndex = _stageIndex;
+                data.selectRadarCostType = BF_Enum.eRadarCostType.Gold;
                 _predatorRadars.Add(_stageIndex, data);
             }
 
@@ -167,14 +168,15 @@ namespace DorteTor.Model
         }
 
         /// <summary>
-        /// Keeps a copy, so later edits of the popup's working copy don't reach the stored one.
+        /// Keeps a copy, so later edits of the popup's working copy don't reach the stored one. The
+        /// selected cost is the chosen radar's payment: its ticket, or else (Default) its coins.
         /// </summary>
         public void SetPredatorRadar(PredatorRadarData _data)
         {
             PredatorRadarData data = GetPredatorRadar(_data.stageIndex);
             data.active = _data.active;
             data.radarType = _data.radarType;
-            data.selectRadarCostType = _data.selectRadarCostType;
+            data.selectRadarCostType = _data.radarCostType[(int)_data.radarType] == BF_Enum.eRadarCostType.Ticket ? BF_Enum.eRadarCostType.Ticket : BF_Enum.eRadarCostType.Gold;
             _data.radarCostType.CopyTo(data.radarCostType, 0);
             _data.failCount.CopyTo(data.failCount, 0);
         }

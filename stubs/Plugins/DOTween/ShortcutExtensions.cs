@@ -1,5 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): the tweens of engine components' values that the game starts.
+using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
@@ -18,33 +20,25 @@ namespace DG.Tweening
                 };
             });
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
+        /// <summary>A tween of one float that <paramref name="get"/> reads when the tween starts and <paramref name="set"/> writes.</summary>
+        static Tweener To(Object target, float duration, Func<float> get, Action<float> set, float endValue, bool snapping = false) =>
             new Tweener(target, duration, () =>
             {
-                float from = target.position.y;
-                return p => { Vector3 v = target.position; v.y = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.position = v; };
+                float from = get();
+                return p => set(Snap(Mathf.LerpUnclamped(from, endValue, p), snapping));
             });
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
+            To(target, duration, () => target.position.y, y => { Vector3 v = target.position; v.y = y; target.position = v; }, endValue, snapping);
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.localPosition.x;
-                return p => { Vector3 v = target.localPosition; v.x = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.localPosition = v; };
-            });
+            To(target, duration, () => target.localPosition.x, x => { Vector3 v = target.localPosition; v.x = x; target.localPosition = v; }, endValue, snapping);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.localPosition.y;
-                return p => { Vector3 v = target.localPosition; v.y = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.localPosition = v; };
-            });
+            To(target, duration, () => target.localPosition.y, y => { Vector3 v = target.localPosition; v.y = y; target.localPosition = v; }, endValue, snapping);
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.localPosition.z;
-                return p => { Vector3 v = target.localPosition; v.z = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.localPosition = v; };
-            });
+            To(target, duration, () => target.localPosition.z, z => { Vector3 v = target.localPosition; v.z = z; target.localPosition = v; }, endValue, snapping);
 
         /// <summary>Turns the shortest way to the rotation given by the Euler angles.</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) =>
@@ -70,31 +64,15 @@ namespace DG.Tweening
             });
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.localScale.x;
-                return p => { Vector3 v = target.localScale; v.x = Mathf.LerpUnclamped(from, endValue, p); target.localScale = v; };
-            });
+            To(target, duration, () => target.localScale.x, x => { Vector3 v = target.localScale; v.x = x; target.localScale = v; }, endValue);
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.anchoredPosition.x;
-                return p => { Vector2 v = target.anchoredPosition; v.x = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.anchoredPosition = v; };
-            });
+            To(target, duration, () => target.anchoredPosition.x, x => { Vector2 v = target.anchoredPosition; v.x = x; target.anchoredPosition = v; }, endValue, snapping);
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.anchoredPosition.y;
-                return p => { Vector2 v = target.anchoredPosition; v.y = Snap(Mathf.LerpUnclamped(from, endValue, p), snapping); target.anchoredPosition = v; };
-            });
+            To(target, duration, () => target.anchoredPosition.y, y => { Vector2 v = target.anchoredPosition; v.y = y; target.anchoredPosition = v; }, endValue, snapping);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.alpha;
-                return p => target.alpha = Mathf.LerpUnclamped(from, endValue, p);
-            });
+            To(target, duration, () => target.alpha, a => target.alpha = a, endValue);
     }
 }
