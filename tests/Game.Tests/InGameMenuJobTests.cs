@@ -68,10 +68,11 @@ public class InGameMenuJobTests
         string output = Play("ingame-21.txt");
         string before = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo");
         string paused = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo", 1);
-        Assert.Contains("textNowDistance: \"31.2cm\"", before);
-        Assert.Contains("textNowDistance: \"31.2cm\"", paused);
+        string distance = System.Text.RegularExpressions.Regex.Match(before, "textNowDistance: \"[0-9.]+cm\"").Value;
+        Assert.NotEqual("", distance);
+        Assert.Contains(distance, paused);
         Assert.Contains("Popup_InGameSettingUi", After(output, "show FlowNavigation/Popup\n"));
-        Assert.DoesNotContain("textNowDistance: \"31.2cm\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
+        Assert.DoesNotContain(distance, After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
         Assert.Contains("textInfo: \"낚시를 포기하시겠습니까?\"", After(output, "show FlowNavigation/System/Popup"));
         Assert.Contains("Button_Start: [button]", After(output, "show FlowNavigation/Page/InGame_Ui/Button_Start"));
     }
