@@ -3,7 +3,7 @@ namespace BaseFrame
 	public enum eFightingEvent
 	{
 		None,
-		Nothing,
+		Nothing = None,
 		RunAway_warning,
 		RunAway_start,
 		RunAway_pinMove,

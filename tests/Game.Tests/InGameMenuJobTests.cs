@@ -66,11 +66,12 @@ public class InGameMenuJobTests
     public void Job21_PauseFreezesTheFightAndGivingUpReloadsTheStage()
     {
         string output = Play("ingame-21.txt");
-        string before = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo");
-        string paused = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo", 1);
-        string distance = System.Text.RegularExpressions.Regex.Match(before, "textNowDistance: \"[0-9.]+cm\"").Value;
+        // Paused after the second press (the bite's random time leaves the fish nearer or farther), and 5 s later.
+        string paused = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo");
+        string later = After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo", 1);
+        string distance = System.Text.RegularExpressions.Regex.Match(paused, "textNowDistance: \"[0-9.]+cm\"").Value;
         Assert.NotEqual("", distance);
-        Assert.Contains(distance, paused);
+        Assert.Contains(distance, later);
         Assert.Contains("Popup_InGameSettingUi", After(output, "show FlowNavigation/Popup\n"));
         Assert.DoesNotContain(distance, After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
         Assert.Contains("textInfo: \"낚시를 포기하시겠습니까?\"", After(output, "show FlowNavigation/System/Popup"));

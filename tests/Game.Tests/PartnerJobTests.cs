@@ -75,7 +75,8 @@ public class PartnerJobTests
     public void Job64_APartnerFishesAndTheCatchGoesToTheTankTheSaleAndTheBowl()
     {
         string output = Run("partner-fishing-64", "# Job 64");
-        Assert.Contains("Time: \"00:09:59\"", output);
+        // The ten minutes count from the server's end time: the seconds shown depend on when the answer is read.
+        Assert.Matches("Time: \"00:09:5[0-9]\"", output);
         Assert.Contains("textInfo: \"아직 할 수 없습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
