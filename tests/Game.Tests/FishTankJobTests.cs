@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service.Param;
@@ -21,19 +19,8 @@ public class FishTankJobTests : GameScene
 {
     const string PAGE = "FlowNavigation/Page/FishTank_Ui";
 
-    static string Job(int job, [CallerFilePath] string here = "") =>
-        Path.Combine(Path.GetDirectoryName(here), "Jobs", "fishtank-" + job + ".txt");
-
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job)
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Job(job));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishTankButton"));
-        }
-    }
+    static string Run(int job) => StartTests.Play("fishtank-" + job + ".txt", "click FlowNavigation/Page/Lobby_Ui/_fishTankButton");
 
     [Fact]
     public void Job50_TheTankShowsItsFishWithGrowthAndPriceTheBuffsAndLeadsBack()

@@ -52,15 +52,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
     }
 
     /// <summary>The Player's output for a job's own command file (Jobs/fishing-NN.txt) on a new account, from the fishing on.</summary>
-    static string Play(string jobFile, [CallerFilePath] string here = "")
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(here), "Jobs", jobFile));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
-        }
-    }
+    static string Play(string jobFile) => StartTests.Play(jobFile, "click FlowNavigation/Page/Lobby_Ui/_fishingButton");
 
     static float Distance(string fishInfo) =>
         float.Parse(Regex.Match(fishInfo, "textNowDistance: \"([0-9.]+)cm\"").Groups[1].Value, CultureInfo.InvariantCulture);

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using UnityEngine.UI;
@@ -10,19 +8,8 @@ using Xunit;
 // (Jobs/ingame-NN.txt) against the server's stand-in on a new account.
 public class InGameGearJobTests
 {
-    static string Jobs([CallerFilePath] string here = "") =>
-        Path.Combine(Path.GetDirectoryName(here), "Jobs");
-
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job, string first)
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Path.Combine(Jobs(), "ingame-" + job + ".txt"));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> " + first));
-        }
-    }
+    static string Run(int job, string first) => StartTests.Play("ingame-" + job + ".txt", first);
 
     [Fact]
     public void Job24_GearIsRepairedForCoinsTheCapsuleTakenOffAndChangeOpensTheBag()

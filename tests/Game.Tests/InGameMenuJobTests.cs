@@ -1,5 +1,3 @@
-using System.IO;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service.Param;
@@ -12,14 +10,7 @@ using Xunit;
 // menu and the in-game settings.
 public class InGameMenuJobTests
 {
-    static string Play(string file, [CallerFilePath] string here = "")
-    {
-        string output;
-        using (var start = new StartTests())
-            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(here), "Jobs", file));
-        Assert.DoesNotContain("Exception", output);
-        return output;
-    }
+    static string Play(string file) => StartTests.Play(file);
 
     /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
     static string After(string output, string command, int n = 0)

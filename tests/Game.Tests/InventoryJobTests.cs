@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Model;
@@ -14,21 +12,8 @@ using Xunit;
 // against the server's stand-in on a new account.
 public class InventoryJobTests
 {
-    static string Jobs([CallerFilePath] string here = "") =>
-        Path.Combine(Path.GetDirectoryName(here), "Jobs");
-
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job)
-    {
-        var start = new StartTests();
-        try
-        {
-            string output = start.RunPlayer(Path.Combine(Jobs(), "inventory-" + job + ".txt"));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_tackleButton"));
-        }
-        finally { start.Dispose(); }
-    }
+    static string Run(int job) => StartTests.Play("inventory-" + job + ".txt", "click FlowNavigation/Page/Lobby_Ui/_tackleButton");
 
     [Fact]
     public void Job41_TheBagShowsEquippedSlotsCapacityAndTabs()

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service;
@@ -14,19 +12,8 @@ using Xunit;
 // stand-in, then the lobby's choices and guides in-process against the stand-in.
 public class LobbyJobTests : GameScene
 {
-    static string Job(int job, [CallerFilePath] string here = "") =>
-        Path.Combine(Path.GetDirectoryName(here), "Jobs", "lobby-" + job + ".txt");
-
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job)
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Job(job));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> # Job " + job));
-        }
-    }
+    static string Run(int job) => StartTests.Play("lobby-" + job + ".txt", "# Job " + job);
 
     static string After(string output, string command) => output.Substring(output.IndexOf("> " + command) + command.Length + 2);
 
@@ -81,11 +68,7 @@ public class LobbyJobTests : GameScene
     [Fact]
     public void Job8_TheFirstCatchUnlocksPartnerFishingAndTheGuidesLeadThroughTheLobbyToIt()
     {
-        string output;
-        using (var start = new StartTests())
-            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Job(8)), "level-8.txt"));
-        Assert.DoesNotContain("Exception", output);
-        string[] parts = output.Substring(output.IndexOf("> call FlowNavigation/Popup/Popup_Attendance OnBtnClose")).Split("> show FlowNavigation/Popup\n");
+        string[] parts = StartTests.Play("level-8.txt", "call FlowNavigation/Popup/Popup_Attendance OnBtnClose").Split("> show FlowNavigation/Popup\n");
         Assert.Contains("txtGuide: \"레벨 2에 파트너 낚시가 열렸어요. 로비로 갈까요?\"", parts[1]);
         Assert.Contains("Popup_LobbyContentsOpen\n    txtGuide: \"파트너 낚시가 열렸어요!\"", parts[2]);
         Assert.Contains("btnPartnerFishing: [button]", parts[3]);

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service;
@@ -13,18 +11,7 @@ using Xunit;
 // against the server's stand-in; then the rules they rest on and job 59 (its popup has no opener yet), in-process.
 public class PartnerJobTests
 {
-    static string Job(string name, [CallerFilePath] string here = "") =>
-        Path.Combine(Path.GetDirectoryName(here), "Jobs", name + ".txt");
-
-    static string Run(string name, string from)
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Job(name)).Replace("\r", "");
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> " + from));
-        }
-    }
+    static string Run(string name, string from) => StartTests.Play(name + ".txt", from);
 
     static string Between(string output, string from, string to)
     {

@@ -1,6 +1,4 @@
 using System.Diagnostics;
-using System.IO;
-using System.Runtime.CompilerServices;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service;
@@ -11,15 +9,7 @@ using Xunit;
 // account against the server's stand-in, then the view models' rules in-process against the stand-in.
 public class RankingJobTests : GameScene
 {
-    static string Run(int job, [CallerFilePath] string here = "")
-    {
-        using (var start = new StartTests())
-        {
-            string output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(here), "Jobs", "ranking-" + job + ".txt"));
-            Assert.DoesNotContain("Exception", output);
-            return output.Substring(output.IndexOf("> # Job " + job)).Replace("\r", "");
-        }
-    }
+    static string Run(int job) => StartTests.Play("ranking-" + job + ".txt", "# Job " + job);
 
     [Fact]
     public void Job65_TheSeasonListsTheTopThreeAndTheEndedSeasonPaysItsRewardOnce()

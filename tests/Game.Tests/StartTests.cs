@@ -49,6 +49,19 @@ public class StartTests : IDisposable
 
     private static string Here([CallerFilePath] string path = "") => path;
 
+    /// <summary>
+    /// The Player's output for a job's command file (Jobs/<paramref name="jobFile"/>) on a new account, from the
+    /// first command that starts with <paramref name="from"/> on (all of it without); no exception may show.
+    /// </summary>
+    internal static string Play(string jobFile, string from = null)
+    {
+        string output;
+        using (var start = new StartTests())
+            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile)).Replace("\r", "");
+        Assert.DoesNotContain("Exception", output);
+        return from == null ? output : output.Substring(output.IndexOf("> " + from));
+    }
+
     /// <summary>The Player's output for the title chain's commands, then those of a job (a file's lines) when given.</summary>
     internal string RunPlayer(string jobCommands = null)
     {
