@@ -12,16 +12,7 @@ public class InGameMenuJobTests
 {
     static string Play(string file) => StartTests.Play(file);
 
-    /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
-    static string After(string output, string command, int n = 0)
-    {
-        int at = -1;
-        for (int i = 0; i <= n; i++)
-            at = output.IndexOf("> " + command, at + 1);
-        Assert.True(at >= 0, command);
-        int end = output.IndexOf("\n> ", at + 1);
-        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-    }
+    static string After(string output, string command, int n = 0) => StartTests.After(output, command, n);
 
     [Fact]
     public void Job10_ShortOfCoralTheUnlockWaitsThenPaidItLiftsTheLocksOfTierTwo()

@@ -57,15 +57,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
     string After(string command, int n = 0) => After(_output, command, n);
 
-    static string After(string output, string command, int n)
-    {
-        int at = -1;
-        for (int i = 0; i <= n; i++)
-            at = output.IndexOf("> " + command, at + 1);
-        Assert.True(at >= 0, command);
-        int end = output.IndexOf("\n> ", at + 1);
-        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-    }
+    static string After(string output, string command, int n) => StartTests.After(output, command, n);
 
     [Fact]
     public void Job73_74_TheIntroEndsStepZeroAndThePrologueAdvancesToItsEnd()

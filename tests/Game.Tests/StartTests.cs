@@ -80,6 +80,17 @@ public class StartTests : IDisposable
         return output.Result;
     }
 
+    /// <summary>The output of the n-th command that starts with the text (0 is the first).</summary>
+    internal static string After(string output, string command, int n = 0)
+    {
+        int at = -1;
+        for (int i = 0; i <= n; i++)
+            at = output.IndexOf("> " + command, at + 1);
+        Assert.True(at >= 0, command);
+        int end = output.IndexOf("\n> ", at + 1);
+        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+    }
+
     private Process Start(Type program, params string[] args)
     {
         var start = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = program == typeof(GameServer.Program), WorkingDirectory = _root };
