@@ -56,6 +56,16 @@ public abstract class GameScene : IDisposable
     }
 
     /// <summary>What the lobby reply gives a player who can fish: a partner, hooks, the four pieces of gear, tanks.</summary>
+    /// <summary>A new account on the server's stand-in, made as the title makes it.</summary>
+    protected static void NewAccount()
+    {
+        var account = DorteTor.Service.NewAccountService.Spawn();
+        account.Context.id = account.Context.platform_id = "device-1";
+        account.Context.nickname = "angler";
+        account.Request(false);
+        PlayerLoop.RunUntilIdle(5f);
+    }
+
     protected static void FillPlayer()
     {
         GameIoc.PlayerViewModel.UpdatePlayer(new DorteTor.Service.Param.Player { nickname = "tester", level = 1, tier = 1, coin = 1000, pearl = 100, hook = 30, bag_size = 50 });

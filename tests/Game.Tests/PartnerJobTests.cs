@@ -91,11 +91,7 @@ public class PartnerRuleTests : GameScene, IDisposable
     {
         _resources = Resources.RootPath;
         _server = OptionsJobTests.StartServer();
-        var account = NewAccountService.Spawn();
-        account.Context.id = account.Context.platform_id = "device-1";
-        account.Context.nickname = "angler";
-        account.Request(false);
-        PlayerLoop.RunUntilIdle(5f);
+        NewAccount();
         FillPlayer();
         LobbyService.Spawn().Request(false).OnSuccess(res => GameIoc.PlayerViewModel.UpdatePlayer(res.player));
         PlayerLoop.RunUntilIdle(5f);

@@ -41,15 +41,6 @@ public class RankingJobTests : GameScene
     }
 
     /// <summary>A new account on the server's stand-in, as the title makes it.</summary>
-    static void NewAccount()
-    {
-        var account = NewAccountService.Spawn();
-        account.Context.id = account.Context.platform_id = "device-1";
-        account.Context.nickname = "angler";
-        account.Request(false);
-        PlayerLoop.RunUntilIdle(5f);
-    }
-
     static WaitForResponse Wait(WaitForResponse wait)
     {
         PlayerLoop.RunUntilIdle(5f);
