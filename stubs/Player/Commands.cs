@@ -114,6 +114,7 @@ namespace UnityPlayer
         {
             var t = Find(path);
             if (t == null) return;
+            if (!t.gameObject.activeInHierarchy) { Console.WriteLine("not active: " + path); return; }
             foreach (var c in t.GetComponents<Component>())
                 foreach (var m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == method))
                 {
@@ -154,7 +155,10 @@ namespace UnityPlayer
         static IEnumerable<Transform> Roots() =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 
-        /// <summary>The object at the path, without making missing ones (Transform.Find makes them under blank objects).</summary>
+        /// <summary>
+        /// The object at the path, without making missing ones (Transform.Find makes them under blank objects).
+        /// A name ending in [n] is the n-th (from 1) of the active children of that name, as show lists them.
+        /// </summary>
         static Transform Find(string path)
         {
             var names = path.Split('/').Where(n => n.Length > 0).ToArray();
@@ -162,6 +166,15 @@ namespace UnityPlayer
             for (int i = 1; i < names.Length && t != null; i++)
             {
                 Transform next = null;
+                var nth = System.Text.RegularExpressions.Regex.Match(names[i], @"^(.*)\[([0-9]+)\]$");
+                if (nth.Success)
+                {
+                    var same = Enumerable.Range(0, t.childCount).Select(t.GetChild)
+                        .Where(c => c.name == nth.Groups[1].Value && c.gameObject.activeInHierarchy).ToList();
+                    int n = int.Parse(nth.Groups[2].Value);
+                    t = n >= 1 && n <= same.Count ? same[n - 1] : null;
+                    continue;
+                }
                 for (int k = 0; k < t.childCount && next == null; k++)
                     if (t.GetChild(k).name == names[i] && t.GetChild(k).gameObject.activeInHierarchy) next = t.GetChild(k);
                 for (int k = 0; k < t.childCount && next == null; k++)

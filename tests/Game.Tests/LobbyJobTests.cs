@@ -60,7 +60,7 @@ public class LobbyJobTests : GameScene
     public void Job7_MoreGamesAndHelpOpenAndCloseAndFriendsDoesNothing()
     {
         string output = Run(7);
-        Assert.Contains("OnClickClose\n> click FlowNavigation/Page/Lobby_Ui/_helpButton\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> click", output);
+        Assert.Contains("OnClickClose\n> click FlowNavigation/Page/Lobby_Ui/_helpButton\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\nnot active: FlowNavigation/Popup/Popup_Help\n> click", output);
         Assert.DoesNotContain("Popup_Help", After(output, "click FlowNavigation/Page/Lobby_Ui/_friendsButton"));
         Assert.DoesNotContain("OpenURL", output);
     }

@@ -80,6 +80,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     public void Job27_28_TheTabsListTheMissionsAndAnEarlyClaimIsRefused()
     {
         Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage"));
+        Assert.Contains("On: [button]\n      Name: \"강\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/Tabs"));
         string daily = After("show FlowNavigation/Popup/Popup_Mission/Daily");
         Assert.Equal(3, daily.Split("Slot(Clone)").Length - 1);
         Assert.Contains("txtName: \"물고기 1마리 낚기\"\n      txtAchieveCount: \"0 / 1\"", daily);
