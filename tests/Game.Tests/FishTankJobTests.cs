@@ -55,7 +55,7 @@ public class FishTankJobTests : GameScene
         Assert.Contains("textInfoCenter: \"슬롯을 늘렸습니다.\"", output);
         Assert.Contains("textFishCount: \"3/6\"", output);
         Assert.Contains("slot6\n  AddSlot\n    _addSlotButton: [button]", output);
-        Assert.Contains("textCoin: \"2,500\"\n  textCoral: \"0\"", output);
+        Assert.Contains("textCoin: \"3,000\"\n  textCoral: \"0\"", output);
         Assert.Contains("Text_Cost: \"10\"\n  Button_Ok: [button, not interactable]", output);
         Assert.Contains("<color=#ffffffff>물고기 성장 속도 10% 증가</color>", output);
     }
@@ -80,11 +80,11 @@ public class FishTankJobTests : GameScene
         string output = Run(54);
         Assert.Contains("Amount: \"100\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"붕어\"", output);
         Assert.Contains("textInfoCenter: \"물고기를 판매했습니다.\"", output);
-        Assert.Contains("textCoin: \"3,100\"", output);
+        Assert.Contains("textCoin: \"3,600\"", output);
         Assert.Contains("textFishCount: \"2/5\"", output);
         Assert.Contains("Amount: \"150\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"송어\"", output);
         string last = output.Substring(output.LastIndexOf("> click FlowNavigation/Popup/Popup_FishTankSellFish/_cancelButton"));
-        Assert.Contains("textCoin: \"3,250\"", last);
+        Assert.Contains("textCoin: \"3,750\"", last);
         Assert.Contains("slot0\n      Normal\n        textName: \"송어\"\n", last);
         Assert.DoesNotContain("잉어", last);
     }

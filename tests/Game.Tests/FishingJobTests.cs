@@ -132,7 +132,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         Assert.Contains("fish_name_landing: \"메기\"", landed);
         Assert.Contains("info: \"predt\"", landed);
         int price = int.Parse(Regex.Match(landed, "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value);
-        Assert.Contains("textCoin: \"" + (3000 - 100 + price).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo"));
+        Assert.Contains("textCoin: \"" + (3500 - 100 + price).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo"));
     }
 
     [Fact]

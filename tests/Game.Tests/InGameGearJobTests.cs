@@ -19,10 +19,10 @@ public class InGameGearJobTests
         Assert.Contains("Text_Durability_5: \"x<color=#FFFFFF>10</color>\"\n> call FlowNavigation/Page/InGame_Ui OnBtnStartFishing", output);
         Assert.Contains("Text_ItemDurability0: \"99/100\"\n  Text_ItemDurability1: \"100/100\"\n  Text_ItemName: \"초급 낚싯대\"\n  Text_Price: \"10\"", output);
         Assert.Contains("textInfoCenter: \"수리했습니다.\"", output);
-        Assert.Contains("textCoin: \"2,990\"", output);
+        Assert.Contains("textCoin: \"3,490\"", output);
         Assert.Contains("textPrice: \"30\"", output);
         Assert.Contains("Text_Durability_2: \"<color=#FFFFFF>100</color>/100\"", output);
-        Assert.Contains("textCoin: \"2,960\"", output);
+        Assert.Contains("textCoin: \"3,460\"", output);
         Assert.Contains("InGame\n    btnUnEquip: [button]\n    btnChange: [button]", output);
         Assert.Contains("OnBtnUnEquip\n> show FlowNavigation/Page/InGame_Ui/Text_Durability_5\nText_Durability_5: \"\"", output);
         Assert.EndsWith("textName: \"중급 낚싯줄\"\n        textLevel: \"\"\n        textTier: \"T1\"\n        textAbility: \"\"\n        equipPlayerLevel: \"Lv.1\"\n", output);

@@ -63,9 +63,9 @@ public class InventoryJobTests
         string output = Run(45);
         Assert.Contains("Text_Price: \"60\"", output);
         Assert.Contains("textInfoCenter: \"판매했습니다.\"", output);
-        Assert.Contains("textCoin: \"3,060\"", output);
+        Assert.Contains("textCoin: \"3,560\"", output);
         Assert.Contains("Text_Count: \"2\"", output);
-        Assert.Contains("textCoin: \"3,100\"", output);
+        Assert.Contains("textCoin: \"3,600\"", output);
         Assert.Contains("textStackMaterial: \"8\"", output);
         Assert.Contains("Text_TotalItemCount: \"11/30\"", output);
     }
@@ -78,7 +78,7 @@ public class InventoryJobTests
         Assert.Contains("Text_ItemDurability0: \"198/200\"", output);
         Assert.Contains("Text_Price: \"40\"", output);
         Assert.Contains("textInfoCenter: \"수리했습니다.\"", output);
-        Assert.Contains("textCoin: \"2,960\"", output);
+        Assert.Contains("textCoin: \"3,460\"", output);
         Assert.Contains("InventoryListUnit_2\n  Slot0\n    textReinforceCount: \"\"\n    textDurability: \"200/200\"", output);
     }
 
@@ -90,7 +90,7 @@ public class InventoryJobTests
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_ItemReinforce/btnReinforce", output);
         Assert.Contains("Text_SuccessRateInfo: \"성공 확률 100%\"", output);
         Assert.Contains("textPriceCoin: \"100\"", output);
-        Assert.Contains("textCoin: \"2,900\"", output);
+        Assert.Contains("textCoin: \"3,400\"", output);
         // The stone and the coral may miss; the coupon raises the level surely.
         int before = output.LastIndexOf("Text_ItemReinforce: ");
         string[] last = output.Substring(before).Split('\n');

@@ -47,7 +47,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     public MissionJobTests(Run run)
     {
         Assert.DoesNotContain("Exception", run.Output + run.Radar + run.Claims + run.Level + run.Chapter);
-        _output = run.Output.Substring(run.Output.IndexOf("> show FlowNavigation/System/Popup_TutorialIntro"));
+        _output = run.Output;
         _radar = run.Radar.Substring(run.Radar.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
         _claims = run.Claims.Substring(run.Claims.IndexOf("> call FlowNavigation/Page/InGame_Ui OnBtnMission"));
         _level = run.Level.Substring(run.Level.IndexOf("> click FlowNavigation/Page/Lobby_Ui/_fishingButton"));
@@ -62,10 +62,9 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     [Fact]
     public void Job73_74_TheIntroEndsStepZeroAndThePrologueAdvancesToItsEnd()
     {
-        Assert.Contains("textStory: \"바다에", After("show FlowNavigation/System/Popup_TutorialIntro"));
         Assert.Contains("Complete_Tutorial stage_tuto_0\nFacebook: Tutorial Progress_Tutorial 1 0", _output);
-        Assert.Contains("TalkBox1", After("show FlowNavigation/Popup/Popup_TutorialChapter"));
         Assert.Contains("Progress_Tutorial 1 2", _output);
+        Assert.Equal("> show FlowNavigation/System\nSystem", After("show FlowNavigation/System\n").Trim());
         Assert.Equal("> show FlowNavigation/Popup\nPopup", After("show FlowNavigation/Popup\n").Trim());
     }
 
@@ -73,7 +72,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     public void Job75_TheSupplyBoxExplainsItselfOnTheFirstVisitOnly()
     {
         Assert.Contains("textStory: \"보급", After("show FlowNavigation/System/Popup_ContentsTutorial"));
-        Assert.DoesNotContain("Popup_ContentsTutorial", After("show FlowNavigation/System\n"));
+        Assert.DoesNotContain("Popup_ContentsTutorial", After("show FlowNavigation/System\n", 1));
     }
 
     [Fact]

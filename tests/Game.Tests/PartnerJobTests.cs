@@ -55,7 +55,7 @@ public class PartnerJobTests
         // 61: both cheers at level 1, the next level refused one treat short, the second cheer chosen.
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
         Assert.Contains("_levelpUpBtn\nnot interactable", output);
-        Assert.Contains("textCoin: \"1,000\"", output);
+        Assert.Contains("textCoin: \"1,500\"", output);
     }
 
     [Fact]
