@@ -1,7 +1,7 @@
 // The host's part, standing in for the Unity player: the scenes the game loads, as the objects at their
 // root. Each scene holds its SceneController (the game initializes it) and the objects its code finds by
 // name; the app's managers create themselves on first use. Scene objects are blank: what their fields
-// and lookups ask for is made on demand.
+// and lookups ask for is made on demand (the title's terms view, which needs its panels, is shipped as JSON).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -49,7 +49,10 @@ namespace UnityPlayer
             if (controller is LobbySceneController lobby)
                 lobby.npc = Npcs(lobby.transform, TableData.Instance.Table<tb_Partner>().Count);
             foreach (var title in controller.GetComponentsInChildren<TitleViewController>(true))
+            {
                 MoreGamesView.SetValue(title, Resources.Load<GameObject>("Prefabs/0_Pool/UI/MoreSceneUI"));
+                TermsView(title);
+            }
             if (controller is TitleSceneController)
                 Atlases();
             if (controller is InGame_SceneMain inGame)
@@ -67,6 +70,17 @@ namespace UnityPlayer
 
         /// <summary>The title's reference to the more-games view's prefab.</summary>
         static readonly FieldInfo MoreGamesView = typeof(TitleViewController).GetField("moregameObj", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>The title's terms view (Ui/Title/Popup_AgreeInfoObj, with its panels) in place of the blank one.</summary>
+        static void TermsView(TitleViewController title)
+        {
+            var field = typeof(TitleViewController).GetField("agreeInfoObj", BindingFlags.Instance | BindingFlags.NonPublic);
+            var blank = (Popup_AgreeInfoObj)field.GetValue(title);
+            var view = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ui/Title/Popup_AgreeInfoObj"), title.transform);
+            view.name = blank.name;
+            UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            field.SetValue(title, view.GetComponent<Popup_AgreeInfoObj>());
+        }
 
         /// <summary>The lobby's partner NPCs, one for each partner of the game, each a model with its "Root" bone.</summary>
         static FF_NPCLobby[] Npcs(Transform parent, int count)

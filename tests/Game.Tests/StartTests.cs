@@ -35,7 +35,9 @@ public class StartTests : IDisposable
     [Fact]
     public void TheTitleChainReachesTheLobbyAndTheSavedGuestLogsInAgain()
     {
-        string first = RunPlayer();
+        string first = RunPlayer().Replace("\r", "");
+        Assert.Contains("Title: \"개인정보취급방침\"\n    Content\n      Explain: \"수집하는 개인정보", first);
+        Assert.Contains("AgreePerson/Confirm\n> click Title/_titleViewController/agreeInfoObj/AgreeUse/Confirm\nFacebook: Title Title_Enter", first);
         Assert.Contains("Player_NickName_Create Success", first);
         Assert.Contains("(the game starts again)", first);
         Assert.Matches("textCoin: \"[0-9,]+\"", first);
