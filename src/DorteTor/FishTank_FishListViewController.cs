@@ -1,3 +1,4 @@
+using System.Linq;
 using BaseFrame;
 using DG.Tweening;
 using DorteTor.Data;
@@ -15,6 +16,8 @@ namespace DorteTor
         [SerializeField] private ScrollRect _scrollRect;
         [SerializeField] private RectTransform _content;
         [SerializeField] private GameObject _listUnitPrefab;
+        [SerializeField] private Button _sellAllButton;
+        [SerializeField] private Button _sellAllGrownButton;
 
         private const float ROTATE_DURATION = 0.3f;
 		private const float SLIDE_DURATION = 0.4f;
@@ -33,6 +36,20 @@ namespace DorteTor
             _listUnitPrefab.SetActive(false);
 
             _slideButton.onClick.AddListener(() => OnChangeToggle(true));
+            _sellAllButton.onClick.AddListener(() => OnBtnSellAll(eFishTankSellType.AllFish));
+            _sellAllGrownButton.onClick.AddListener(() => OnBtnSellAll(eFishTankSellType.AllMaxFish));
+        }
+
+        /// <summary>
+        /// The open tank's fish, all or only the grown ones, go to the page to be sold; locked fish stay out.
+        /// </summary>
+        private void OnBtnSellAll(eFishTankSellType sellType) {
+            var fishes = _listItem.FindAll(x => x.fishTankSlotType == eFishTankSlotType.NORMAL && !x.isLock
+                && (sellType == eFishTankSellType.AllFish || _fishTankViewModel.IsMaxGrowthFish(x)));
+            var proceeds = fishes.Select(_fishTankViewModel.GetFishSaleProceeds).GroupBy(x => x.CurrencyIndex)
+                .Select(x => new FishSaleProceeds { CurrencyIndex = x.Key, CurrencyAmount = x.Sum(y => y.CurrencyAmount) }).ToArray();
+            MessageBroker.Default.Publish(new FishTank_FishDetailViewController.SellFishMessage {
+                SellType = sellType, SaleProceedsList = proceeds, Amount = fishes.Count, fishIdx = fishes.ConvertAll(x => x.id) });
         }
 
         public override void Show(Parameters parameters) {

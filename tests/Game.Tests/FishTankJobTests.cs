@@ -75,18 +75,18 @@ public class FishTankJobTests : GameScene
     }
 
     [Fact]
-    public void Job54_TheGrownFishSellsForItsFullPriceTheHalfGrownForHalfItsGrowthACancelKeepsIt()
+    public void Job54_SellAllLeavesTheLockedFishOutSellAllGrownAndOneFishSellTheRest()
     {
         string output = Run(54);
-        Assert.Contains("Amount: \"100\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"붕어\"", output);
+        Assert.Contains("textInfo: \"다 자란 물고기가 없습니다.\"", output);
+        Assert.Contains("Amount: \"300\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"물고기 2마리\"", output);
         Assert.Contains("textInfoCenter: \"물고기를 판매했습니다.\"", output);
-        Assert.Contains("textCoin: \"3,100\"", output);
-        Assert.Contains("textFishCount: \"2/5\"", output);
-        Assert.Contains("Amount: \"150\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"송어\"", output);
-        string last = output.Substring(output.LastIndexOf("> click FlowNavigation/Popup/Popup_FishTankSellFish/_cancelButton"));
-        Assert.Contains("textCoin: \"3,250\"", last);
-        Assert.Contains("slot0\n      Normal\n        textName: \"송어\"\n", last);
-        Assert.DoesNotContain("잉어", last);
+        Assert.Contains("textCoin: \"3,300\"", output);
+        Assert.Contains("slot0\n      Normal\n        textName: \"붕어\"\n        _selectButton: [button]\n    slot5", output);
+        Assert.Contains("Amount: \"100\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"다 자란 물고기 1마리\"", output);
+        Assert.Contains("Amount: \"100\"\n  _titleLabel: \"물고기 판매\"\n  _nameLabel: \"붕어\"", output);
+        Assert.Contains("textCoin: \"3,400\"", output);
+        Assert.Contains("textFishCount: \"0/5\"", output);
     }
 
     [Fact]
@@ -137,10 +137,6 @@ public class FishTankJobTests : GameScene
 
     static T Popup<T>(ePopupUi popup) where T : class => FlowNavigationHelper.GetPopupViewController<T>(popup);
 
-    static string Notice() => Popup<Popup_Lobby>(ePopupUi.Popup_Lobby).GetComponentsInChildren<Text>().Select(x => x.text).FirstOrDefault(x => x.Length > 0 && x != BF_Localization.Instance.GetText("Common_Notify", eTextCategory.Common));
-
-    static string FishText(string key) => BF_Localization.Instance.GetText(key, eTextCategory.FishTank);
-
     static void RunUntil(Func<bool> done)
     {
         var watch = System.Diagnostics.Stopwatch.StartNew();
@@ -153,38 +149,6 @@ public class FishTankJobTests : GameScene
         Part<RectTransform>(Part<FishTank_FishListViewController>(page, "_fishListVc"), "_content").Find("slot" + index).GetComponent<FishTankSlotListUnit>();
 
     static List<Aquarium> OneTank() => new List<Aquarium> { new Aquarium { aquarium_idx = 1, is_represent = true, slot_count = 5 } };
-
-    [Fact]
-    public void SellingAllOrAllGrownAsksFirstAndNothingToSellOnlyTellsSo()
-    {
-        var viewModel = Tanks(OneTank(), Fish(1, 1001, 1, 30), Fish(2, 1002, 1, 12), Fish(3, 1003, 1, 0));
-        OpenPage();
-
-        MessageBroker.Default.Publish(new FishTank_FishDetailViewController.SellFishMessage { SellType = eFishTankSellType.AllMaxFish, Amount = 0, SaleProceedsList = new FishSaleProceeds[0], fishIdx = new List<int>() });
-        PlayerLoop.RunUntilIdle(1f);
-        Assert.Equal(FishText("FishTank_No_Max_Fish_Info"), Notice());
-        Assert.Null(Popup<Popup_FishTankSellFish>(ePopupUi.Popup_FishTankSellFish));
-        Popup<Popup_Lobby>(ePopupUi.Popup_Lobby).OnBtnOk();
-
-        var sold = new List<int> { 1, 2 };
-        FishSaleProceeds[] proceeds = { new FishSaleProceeds { CurrencyIndex = 6101, CurrencyAmount = 175 } };
-        using (var server = new Server(new Dictionary<string, object> { ["/aquariumfishsell"] = new { code = 1000, player = new Player { nickname = "tester", level = 1, tier = 1, coin = 1175, bag_size = 50 } } }))
-        {
-            MessageBroker.Default.Publish(new FishTank_FishDetailViewController.SellFishMessage { SellType = eFishTankSellType.AllFish, Amount = 2, SaleProceedsList = proceeds, fishIdx = sold });
-            PlayerLoop.RunUntilIdle(1f);
-            var sell = Popup<Popup_FishTankSellFish>(ePopupUi.Popup_FishTankSellFish);
-            Assert.Equal(string.Format(FishText("FishTank_Fish_X_Count"), 2), Part<Text>(sell, "_nameLabel").text);
-            Assert.Equal("175", Part<List<ShopProductPrice.PriceGroup>>(sell, "_priceList")[0].Amount.text);
-            Assert.Empty(server.Paths);
-
-            Part<Button>(sell, "_okButton").onClick.Invoke();
-            RunUntil(() => Popup<Popup_Lobby>(ePopupUi.Popup_Lobby) != null);
-            Assert.Equal(new[] { "/aquariumfishsell" }, server.Paths);
-        }
-        Assert.Equal(FishText("FishTank_Fish_Sell_Complete_Info"), Notice());
-        Assert.Equal(new[] { 3 }, viewModel.GetFishListForFishTank(1).Select(x => x.id));
-        Assert.Equal(1175, GameIoc.PlayerViewModel.GetCoin());
-    }
 
     [Fact]
     public void ALockedFishKeepsSellAndMoveOffUntilTheServerUnlocksIt()
