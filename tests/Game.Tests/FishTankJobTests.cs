@@ -64,6 +64,7 @@ public class FishTankJobTests : GameScene
     public void Job53_TheCarpMovesToTheNewTank()
     {
         string output = Run(53);
+        Assert.DoesNotContain("unsupported GridLayoutGroup constraint", output);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_FishTankChange/_scrollRect/content/Cell0/BtnChange", output);
         Assert.Contains("textInfoCenter: \"물고기를 옮겼습니다.\"", output);
         Assert.Contains("textFishCount: \"2/5\"", output);
