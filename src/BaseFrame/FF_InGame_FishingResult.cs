@@ -219,6 +219,7 @@ namespace BaseFrame
 
 			var playerModel = GameIoc.ViewModel.GetInstance<PlayerViewModel>();
 			playerModel.UpdatePlayer(res.player);
+			GameIoc.ViewModel.GetInstance<CollectionViewModel>().UpdateFishInfo(BF_Singleton<BF_DataManager>.Instance.fishData.serverBitingFishIndex, res.player_max_length, res.world_record);
 
 			// 스테이지 패널티 
 			for (int i = 0; i < this.stagePenaltyRate.Length; ++i)

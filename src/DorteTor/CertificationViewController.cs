@@ -306,6 +306,7 @@ namespace DorteTor
             GameIoc.InventoryViewModel.UpdateItems(res.items);
             fishTankViewModel.UpdateHaveFishes(res.fishes);
             fishTankViewModel.UpdateFishTanks(res.aquariums);
+            GameIoc.ViewModel.GetInstance<CollectionViewModel>().UpdateFishInfos(res.fish_wr_infos);
 
             BF_Singleton<BF_DataManager>.Instance.missionData.ClearAllMissionDataInfo();
 

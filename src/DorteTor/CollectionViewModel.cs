@@ -24,5 +24,25 @@ namespace DorteTor
 
             return info;
         }
+
+        /// <summary>
+        /// The records the server keeps, as the lobby data hands them over.
+        /// </summary>
+        public void UpdateFishInfos(List<FishWRPInfo> _infos)
+        {
+            _fishWRInfos.Clear();
+            foreach (FishWRPInfo info in _infos)
+                _fishWRInfos[info.fish_idx] = info;
+        }
+
+        /// <summary>
+        /// A landing's reply: the fish's best length and its world record.
+        /// </summary>
+        public void UpdateFishInfo(int _fishIndex, float _maxLength, FishRecord _worldRecord)
+        {
+            FishWRPInfo info = GetFishInfoWR(_fishIndex);
+            info.player_max_length = _maxLength;
+            info.world_record = _worldRecord;
+        }
     }
 }

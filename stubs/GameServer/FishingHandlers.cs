@@ -13,7 +13,6 @@ namespace GameServer
 		private const int FISH_GRADE_PREDATOR = 2;
 		private const int MAX_BAIT_RARITY = 2;
 		private static readonly Random _random = new Random();
-		private static readonly Dictionary<int, float> _maxLengths = new Dictionary<int, float>();
 
 		public static void Register()
 		{
@@ -33,6 +32,14 @@ namespace GameServer
 				if ((int)row["StageIndex"] == _stageIdx)
 					info.rates.Add((int)row["MaxRate"]);
 			return info;
+		}
+
+		/// <summary>
+		/// The player's best length of the fish, which the stand-in also answers as the world's and the friends' record.
+		/// </summary>
+		public static FishRecord Record(int _fishIdx)
+		{
+			return new FishRecord { nickname = PlayerState.player.nickname, lang = "en", pf_img = string.Empty, fish_length = PlayerState.maxLengths[_fishIdx] };
 		}
 
 		public static int RetryCount(int _stageIdx)
@@ -157,10 +164,10 @@ namespace GameServer
 			PlayerState.Give(PlayerState.EXP, bite.exp, reward);
 
 			float best;
-			bool isNew = !_maxLengths.TryGetValue(bite.fish_idx, out best);
+			bool isNew = !PlayerState.maxLengths.TryGetValue(bite.fish_idx, out best);
 			bool isBest = isNew || bite.fish_length > best;
 			if (isBest)
-				_maxLengths[bite.fish_idx] = bite.fish_length;
+				PlayerState.maxLengths[bite.fish_idx] = bite.fish_length;
 
 			JObject tbFish = GameData.Row("tb_Fish", bite.fish_idx);
 			PlayerState.rankScore += tbFish == null ? 0 : (int)tbFish["RankPoint"];
@@ -181,7 +188,7 @@ namespace GameServer
 				max_growth_date = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
 			};
 
-			FishRecord record = new FishRecord { nickname = PlayerState.player.nickname, lang = "en", pf_img = string.Empty, fish_length = _maxLengths[bite.fish_idx] };
+			FishRecord record = Record(bite.fish_idx);
 			return new FishingSuccService.ResponseContext
 			{
 				player = PlayerState.player,
@@ -199,7 +206,7 @@ namespace GameServer
 				partner_status = partner,
 				player_biting_is_best = isBest,
 				player_biting_is_new = isNew,
-				player_max_length = _maxLengths[bite.fish_idx],
+				player_max_length = PlayerState.maxLengths[bite.fish_idx],
 				predator_rate = PredatorRates(PlayerState.biteStage),
 				perform_missions = MissionHandlers.Advance(PlayerState.biteStage),
 			};

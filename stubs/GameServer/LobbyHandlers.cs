@@ -1,5 +1,6 @@
 // Stand-in for the game server: the lobby's full state and the stage list's extras.
 using System.Collections.Generic;
+using System.Linq;
 using DorteTor.Service;
 using DorteTor.Service.Param;
 using Newtonsoft.Json.Linq;
@@ -34,6 +35,7 @@ namespace GameServer
 				missions = PlayerState.missions,
 				tutorial = new Tutorial { current_step = PlayerState.tutorialStep },
 				contentstutorial = PlayerState.contentsTutorials,
+				fish_wr_infos = PlayerState.maxLengths.Keys.Select(x => new FishWRPInfo { fish_idx = x, player_max_length = PlayerState.maxLengths[x], world_record = FishingHandlers.Record(x) }).ToList(),
 				active_ds_prdcts = ShopHandlers.DailySupplies(),
 				server_time = PlayerState.Now(),
 			};

@@ -41,6 +41,8 @@ namespace GameServer
 		public static List<UserGradeItem> gradeItems;
 		public static int gradeResetCount;
 		public static Dictionary<int, int> stageRetries;
+		// Each caught fish's best length: the fish book's records.
+		public static Dictionary<int, float> maxLengths = new Dictionary<int, float>();
 		public static HashSet<int> joinedCups;
 		public static HashSet<int> cupRewards;
 		public static HashSet<int> seasonRewards;
@@ -167,6 +169,7 @@ namespace GameServer
 			gradeItems = new List<UserGradeItem>();
 			gradeResetCount = 0;
 			stageRetries = new Dictionary<int, int>();
+			maxLengths = new Dictionary<int, float>();
 			joinedCups = new HashSet<int>();
 			cupRewards = new HashSet<int>();
 			seasonRewards = new HashSet<int>();

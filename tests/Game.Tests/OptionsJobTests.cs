@@ -203,6 +203,15 @@ public class OptionsJobTests : GameScene
     }
 
     [Fact]
+    public void Job72_TheLakesFirstCatchShowsInTheBookWithItsBestLengthAndTheCount()
+    {
+        string output = StartTests.Play("book-72.txt");
+        Assert.Contains("_textCollectCount: \"0/5\"", StartTests.After(output, "show FlowNavigation/Page/Collection_Ui"));
+        Assert.Matches(@"_textFishList: ""(\?\?\?\\n)*[^?\\""]+ \d+\.\d\d cm(\\n\?\?\?)*""\n  _textCollectCount: ""1/5""",
+            StartTests.After(output, "show FlowNavigation/Page/Collection_Ui", 1));
+    }
+
+    [Fact]
     public void FishBookGoesThroughTheStagesAndOpensTheFishInfo()
     {
         FillPlayer();

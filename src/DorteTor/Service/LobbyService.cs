@@ -31,6 +31,7 @@ namespace DorteTor.Service
 			public List<Param.Mission> missions;
 			public Param.Tutorial tutorial;
 			public List<Param.ContentsTutorialType> contentstutorial;
+			public List<Param.FishWRPInfo> fish_wr_infos;
 			public List<Param.DSProductInfo> active_ds_prdcts;
 			public string server_time;
 		}
