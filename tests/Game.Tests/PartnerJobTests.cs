@@ -44,7 +44,7 @@ public class PartnerJobTests
         Assert.Contains("_infoAgeText: \"스물두 살\"", output);
         Assert.Contains("_selectBtn: [button, not interactable]", output);
         Assert.Contains("_infoNameText: \"하나\"\n  _infoLevelText: \"Lv 1\"", output);
-        Assert.EndsWith("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
+        Assert.Contains("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
 
         // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.
         string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
@@ -56,6 +56,9 @@ public class PartnerJobTests
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
         Assert.Contains("_levelpUpBtn\nnot interactable", output);
         Assert.Contains("textCoin: \"1,000\"", output);
+
+        // 61: the second partner has its cheers too, the first to unlock at level 1.
+        Assert.Contains("_nextLevelText: \"Lv 1\"", output.Substring(output.IndexOf("> # 61: the second")));
     }
 
     [Fact]
