@@ -51,11 +51,14 @@ public class PartnerJobTests
         Assert.Contains("CurrentLevel: \"Lv 2\"", skill);
         Assert.Contains("NextLevel: \"Lv 3\"", skill);
         Assert.Contains("_materialText: \"3/3\"", skill);
+        // 60: the buff unlocked (its condition gone), then the auto skill unlocked at level 1: three buttons apart.
+        Assert.Contains("BuffUnlock\n> show FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent\nBuffScrollContent\n  BuffPrefeb001\n    textSkillLevel: \"\"", output);
+        Assert.Contains("Skill: [button]\n  LevelObj: \"Lv 1\"", output);
 
-        // 61: both cheers at level 1, the next level refused one treat short, the second cheer chosen.
+        // 61: both cheers at level 1, the next level refused two treats short, the second cheer chosen.
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
         Assert.Contains("_levelpUpBtn\nnot interactable", output);
-        Assert.Contains("textCoin: \"1,000\"", output);
+        Assert.Contains("textCoin: \"700\"", output);
 
         // 61: the second partner has its cheers too, the first to unlock at level 1.
         Assert.Contains("_nextLevelText: \"Lv 1\"", output.Substring(output.IndexOf("> # 61: the second")));
