@@ -96,9 +96,9 @@ namespace DorteTor
                 parameters["Gifts"] = wait.GetResponseContext().drop_gifts;
                 parameters["Currencies"] = wait.GetResponseContext().drop_currencies;
 
-                // The reward popup is pushed before this overlay pops itself.
+                // The reward popup is pushed before this overlay hides itself.
                 Partner_PopupFishBowl.ShowPartnerBowlRewardPopup(parameters);
-                FlowNavigationHelper.Pop(this);
+                Hide();
             }
         }
         #endregion

@@ -78,12 +78,21 @@ public class PartnerJobTests
     }
 
     [Fact]
-    public void Job62_TenCatchesFillTheFishbowlWhoseRewardsArePaidOut()
+    public void Job62_TenCatchesFillTheFishbowlWhoseListAndRewardsViewPayOut()
     {
         string output = Run("partner-fishbowl-62", "# Job 62");
+        // The list: mine with its full bowls (random fish: one or more), the second partner's empty one refused.
+        int full = int.Parse(System.Text.RegularExpressions.Regex.Match(output, "Cell0\n        _nameText: \"미오의 어항\"\n        _rewardCountText: \"x([1-9])\"").Groups[1].Value);
+        Assert.Contains("not interactable: FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell1/_rewardButton", output);
         Assert.Contains("Title: \"미오의 어항\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n      _countText: \"x1~3\"", output);
-        Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", output);
+        // The rewards' view gives one and closes; then the list's button gives the next, if the bowl held two.
+        string given = Between(output, "click FlowNavigation/Popup/Partner_PopupFishBowl/_fishBowlDescriptionPopup/ReceiveReward", "call FlowNavigation/Popup/Popup_PartnerlReward");
+        Assert.DoesNotContain("    _fishBowlDescriptionPopup\n", given);
+        Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", given);
+        string last = output.Substring(output.LastIndexOf("> click FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell0/_rewardButton"));
+        Assert.Equal(full > 1, last.Contains("Popup_PartnerlReward"));
+        Assert.Contains("_rewardCountText: \"x" + Math.Max(0, full - 2) + "\"", last);
     }
 }
 
