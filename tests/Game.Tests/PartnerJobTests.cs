@@ -24,8 +24,9 @@ public class PartnerJobTests
     {
         string output = Run("partner-room", "# 56");
 
-        // 56: the partner, the stats of this one and of all, the three packs of treats in the bag.
+        // 56: the partner (turned 8.7 degrees by the drag), the stats of this one and of all, the three packs of treats in the bag.
         Assert.Contains("_textPartnerName: \"미오\"\n  _textPartnerLevel: \"Lv 1\"", output);
+        Assert.Contains("get_localEulerAngles\n= (0.0, 8.7, 0.0)", output);
         Assert.Contains("_titleStatusText: \"보너스 능력치\"", output);
         Assert.Contains("_titleStatusText: \"모든 파트너 능력치\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n    _countText: \"x15\"", output);
