@@ -648,6 +648,21 @@ namespace DorteTor
         }
 
         /// <summary>
+        /// Names the selected partner; the answer holds its name and the player's coral after the cost.
+        /// </summary>
+        public WaitForResponse RequestPartnerNickname(string _nickname)
+        {
+            var service = PartnerNicknameService.Spawn();
+            service.Context.partner_idx = GetSelectedPartner().PartnerIndex;
+            service.Context.nickname = _nickname;
+            return service.Request(true).OnSuccess(res =>
+            {
+                GameIoc.PlayerViewModel.UpdatePlayer(res.player);
+                UpdatePartnerInfo(res.partner_status);
+            });
+        }
+
+        /// <summary>
         /// Gives the selected partner every bag item with a GiftAmount; the server answers the
         /// partner's new affection and the bag after the gift.
         /// </summary>

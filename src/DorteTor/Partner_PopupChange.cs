@@ -82,6 +82,7 @@ namespace DorteTor
 		[SerializeField]	private Button _selectBtn;
 		[SerializeField]	private Button _closeBtn;
 		[SerializeField]	private Button _blindBtn;
+		[SerializeField]	private Button _nickNameBtn;
 		#endregion
 
 		private PartnerProfileDesc[] _partnerProfiles = null;
@@ -102,6 +103,7 @@ namespace DorteTor
 			_selectBtn.onClick.AddListener(() =>	ButtonSelectPartner());
 			_closeBtn.onClick.AddListener(() =>	ButtonClose());
 			_blindBtn.onClick.AddListener(() => ButtonBlind());
+			_nickNameBtn.onClick.AddListener(() => ButtonNickName());
 		}
 		#endregion
 
@@ -170,6 +172,8 @@ namespace DorteTor
 			var nickName = GetTextPartnerInfo(_selectedProfile.PartnerLevel, PartnerInfoType.NicnameChange);
 			_infoNickNameText.text = nickName.Item1;
 			_unLockNickObj.SetActive(!nickName.Item2);
+			// The name popup names the active partner, so only its profile opens it.
+			_nickNameBtn.interactable = nickName.Item2 && _selectedProfile.Selected;
 
 			var age = GetTextPartnerInfo(_selectedProfile.PartnerLevel, PartnerInfoType.Age);
 			_infoAgeText.text = age.Item1;
@@ -378,6 +382,14 @@ namespace DorteTor
 			// 소리..
 			BF_Sound.Instance.PlayUiButtonSound();
 			StartCoroutine(RecieveResultChangePartner());
+		}
+
+		public void ButtonNickName()
+		{
+			BF_Sound.Instance.PlayUiButtonSound();
+			var popup = FlowNavigationHelper.PushPopup<Popup_InputPartnerName>(ePopupUi.Popup_InputPartnerName);
+			// The profile is drawn again with the name the server keeps.
+			popup.Open(nickName => _partnerVm.RequestPartnerNickname(nickName).OnSuccessContinueWith(Init));
 		}
 
 		public override void OnBackKey()

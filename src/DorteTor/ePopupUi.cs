@@ -21,6 +21,7 @@ namespace DorteTor
 		Popup_Help,
 		Popup_InGameSettingUi,
 		Popup_InputNickName,
+		Popup_InputPartnerName,
 		Popup_InventorySlotBuy,
 		Popup_ItemReinforce,
 		Popup_ItemReinforceResult,

@@ -34,6 +34,7 @@ namespace GameServer
 				return new PartnerChangeService.ResponseContext();
 			});
 			Program.Route<PartnerGiftService, PartnerGiftService.RequestContext>(Gift);
+			Program.Route<PartnerNicknameService, PartnerNicknameService.RequestContext>(Nickname);
 			Program.Route<PartnerSkillEnhanceService, PartnerSkillEnhanceService.RequestContext>(SkillEnhance);
 			Program.Route<PartnerSkillBuffUnlockService, PartnerSkillBuffUnlockService.RequestContext>(BuffUnlock);
 			Program.Route<PartnerCheerChangeService, PartnerCheerChangeService.RequestContext>(req =>
@@ -73,6 +74,22 @@ namespace GameServer
 		private static PartnerStatus Partner(int _partnerIdx)
 		{
 			return PlayerState.partners.Find(x => x.partner_idx == _partnerIdx);
+		}
+
+		/// <summary>
+		/// Names a partner: the first name is free (name_check false), a new one costs tb_Definedvalue row 1.
+		/// </summary>
+		private static ResponseContextBase Nickname(PartnerNicknameService.RequestContext req)
+		{
+			PartnerStatus partner = Partner(req.partner_idx);
+			if (partner == null)
+				return Program.Refuse<PartnerNicknameService.ResponseContext>(Codes.NotFound);
+			JObject cost = GameData.Row("tb_Definedvalue", 1);
+			if (partner.name_check && !PlayerState.Pay((int)cost["Field1"], (int)cost["Field2"]))
+				return Program.Refuse<PartnerNicknameService.ResponseContext>(Codes.NotEnough);
+			partner.nickname = req.nickname;
+			partner.name_check = true;
+			return new PartnerNicknameService.ResponseContext { player = PlayerState.player, partner_status = partner };
 		}
 
 		private static int RankPoint(int _fishIdx)

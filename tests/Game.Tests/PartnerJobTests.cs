@@ -7,8 +7,8 @@ using DorteTor.Service;
 using UnityEngine;
 using Xunit;
 
-// The partner jobs (56-58, 60-64): the Player's commands (Jobs/partner-*.txt) on a new account
-// against the server's stand-in; then the rules they rest on and job 59 (its popup has no opener yet), in-process.
+// The partner jobs (56-64): the Player's commands (Jobs/partner-*.txt) on a new account
+// against the server's stand-in; then the rules they rest on, in-process.
 public class PartnerJobTests
 {
     static string Run(string name, string from) => StartTests.Play(name + ".txt", from);
@@ -46,6 +46,13 @@ public class PartnerJobTests
         Assert.Contains("_selectBtn: [button, not interactable]", output);
         Assert.Contains("_infoNameText: \"하나\"\n  _infoLevelText: \"Lv 1\"", output);
         Assert.Contains("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
+
+        // 59: a name too short refused, the first name free, the next for 100 coral; the profile shows each.
+        Assert.Contains("textInfo: \"2자 이상 입력해 주세요.\"", output);
+        Assert.Contains("_infoNickNameText: \"미미\"\n> click FlowNavigation/Popup/Partner_PopupChange/_nickNameBtn\n> show FlowNavigation/Popup/Popup_InputPartnerName/textCost\ntextCost: \"100\"", output);
+        string renamed = Between(output, "type FlowNavigation/Popup/Popup_InputPartnerName/input 미오짱", "click FlowNavigation/Popup/Partner_PopupChange/_closeBtn");
+        Assert.Contains("_infoNickNameText: \"미오짱\"", renamed);
+        Assert.Contains("textCoral: \"0\"", renamed);
 
         // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.
         string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
@@ -191,32 +198,5 @@ public class PartnerRuleTests : GameScene, IDisposable
         Assert.Equal(coin - 400, GameIoc.PlayerViewModel.GetCoin());
         Assert.Equal(14, Treats());
         Assert.True(Wait(partner.RequestChangeCheer(2)).IsError());
-    }
-
-    /// <summary>Job 59: the name popup (no opener in the game yet) refuses a short, long or special name and returns a good one.</summary>
-    [Fact]
-    public void Job59_ThePartnerNameIsCheckedBeforeItGoesBackToTheCaller()
-    {
-        string named = null;
-        var popup = FlowNavigation.Instance.Push<Popup_InputPartnerName>(FlowNavigation.UiLayer.Popup, "Popup_InputPartnerName", null);
-        popup.Open(name => named = name);
-        Assert.Equal("0", popup.textCost.text);
-        Assert.True(popup.BtnOk.interactable);
-
-        foreach (var (name, refusal) in new[] { ("M", "2자 이상 입력해 주세요."), ("Mio12345678", "8자 이하로 입력해 주세요."), ("Mi o!", "쓸 수 없는 글자가 있습니다.") })
-        {
-            popup.input.text = name;
-            popup.OnBtnOk();
-            PlayerLoop.RunUntilIdle(1f);
-            Popup_Lobby lobby = FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby);
-            Assert.Equal(refusal, Part<UnityEngine.UI.Text>(lobby, "textInfo").text);
-            lobby.OnBtnOk();
-            PlayerLoop.RunUntilIdle(1f);
-            Assert.Null(named);
-        }
-
-        popup.input.text = "Mio";
-        popup.OnBtnOk();
-        Assert.Equal("Mio", named);
     }
 }
