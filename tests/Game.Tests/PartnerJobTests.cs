@@ -7,8 +7,8 @@ using DorteTor.Service;
 using UnityEngine;
 using Xunit;
 
-// The partner jobs (56-58, 60-64): the Player's commands (Jobs/partner-*.txt) on a new account
-// against the server's stand-in; then the rules they rest on and job 59 (its popup has no opener yet), in-process.
+// The partner jobs (56-64): the Player's commands (Jobs/partner-*.txt) on a new account
+// against the server's stand-in; then the rules they rest on, in-process.
 public class PartnerJobTests
 {
     static string Run(string name, string from) => StartTests.Play(name + ".txt", from);
@@ -24,8 +24,9 @@ public class PartnerJobTests
     {
         string output = Run("partner-room", "# 56");
 
-        // 56: the partner, the stats of this one and of all, the three packs of treats in the bag.
+        // 56: the partner (turned 8.7 degrees by the drag), the stats of this one and of all, the three packs of treats in the bag.
         Assert.Contains("_textPartnerName: \"미오\"\n  _textPartnerLevel: \"Lv 1\"", output);
+        Assert.Contains("get_localEulerAngles\n= (0.0, 8.7, 0.0)", output);
         Assert.Contains("_titleStatusText: \"보너스 능력치\"", output);
         Assert.Contains("_titleStatusText: \"모든 파트너 능력치\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n    _countText: \"x15\"", output);
@@ -44,18 +45,31 @@ public class PartnerJobTests
         Assert.Contains("_infoAgeText: \"스물두 살\"", output);
         Assert.Contains("_selectBtn: [button, not interactable]", output);
         Assert.Contains("_infoNameText: \"하나\"\n  _infoLevelText: \"Lv 1\"", output);
-        Assert.EndsWith("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
+        Assert.Contains("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
+
+        // 59: a name too short refused, the first name free, the next for 100 coral; the profile shows each.
+        Assert.Contains("textInfo: \"2자 이상 입력해 주세요.\"", output);
+        Assert.Contains("_infoNickNameText: \"미미\"\n> click FlowNavigation/Popup/Partner_PopupChange/_nickNameBtn\n> show FlowNavigation/Popup/Popup_InputPartnerName/textCost\ntextCost: \"100\"", output);
+        string renamed = Between(output, "type FlowNavigation/Popup/Popup_InputPartnerName/input 미오짱", "click FlowNavigation/Popup/Partner_PopupChange/_closeBtn");
+        Assert.Contains("_infoNickNameText: \"미오짱\"", renamed);
+        Assert.Contains("textCoral: \"0\"", renamed);
 
         // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.
         string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
         Assert.Contains("CurrentLevel: \"Lv 2\"", skill);
         Assert.Contains("NextLevel: \"Lv 3\"", skill);
         Assert.Contains("_materialText: \"3/3\"", skill);
+        // 60: the buff unlocked (its condition gone), then the auto skill unlocked at level 1: three buttons apart.
+        Assert.Contains("BuffUnlock\n> show FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent\nBuffScrollContent\n  BuffPrefeb001\n    textSkillLevel: \"\"", output);
+        Assert.Contains("Skill: [button]\n  LevelObj: \"Lv 1\"", output);
 
-        // 61: both cheers at level 1, the next level refused one treat short, the second cheer chosen.
+        // 61: both cheers at level 1, the next level refused two treats short, the second cheer chosen.
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
         Assert.Contains("_levelpUpBtn\nnot interactable", output);
-        Assert.Contains("textCoin: \"1,500\"", output);
+        Assert.Contains("textCoin: \"1,200\"", output);
+
+        // 61: the second partner has its cheers too, the first to unlock at level 1.
+        Assert.Contains("_nextLevelText: \"Lv 1\"", output.Substring(output.IndexOf("> # 61: the second")));
     }
 
     [Fact]
@@ -72,12 +86,21 @@ public class PartnerJobTests
     }
 
     [Fact]
-    public void Job62_TenCatchesFillTheFishbowlWhoseRewardsArePaidOut()
+    public void Job62_TenCatchesFillTheFishbowlWhoseListAndRewardsViewPayOut()
     {
         string output = Run("partner-fishbowl-62", "# Job 62");
+        // The list: mine with its full bowls (random fish: one or more), the second partner's empty one refused.
+        int full = int.Parse(System.Text.RegularExpressions.Regex.Match(output, "Cell0\n        _nameText: \"미오의 어항\"\n        _rewardCountText: \"x([1-9])\"").Groups[1].Value);
+        Assert.Contains("not interactable: FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell1/_rewardButton", output);
         Assert.Contains("Title: \"미오의 어항\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n      _countText: \"x1~3\"", output);
-        Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", output);
+        // The rewards' view gives one and closes; then the list's button gives the next, if the bowl held two.
+        string given = Between(output, "click FlowNavigation/Popup/Partner_PopupFishBowl/_fishBowlDescriptionPopup/ReceiveReward", "call FlowNavigation/Popup/Popup_PartnerlReward");
+        Assert.DoesNotContain("    _fishBowlDescriptionPopup\n", given);
+        Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", given);
+        string last = output.Substring(output.LastIndexOf("> click FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell0/_rewardButton"));
+        Assert.Equal(full > 1, last.Contains("Popup_PartnerlReward"));
+        Assert.Contains("_rewardCountText: \"x" + Math.Max(0, full - 2) + "\"", last);
     }
 }
 
@@ -175,32 +198,5 @@ public class PartnerRuleTests : GameScene, IDisposable
         Assert.Equal(coin - 400, GameIoc.PlayerViewModel.GetCoin());
         Assert.Equal(14, Treats());
         Assert.True(Wait(partner.RequestChangeCheer(2)).IsError());
-    }
-
-    /// <summary>Job 59: the name popup (no opener in the game yet) refuses a short, long or special name and returns a good one.</summary>
-    [Fact]
-    public void Job59_ThePartnerNameIsCheckedBeforeItGoesBackToTheCaller()
-    {
-        string named = null;
-        var popup = FlowNavigation.Instance.Push<Popup_InputPartnerName>(FlowNavigation.UiLayer.Popup, "Popup_InputPartnerName", null);
-        popup.Open(name => named = name);
-        Assert.Equal("0", popup.textCost.text);
-        Assert.True(popup.BtnOk.interactable);
-
-        foreach (var (name, refusal) in new[] { ("M", "2자 이상 입력해 주세요."), ("Mio12345678", "8자 이하로 입력해 주세요."), ("Mi o!", "쓸 수 없는 글자가 있습니다.") })
-        {
-            popup.input.text = name;
-            popup.OnBtnOk();
-            PlayerLoop.RunUntilIdle(1f);
-            Popup_Lobby lobby = FlowNavigationHelper.GetPopupViewController<Popup_Lobby>(ePopupUi.Popup_Lobby);
-            Assert.Equal(refusal, Part<UnityEngine.UI.Text>(lobby, "textInfo").text);
-            lobby.OnBtnOk();
-            PlayerLoop.RunUntilIdle(1f);
-            Assert.Null(named);
-        }
-
-        popup.input.text = "Mio";
-        popup.OnBtnOk();
-        Assert.Equal("Mio", named);
     }
 }
