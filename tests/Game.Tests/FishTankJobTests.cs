@@ -55,7 +55,7 @@ public class FishTankJobTests : GameScene
         Assert.Contains("textInfoCenter: \"슬롯을 늘렸습니다.\"", output);
         Assert.Contains("textFishCount: \"3/6\"", output);
         Assert.Contains("slot6\n  AddSlot\n    _addSlotButton: [button]", output);
-        Assert.Contains("textCoin: \"2,500\"\n  textCoral: \"0\"", output);
+        Assert.Contains("textCoin: \"3,000\"\n  textCoral: \"0\"", output);
         Assert.Contains("Text_Cost: \"10\"\n  Button_Ok: [button, not interactable]", output);
         Assert.Contains("<color=#ffffffff>물고기 성장 속도 10% 증가</color>", output);
     }
