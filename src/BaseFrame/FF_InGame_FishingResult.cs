@@ -258,8 +258,7 @@ namespace BaseFrame
 			isNew = res.player_biting_is_new;
 			isBest = res.player_biting_is_best;
 
-			// afterLandingInfo is filled only for Stage, so it stays null after a MasterCup catch.
-			this.afterLandingInfo = null;
+			this.afterLandingInfo = res.after_landing;
 			// The drop list is reused across catches and must be cleared before SetDropItem fills
 			// it again.
 			this.landingDropItemList.Clear();

@@ -7,11 +7,13 @@ namespace BaseFrame
 {
 	/// <summary>
 	/// The master cup's live ranking on the ready screen, asked from the server each time the ready
-	/// buttons show. GoMasterCupUi leaves for the lobby's master cup page (as when the cup is over).
+	/// buttons show, and drawn again when a landing's reply replaces the list. GoMasterCupUi leaves
+	/// for the lobby's master cup page (as when the cup is over).
 	/// </summary>
 	public class FF_InGame_MasterCupRankingInfo : MonoBehaviour
 	{
 		[SerializeField] private InGameMasterCupRankingListUnit[] rankingListUnits;
+		private List<Ranking> _shownRankings;
 
 		public void Init()
 		{
@@ -26,9 +28,15 @@ namespace BaseFrame
 			GameIoc.MasterCupViewModel.RequestMasterCupEstimatedRanking(masterCupIdx).OnSuccessContinueWith(SetRankingList);
 		}
 
+		private void Update()
+		{
+			if (_shownRankings != GameIoc.MasterCupViewModel.masterCupRankingForInGame)
+				SetRankingList();
+		}
+
 		private void SetRankingList()
 		{
-			List<Ranking> rankings = GameIoc.MasterCupViewModel.masterCupRankingForInGame;
+			List<Ranking> rankings = _shownRankings = GameIoc.MasterCupViewModel.masterCupRankingForInGame;
 			for (int i = 0; i < rankingListUnits.Length; i++)
 			{
 				rankingListUnits[i].SetData(rankings != null && i < rankings.Count ? rankings[i] : null);

@@ -32,7 +32,7 @@ namespace GameServer
 			});
 			Program.Route<MastercupJoinService, MastercupJoinService.RequestContext>(Join);
 			Program.Route<MastercupRankingInGameInfoService, MastercupRankingInGameInfoService.RequestContext>(req =>
-				new MastercupRankingInGameInfoService.ResponseContext { rankings = Rankings(req.mts_idx) });
+				new MastercupRankingInGameInfoService.ResponseContext { rankings = InGame(Rankings(req.mts_idx)) });
 			Program.Route<MastercupRankingInfoService, MastercupRankingInfoService.RequestContext>(RankingInfo);
 			Program.Route<MastercupRewardInfoService, MastercupRewardInfoService.RequestContext>(req =>
 				new MastercupRewardInfoService.ResponseContext { mastercup_rewards = RankingHandlers.RewardChart() });
@@ -96,9 +96,16 @@ namespace GameServer
 			return Joined(_mtsIdx) ? RankingHandlers.Rankings(CupScore(_mtsIdx), CUP_RIVAL_SCORE) : new List<Ranking>();
 		}
 
+		/// <summary>The in-game list (InGameMasterCupRankingListUnit) reads a BIG_FISH score in centimetres.</summary>
+		private static List<Ranking> InGame(List<Ranking> _rankings)
+		{
+			_rankings.ForEach(x => x.score /= 100);
+			return _rankings;
+		}
+
 		/// <summary>
 		/// A cup's score is the length of its biggest fish in hundredths of a centimetre; the reply lists
-		/// the cup's rankings.
+		/// the cup's rankings for the in-game list.
 		/// </summary>
 		public static List<Ranking> Score(int _mtsIdx, float _length)
 		{
@@ -107,7 +114,7 @@ namespace GameServer
 			int score = (int)Math.Round(_length * 100);
 			if (score > CupScore(_mtsIdx))
 				PlayerState.cupScores[_mtsIdx] = score;
-			return Rankings(_mtsIdx);
+			return InGame(Rankings(_mtsIdx));
 		}
 
 		private static ResponseContextBase Join(MastercupJoinService.RequestContext req)

@@ -38,6 +38,9 @@ public class RankingJobTests : GameScene
         Assert.Contains("place_text: \"대회 연못\"", output);
         Assert.Contains("Text_needHookCount: \"1\"", output);
         Assert.Contains("Unit3\n    textRanking: \"4\"\n    textNickName: \"tempName1\"", output);
+        Assert.Contains("textNickName: \"Marlin\"\n    textRecord: \"60.00cm\"", output);
+        Assert.DoesNotContain("\"tempName1\"\n    textRecord: \"0.00cm\"", StartTests.After(output, "show FlowNavigation/Page/InGame_Ui/masterCupRankingInfo", 1));
+        Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
     }
 
     /// <summary>A new account on the server's stand-in, as the title makes it.</summary>
