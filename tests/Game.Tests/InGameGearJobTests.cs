@@ -32,7 +32,7 @@ public class InGameGearJobTests
     public void Job25_ThePartnerViewOpensTheCheersAndReturnsToTheReadyView()
     {
         string output = Run(25, "click FlowNavigation/Page/Lobby_Ui/_fishingButton");
-        Assert.Contains("OnBtnStartFishing\n> show FlowNavigation/Page/InGame_Ui/_partnerViewController\n_partnerViewController\n  _openButton: [button]\n  _returnButton: [button]", output);
+        Assert.Contains("not active: FlowNavigation/Page/InGame_Ui/uiButtons_Ready/Button_Start\n> show FlowNavigation/Page/InGame_Ui/_partnerViewController\n_partnerViewController\n  _openButton: [button]\n  _returnButton: [button]", output);
         Assert.Contains("_partnerViewController\n  _openButton: [button, not interactable]\n>", output);
         Assert.Contains("_cheerItem001\n        _activationBtn: [button]\n        _levelText: \"Lv -\"", output);
         Assert.Contains("ButtonClose\n> show FlowNavigation/Page/InGame_Ui/_partnerViewController\n_partnerViewController\n  _openButton: [button]", output);

@@ -57,7 +57,7 @@ public class InGameMenuJobTests
         Assert.Contains("Popup_InGameSettingUi", After(output, "show FlowNavigation/Popup\n"));
         Assert.DoesNotContain(distance, After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
         Assert.Contains("textInfo: \"낚시를 포기하시겠습니까?\"", After(output, "show FlowNavigation/System/Popup"));
-        Assert.Contains("Button_Start: [button]", After(output, "show FlowNavigation/Page/InGame_Ui/Button_Start"));
+        Assert.Contains("Button_Start: [button]", After(output, "show FlowNavigation/Page/InGame_Ui/uiButtons_Ready/Button_Start"));
     }
 
     [Fact]
