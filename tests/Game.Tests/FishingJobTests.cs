@@ -126,6 +126,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         string radar = After(output, "show FlowNavigation/Popup/InGame_PopupRadar");
         Assert.Contains("txtRadarName: \"레이더\"\n      txtRadarRate: \"탐지율 100%\"\n      txtDefaultCost: \"x100\"", radar);
         string ready = After(output, "show FlowNavigation/Page/InGame_Ui");
+        Assert.Contains("place_text: \"강\"", ready);
         Assert.Contains("Text_RadarRateInfo: \"100%\"\n  Text_RadarCost: \"x100\"\n  Text_RadarOnOff: \"켜짐\"", ready);
         Assert.Contains("textFishName: \"메기\"", After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo"));
         string landed = After(output, "show FlowNavigation/Page/InGame_Ui/popupResult");
