@@ -9,6 +9,6 @@ namespace DorteTor
 		InGame,
 		ItemTradeEquippedItem,
 		GradeShop,
-		None
+		None = Normal
 	}
 }

@@ -41,6 +41,7 @@ public class InventoryJobTests
     public void Job43_ItemInfoComparesWithTheWornRodAndLeadsToTheStage()
     {
         string output = Run(43);
+        Assert.Contains("not active: FlowNavigation/Popup/Popup_CommonItemInfo/Buttons/Normal/btnShortCut", output);
         Assert.Contains("textAbility: \"20 <color=#00ff00>(+10)</color>\"", output);
         Assert.Contains("Text_ItemName: \"호수의 조개\"", output);
         Assert.Contains("btnShortCut: [button]", output);
