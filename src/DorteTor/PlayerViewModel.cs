@@ -97,6 +97,7 @@ namespace DorteTor
             BF_DataManager.Instance.playerData.SetInventorySlotCount(player.bag_size);
             BF_DataManager.Instance.playerData.SetInventorySlotAddTimes(player.bag_count);
 
+            MaxHook.Value = player.hook_max;
             hookChargeRemainTime = player.hook_charge_remain;
             // This is the wall-clock moment the next hook finishes charging, derived from the
             // server's remaining seconds at sync time.

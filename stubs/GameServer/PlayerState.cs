@@ -103,7 +103,7 @@ namespace GameServer
 			hasAccount = true;
 			platformId = _platformId;
 			withdrawnUntil = DateTime.MinValue;
-			player = new Player { nickname = _nickname, level = 1, tier = 1, grade = 1, coin = 3000, coral = 100, pearl = 500, hook = 10, bag_size = START_BAG_SIZE };
+			player = new Player { nickname = _nickname, level = 1, tier = 1, grade = 1, coin = 3000, coral = 100, pearl = 500, hook = 10, hook_max = 10, bag_size = START_BAG_SIZE };
 			friendship = 100;
 			tutorialStep = 0;
 			items = new List<Item>();

@@ -84,7 +84,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         string fish = After("show FlowNavigation/Page/InGame_Ui/fishInfo");
         Assert.Matches("textFishName: \"(붕어|잉어|송어|배스|메기)\"", fish);
         Assert.Contains("textMaxDistance: \"50.0cm\"", fish);
-        Assert.Contains("textHook: \"9/0\"", After("show BF_UiManager/topInfo"));
+        Assert.Contains("textHook: \"9/10\"", After("show BF_UiManager/topInfo"));
     }
 
     [Fact]

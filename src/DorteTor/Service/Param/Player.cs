@@ -18,6 +18,7 @@ namespace DorteTor.Service.Param
 		public int pearl;
 		public int hook;
 		public int hook_charge_remain;
+		public int hook_max;
 		public int bag_count;
 		public int bag_size;
 	}
