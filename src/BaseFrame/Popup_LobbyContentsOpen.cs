@@ -143,7 +143,8 @@ namespace BaseFrame
                             btnItemTrade.gameObject.SetActive(true);
                             break;
                         case BF_Enum.eContentsUnlockCode.GradeShop:
-                            FlowNavigationHelper.PushPopup(ePopupUi.Popup_GradeShop, null);
+                            GameIoc.ViewModel.GetInstance<GradeShopViewModel>().RequestList()
+                                .OnSuccessContinueWith(() => FlowNavigationHelper.PushPopup(ePopupUi.Popup_GradeShop, null));
                             isClose = true;
                             break;
                         case BF_Enum.eContentsUnlockCode.MasterCup:

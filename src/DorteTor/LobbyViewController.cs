@@ -809,7 +809,8 @@ public class LobbyViewController : BaseFrame.ViewController
                 break;
             // 등급상점
             case eLobbyMenuType.GradeShop:
-                FlowNavigationHelper.PushPopup(ePopupUi.Popup_GradeShop);
+                GameIoc.ViewModel.GetInstance<GradeShopViewModel>().RequestList()
+                    .OnSuccessContinueWith(() => FlowNavigationHelper.PushPopup(ePopupUi.Popup_GradeShop));
                 break;
             // 마스터컵
             case eLobbyMenuType.MasterCup:

@@ -201,6 +201,17 @@ public class ShopJobTests : GameScene, IDisposable
     }
 
     [Fact]
+    public void Job40_TheGradeShopOpensOnTheDaysStock()
+    {
+        string output = StartTests.Play("shop-40.txt");
+        string shop = StartTests.After(output, "show FlowNavigation/Popup/Popup_GradeShop");
+        Assert.Contains("Cell2", shop);
+        Assert.Contains("_refreshCountLabel: \"(5/5)\"", shop);
+        Assert.Matches("_remainingTimeLabel: \"[0-9]{2}:[0-9]{2}\"", shop);
+        Assert.Contains("textPearl: \"480\"", StartTests.After(output, "show BF_UiManager/topInfo/textPearl"));
+    }
+
+    [Fact]
     public void GradeShopRefreshesForCoinsAndSellsEachOfferOnceToAHighEnoughGrade()
     {
         var grade = FlowNavigationHelper.PushPopup<GradeShopViewController>(ePopupUi.Popup_GradeShop);
