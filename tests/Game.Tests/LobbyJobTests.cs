@@ -60,9 +60,11 @@ public class LobbyJobTests : GameScene
     public void Job7_MoreGamesAndHelpOpenAndCloseAndFriendsDoesNothing()
     {
         string output = Run(7);
-        Assert.Contains("OnClickClose\n> click FlowNavigation/Page/Lobby_Ui/_helpButton\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\nnot active: FlowNavigation/Popup/Popup_Help\n> click", output);
+        Assert.Contains("MoreSceneUI(Clone)\n  Game: [button]\n    Name: \"피싱\"\n  Store: [button]\n", output);
+        Assert.Contains("/Store\"\nOpenURL: https://play.google.com/store/apps/dev?id=DEVELOPER_ID\n", output);
+        Assert.Contains("Popup_Help\n  Text: \"낚시 버튼으로", output);
+        Assert.Contains("> call FlowNavigation/Popup/Popup_Help OnBtnClose\n> call FlowNavigation/Popup/Popup_Help OnBtnClose\nnot active: FlowNavigation/Popup/Popup_Help\n> click", output);
         Assert.DoesNotContain("Popup_Help", After(output, "click FlowNavigation/Page/Lobby_Ui/_friendsButton"));
-        Assert.DoesNotContain("OpenURL", output);
     }
 
     [Fact]
