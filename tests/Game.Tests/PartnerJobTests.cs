@@ -94,9 +94,8 @@ public class PartnerJobTests
         Assert.Contains("not interactable: FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell1/_rewardButton", output);
         Assert.Contains("Title: \"미오의 어항\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n      _countText: \"x1~3\"", output);
-        // The rewards' view gives one and closes; then the list's button gives the next, if the bowl held two.
-        string given = Between(output, "click FlowNavigation/Popup/Partner_PopupFishBowl/_fishBowlDescriptionPopup/ReceiveReward", "call FlowNavigation/Popup/Popup_PartnerlReward");
-        Assert.DoesNotContain("    _fishBowlDescriptionPopup\n", given);
+        // The list's button gives one; pressed again, it gives the next, if the bowl held two.
+        string given = Between(output, "click FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell0/_rewardButton", "call FlowNavigation/Popup/Popup_PartnerlReward");
         Assert.Matches("Popup_PartnerlReward\n    _content\n      _slotPrefeb\\(Clone\\)\n        textItemCount: \"[1-3]\"", given);
         string last = output.Substring(output.LastIndexOf("> click FlowNavigation/Popup/Partner_PopupFishBowl/List/content/Cell0/_rewardButton"));
         Assert.Equal(full > 1, last.Contains("Popup_PartnerlReward"));
