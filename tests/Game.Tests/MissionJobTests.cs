@@ -10,7 +10,7 @@ using Xunit;
 // Jobs 27-30 and 73-77 as the Player plays them (Jobs/missions*.txt, radar-76.txt, level-74/77.txt) against the server's
 // stand-in, each file on a new account: the intro and the prologue, a contents tutorial, the mission popup's tabs, an
 // early claim, a stage mission taken and given up; a landing's daily and achievement missions claimed; the radar
-// tutorial; the first level-up and its unlock notice; chapter 1 from the stage map and its rewards.
+// tutorial; the first level-up and its unlock notice; chapters 1 and 2 from the stage map and their rewards.
 public class MissionJobTests : IClassFixture<MissionJobTests.Run>
 {
     public sealed class Run
@@ -135,7 +135,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     }
 
     [Fact]
-    public void Job74_ChapterOneAsksForACastAndItsEndPaysTheChapterRewardsBeforeTheLobby()
+    public void Job74_ChapterOneAsksForACastAndItsEndPaysTheChapterRewardsBeforeTheLobbyThenChapterTwoPlays()
     {
         string[] parts = _chapter.Split("> show FlowNavigation/Popup\n");
         Assert.Contains("textStory: \"낚시 버튼을 눌러 낚싯대를 던져 보세요.\"", parts[1]);
@@ -145,6 +145,8 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("textItemName: \"중급 낚싯대\"", parts[3]);
         Assert.Contains("Popup_Attendance", parts[4]);
         Assert.Contains("textCoral: \"120\"", parts[4]);
+        Assert.Contains("textStory: \"입질이 왔어요! 두 번째 연습은 여기까지예요.\"", parts[5]);
+        Assert.Contains("textItemName: \"중급 낚싯줄\"", parts[6]);
     }
 }
 
