@@ -95,6 +95,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         string claimed = After(_claims, "show FlowNavigation/Popup\n", 0);
         Assert.Contains("Complete: \"\"", claimed);
         Assert.Contains("_messageText: \"<color=#000000>100 코인\\n5 산호\\n</color>", claimed);
+        Assert.Contains("not found: FlowNavigation/Popup/Popup_DailyCompleteReward", _claims);
         Assert.Contains("txtTitle: \"첫 손맛\"", After(_claims, "show FlowNavigation/Popup/Popup_Mission/Achieve/List", 0));
         string next = After(_claims, "show FlowNavigation/Popup\n", 1);
         Assert.Contains("txtTitle: \"초보 낚시꾼\"", next);
