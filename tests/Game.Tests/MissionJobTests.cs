@@ -70,9 +70,10 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     }
 
     [Fact]
-    public void Job75_TheSupplyBoxExplainsItselfOnTheFirstVisitOnly()
+    public void Job75_TheRankingAndTheSupplyBoxExplainThemselvesOnTheFirstVisitOnly()
     {
-        Assert.Contains("textStory: \"보급", After("show FlowNavigation/System/Popup_ContentsTutorial"));
+        Assert.Contains("textStory: \"랭킹에서는", After("show FlowNavigation/System/Popup_ContentsTutorial"));
+        Assert.Contains("textStory: \"보급", After("show FlowNavigation/System/Popup_ContentsTutorial", 1));
         Assert.DoesNotContain("Popup_ContentsTutorial", After("show FlowNavigation/System\n"));
     }
 
