@@ -182,6 +182,8 @@ namespace GameServer
 			};
 
 			FishRecord record = new FishRecord { nickname = PlayerState.player.nickname, lang = "en", pf_img = string.Empty, fish_length = _maxLengths[bite.fish_idx] };
+			List<Mission> performed = MissionHandlers.Advance(PlayerState.biteStage);
+			Mission sudden = MissionHandlers.OfferSudden(PlayerState.biteStage);
 			return new FishingSuccService.ResponseContext
 			{
 				player = PlayerState.player,
@@ -201,7 +203,9 @@ namespace GameServer
 				player_biting_is_new = isNew,
 				player_max_length = _maxLengths[bite.fish_idx],
 				predator_rate = PredatorRates(PlayerState.biteStage),
-				perform_missions = MissionHandlers.Advance(PlayerState.biteStage),
+				perform_missions = performed,
+				sudden_mission = sudden,
+				sudden_mission_active = sudden != null,
 			};
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the game server: missions (each stage offers its next stage mission, which runs once
-// accepted; daily and achievement ones run from the start); each landing counts one for the running
-// missions it concerns.
+// accepted; daily and achievement ones run from the start; a landing on a sudden mission's stage starts it
+// once); each landing counts one for the running missions it concerns.
 using System.Collections.Generic;
 using DorteTor.Service;
 using DorteTor.Service.Param;
@@ -100,6 +100,20 @@ namespace GameServer
 			JObject next = GameData.Table("tb_MissionStage").Find(x => (int)x["StageIndex"] == _stageIdx && (int)x["Index"] > _afterIdx);
 			if (next != null)
 				PlayerState.missions.Add(new Mission { mission_idx = (int)next["Index"], type = TYPE_STORY, state = STATE_OFFERED });
+		}
+
+		/// <summary>
+		/// A landing on the stage of a tb_MissionSudden row the player never had offers that sudden
+		/// mission, running.
+		/// </summary>
+		public static Mission OfferSudden(int _stageIdx)
+		{
+			JObject row = GameData.Table("tb_MissionSudden").Find(x => (int)x["StageIndex"] == _stageIdx && !PlayerState.missions.Exists(m => m.mission_idx == (int)x["Index"]));
+			if (row == null)
+				return null;
+			Mission mission = new Mission { mission_idx = (int)row["Index"], type = TYPE_SUDDEN, state = STATE_PROGRESS };
+			PlayerState.missions.Add(mission);
+			return mission;
 		}
 
 		/// <summary>

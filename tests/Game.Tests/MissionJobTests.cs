@@ -105,13 +105,15 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     }
 
     [Fact]
-    public void Job30_AStageMissionIsTakenOnEnteringAndGivenUpInGame()
+    public void Job30_AStageMissionIsTakenOnEnteringGivenUpTakenAgainAndClaimedAndTheLakeOffersTheNext()
     {
         Assert.Contains("StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo"));
         string taken = After("show FlowNavigation/System/Popup_MissionStageInfo", 1);
         Assert.Contains("StatusProgress", taken);
         Assert.Contains("Text_Title: \"호수의 부탁\"", taken);
         Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
+        Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Text_stageMissionProgress"));
+        Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo", 2));
     }
 
     [Fact]
@@ -123,6 +125,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("Popup_TutorialChapter\n  TalkBox1", parts[3]);
         Assert.Contains("InGame_PopupRadar", parts[4]);
         Assert.DoesNotContain("Popup_TutorialChapter", parts[4]);
+        Assert.Contains("Text_Progress: \"(0 / 3)\"\n    StatusProgress", After(_radar, "show FlowNavigation/System/Popup_MissionStageInfo", 0));
     }
 
     [Fact]

@@ -184,7 +184,8 @@ namespace DorteTor.Model
         #region 스테이지 / 돌발
         public MissionDataInfo GetMissionDataInfoForNowStage(int _stageIndex)
         {
-            return _missions.Find(x => x.missionType == (int)eMissionType.Story && x.stageIndex == _stageIndex);
+            List<MissionDataInfo> list = _missions.FindAll(x => x.missionType == (int)eMissionType.Story && x.stageIndex == _stageIndex);
+            return list.Find(x => x.missionStatus != eMissionStatus.Complete) ?? list.LastOrDefault();
         }
 
         public MissionDataInfo GetMissionDataInfoForSudden(int _stageIndex)
