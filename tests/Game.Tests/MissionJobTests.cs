@@ -114,6 +114,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
         Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Text_stageMissionProgress"));
         Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo", 2));
+        Assert.DoesNotContain("not found", After("show FlowNavigation/System/Popup_MissionStageStory"));
     }
 
     [Fact]
