@@ -189,6 +189,8 @@ namespace GameServer
 			};
 
 			FishRecord record = Record(bite.fish_idx);
+			List<Mission> performed = MissionHandlers.Advance(PlayerState.biteStage);
+			Mission sudden = MissionHandlers.OfferSudden(PlayerState.biteStage);
 			return new FishingSuccService.ResponseContext
 			{
 				player = PlayerState.player,
@@ -208,7 +210,9 @@ namespace GameServer
 				player_biting_is_new = isNew,
 				player_max_length = PlayerState.maxLengths[bite.fish_idx],
 				predator_rate = PredatorRates(PlayerState.biteStage),
-				perform_missions = MissionHandlers.Advance(PlayerState.biteStage),
+				perform_missions = performed,
+				sudden_mission = sudden,
+				sudden_mission_active = sudden != null,
 			};
 		}
 

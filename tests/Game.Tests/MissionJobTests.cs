@@ -10,7 +10,7 @@ using Xunit;
 // Jobs 27-30 and 73-77 as the Player plays them (Jobs/missions*.txt, radar-76.txt, level-74/77.txt) against the server's
 // stand-in, each file on a new account: the intro and the prologue, a contents tutorial, the mission popup's tabs, an
 // early claim, a stage mission taken and given up; a landing's daily and achievement missions claimed; the radar
-// tutorial; the first level-up and its unlock notice; chapter 1 from the stage map and its rewards.
+// tutorial; the first level-up and its unlock notice; chapters 1 and 2 from the stage map and their rewards.
 public class MissionJobTests : IClassFixture<MissionJobTests.Run>
 {
     public sealed class Run
@@ -95,6 +95,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         string claimed = After(_claims, "show FlowNavigation/Popup\n", 0);
         Assert.Contains("Complete: \"\"", claimed);
         Assert.Contains("_messageText: \"<color=#000000>100 코인\\n5 산호\\n</color>", claimed);
+        Assert.Contains("not found: FlowNavigation/Popup/Popup_DailyCompleteReward", _claims);
         Assert.Contains("txtTitle: \"첫 손맛\"", After(_claims, "show FlowNavigation/Popup/Popup_Mission/Achieve/List", 0));
         string next = After(_claims, "show FlowNavigation/Popup\n", 1);
         Assert.Contains("txtTitle: \"초보 낚시꾼\"", next);
@@ -103,13 +104,16 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     }
 
     [Fact]
-    public void Job30_AStageMissionIsTakenOnEnteringAndGivenUpInGame()
+    public void Job30_AStageMissionIsTakenOnEnteringGivenUpTakenAgainAndClaimedAndTheLakeOffersTheNext()
     {
         Assert.Contains("StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo"));
         string taken = After("show FlowNavigation/System/Popup_MissionStageInfo", 1);
         Assert.Contains("StatusProgress", taken);
         Assert.Contains("Text_Title: \"호수의 부탁\"", taken);
         Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
+        Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Text_stageMissionProgress"));
+        Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo", 2));
+        Assert.DoesNotContain("not found", After("show FlowNavigation/System/Popup_MissionStageStory"));
     }
 
     [Fact]
@@ -121,6 +125,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("Popup_TutorialChapter\n  TalkBox1", parts[3]);
         Assert.Contains("InGame_PopupRadar", parts[4]);
         Assert.DoesNotContain("Popup_TutorialChapter", parts[4]);
+        Assert.Contains("Text_Progress: \"(0 / 3)\"\n    StatusProgress", After(_radar, "show FlowNavigation/System/Popup_MissionStageInfo", 0));
     }
 
     [Fact]
@@ -135,7 +140,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     }
 
     [Fact]
-    public void Job74_ChapterOneAsksForACastAndItsEndPaysTheChapterRewardsBeforeTheLobby()
+    public void Job74_ChapterOneAsksForACastAndItsEndPaysTheChapterRewardsBeforeTheLobbyThenChapterTwoPlays()
     {
         string[] parts = _chapter.Split("> show FlowNavigation/Popup\n");
         Assert.Contains("textStory: \"낚시 버튼을 눌러 낚싯대를 던져 보세요.\"", parts[1]);
@@ -145,6 +150,8 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("textItemName: \"중급 낚싯대\"", parts[3]);
         Assert.Contains("Popup_Attendance", parts[4]);
         Assert.Contains("textCoral: \"120\"", parts[4]);
+        Assert.Contains("textStory: \"입질이 왔어요! 두 번째 연습은 여기까지예요.\"", parts[5]);
+        Assert.Contains("textItemName: \"중급 낚싯줄\"", parts[6]);
     }
 }
 
