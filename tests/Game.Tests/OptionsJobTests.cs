@@ -213,7 +213,7 @@ public class OptionsJobTests : GameScene
         book.OnBtnPrevStage();
         Assert.Equal(TableData.Instance.GetStageToList()[1].GetName(), TextOf(book, "_textStageName"));
         book.OnBtnNextStage();
-        Assert.Equal("0/3", TextOf(book, "_textCollectCount"));
+        Assert.Equal("0/4", TextOf(book, "_textCollectCount"));
 
         book.OnBtnFishInfo(9);
         Assert.Null(FlowNavigation.Instance.Get<FishInfomationViewController>(FlowNavigation.UiLayer.Popup, "FishInfomationViewController"));
