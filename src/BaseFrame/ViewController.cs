@@ -4,7 +4,8 @@ namespace BaseFrame
 {
     /// <summary>
     /// A screen (page, popup or a part of one). Show turns it on and starts WaitForRun; Hide turns
-    /// it off through OnHideComplete, which ends WaitForRun if no value was set. The navigation
+    /// it off through OnHideComplete after its closing transition (HIDE_SECONDS, during which what
+    /// the view started still runs), which ends WaitForRun if no value was set. The navigation
     /// tells the view on top when another view comes above it (OnBackground) and when the view above
     /// it closes (OnForeground), with that view's name.
     /// </summary>
@@ -18,6 +19,9 @@ namespace BaseFrame
 
         public HideCompleteDelegate OnHideCompleteCallback { get; set; }
 
+        private const float HIDE_SECONDS = 0.3f;
+        private Coroutine _hiding;
+
         public void Show()
         {
             Show(null);
@@ -25,6 +29,9 @@ namespace BaseFrame
 
         public virtual void Show(Parameters parameters)
         {
+            if (_hiding != null)
+                StopCoroutine(_hiding);
+            _hiding = null;
             gameObject.SetActive(true);
             IsVisible = true;
 
@@ -35,6 +42,16 @@ namespace BaseFrame
         public virtual void Hide()
         {
             IsVisible = false;
+            if (gameObject.activeInHierarchy)
+                _hiding = StartCoroutine(HideTransition());
+            else
+                OnHideComplete();
+        }
+
+        private System.Collections.IEnumerator HideTransition()
+        {
+            yield return new WaitForSecondsRealtime(HIDE_SECONDS);
+            _hiding = null;
             OnHideComplete();
         }
 

@@ -35,7 +35,7 @@ public class FrameworkTests
         Assert.True(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
 
         FlowNavigationHelper.Pop(popup);
-        PlayerLoop.RunFrame();
+        PlayerLoop.RunUntilIdle(1f);
 
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
         Assert.False(popup.gameObject.activeSelf);

@@ -69,6 +69,7 @@ public class PartnerJobTests
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
         Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
+        Assert.Contains("Shop_Ui/CurrencyGroup\nCurrencyGroup\n", output);
     }
 
     [Fact]

@@ -87,6 +87,7 @@ public class ScreenTests : GameScene
         Assert.True(run.IsRunning);
 
         Part<Button>(popup, "_closeButton").onClick.Invoke();
+        PlayerLoop.RunUntilIdle(1f);
 
         Assert.False(run.IsRunning);
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
@@ -216,6 +217,7 @@ public class ScreenTests : GameScene
         var help = FlowNavigationHelper.PushPopup<Popup_Help>(ePopupUi.Popup_Help);
         WaitForTask<int> run = help.WaitForRun;
         help.OnBtnClose();
+        PlayerLoop.RunUntilIdle(1f);
         Assert.False(run.IsRunning);
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Help));
     }
