@@ -52,6 +52,7 @@ public class LobbyViewController : BaseFrame.ViewController
     [SerializeField] Button _shopButton;
     [SerializeField] Button _gradeShopButton;
     [SerializeField] Button _optionButton;
+    [SerializeField] Button _profileButton;
     [SerializeField] Button _attendanceButton;
     [SerializeField] Button _helpButton;
     [SerializeField] Button _moreButton;
@@ -131,6 +132,7 @@ public class LobbyViewController : BaseFrame.ViewController
         _partnerButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.Partner));
         _partnerFishingButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.PartnerFishing));
         _optionButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.Option));
+        _profileButton.onClick.AddListener(() => FlowNavigationHelper.PushPopup(ePopupUi.Popup_MyProfile));
         _attendanceButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.Attendance));
         _helpButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.Help));
         _moreButton.onClick.AddListener(() => OnBtnMenuType((int)eLobbyMenuType.More));

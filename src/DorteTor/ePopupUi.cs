@@ -38,6 +38,7 @@ namespace DorteTor
 		Popup_LobbyContentsOpen,
 		Popup_Mission,
 		Popup_MissionRewardReceiveNotify,
+		Popup_MyProfile,
 		Popup_Option,
 		Popup_PartnerCheer,
 		Popup_PartnerCheerInfo,

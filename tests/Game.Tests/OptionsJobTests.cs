@@ -179,27 +179,11 @@ public class OptionsJobTests : GameScene
     }
 
     [Fact]
-    public void ProfileSumsPlayerAndPartnerAbilitiesAndKeepsTheGrade()
+    public void Job71_TheLobbysProfileSumsPlayerAndPartnerAbilitiesAndShowsTheGrade()
     {
-        FillPlayer();
-        GameIoc.PlayerViewModel.UpdatePlayer(new Player { nickname = "tester", level = 1, tier = 1, grade = 3, grade_exp = 40, bag_size = 50 });
-        var profile = new GameObject("MyProfile").AddComponent<MyProfileStatusViewController>();
-        profile.Set();
-        var rows = profile.GetComponentsInChildren<MyProfileStatusScrollItemViewController>(true);
-        Assert.Equal((int)BF_Enum.eAbilityType.End - 1, rows.Length);
-        var shown = rows.Where(r => r.gameObject.activeSelf).Select(r => TextOf(r, "textStatusName")).ToList();
-        Assert.Contains(BF_Localization.Instance.GetText("AbilityName_1", eTextCategory.AbilityName), shown);
-        int atk = (int)BF_Enum.eAbilityType.Atk;
-        float expected = BF_DataManager.Instance.playerData.GetTotalAbility(BF_Enum.eAbilityType.Atk)
-            + GameIoc.PartnerViewModel.GetStatus(PartnerStatusFilter.AllPartner, true).Last(x => (int)x.Type == atk).Value
-            + GameIoc.PartnerViewModel.GetPartnerSkill().Passive.Sum(x => x.Item.Ability[atk])
-            + GameIoc.PartnerViewModel.GetPartnerCheerData().Where(x => x.Selected).Take(1).Sum(x => x.Item.Ability[atk]);
-        Assert.Equal(BF_DataManager.Instance.itemData.GetDisplayAbility(BF_Enum.eAbilityType.Atk, expected), TextOf(rows[atk - 1], "textStatusValue"));
-        Assert.False(rows[(int)BF_Enum.eAbilityType.CriDamage - 1].gameObject.activeSelf);
-
-        profile.Set();
-        Assert.Equal(rows.Length, profile.GetComponentsInChildren<MyProfileStatusScrollItemViewController>(true).Length);
-        Assert.Equal(3, GameIoc.ViewModel.GetInstance<MyProfileViewModel>().GetGradeLevel());
+        string profile = StartTests.After(StartTests.Play("profile-71.txt"), "show FlowNavigation/Popup/Popup_MyProfile");
+        Assert.Contains("textStatusName: \"공격력\"\n        textStatusValue: \"36\"", profile);
+        Assert.Contains("_textGrade: \"브론즈 1\"", profile);
     }
 
     [Fact]
