@@ -57,6 +57,7 @@ namespace DorteTor
         {
             _shopRecord = shopRecord;
             _itemRecord = itemRecord;
+            textName.text               = BF_Singleton<BF_Localization>.Instance.GetText(string.Format("tb_Shop_name_{0}", shopRecord.Index), eTextCategory.tb_Shop);
             // The sprite comes from the product index, not the item. For example, product 12 uses
             // "PackageShop_12".
             icon.spriteName	            = string.Format("PackageShop_{0}", shopRecord.Index);

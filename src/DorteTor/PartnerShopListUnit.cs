@@ -58,6 +58,7 @@ namespace DorteTor
         {
             _shopRecord = shopRecord;
             _partnerItemRecord = partnerItem;
+            textName.text       = BF_Singleton<BF_Localization>.Instance.GetText(string.Format("tb_Shop_name_{0}", _shopRecord.Index), eTextCategory.tb_Shop);
             iconBg.texture      = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon(BF_Enum.eIconType.ItemRarity_Bg, _partnerItemRecord.Rarity);
             iconFrame.texture   = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon(BF_Enum.eIconType.ItemRarity_Frame, _partnerItemRecord.Rarity);
             icon.spriteName	    = ResourceHelper.ItemSpriteName((int)_partnerItemRecord.ItemType, _partnerItemRecord.Index);

@@ -188,6 +188,39 @@ public class DataTests
         Assert.Empty(problems.Distinct());
     }
 
+    [Fact]
+    public void EveryRowsTextsShowInEachLanguage()
+    {
+        LoadShippedData();
+        var keys = new List<(string, eTextCategory)>();
+        void Rows(string table, eTextCategory category, string field, params string[] formats)
+        {
+            foreach (var row in Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "src/Resources/Data", table + ".json"))))
+                keys.AddRange(formats.Select(x => (string.Format(x, row[field]), category)));
+        }
+        Rows("tb_Item", eTextCategory.tb_Item, "Index", "tb_Item_name_{0}", "tb_Item_explain_{0}");
+        Rows("tb_PartnerItem", eTextCategory.Partner, "Index", "tb_PartnerItem_name_{0}", "tb_PartnerItem_desc_{0}");
+        Rows("tb_MissionStage", eTextCategory.Mission, "Index", "tb_MissionStage_title_{0}", "tb_MissionStage_name_{0}", "tb_MissionStage_info_{0}");
+        Rows("tb_MissionSudden", eTextCategory.Mission, "Index", "tb_MissionSudden_title_{0}", "tb_MissionSudden_name_{0}", "tb_MissionSudden_info_{0}");
+        foreach (string skills in new[] { "tb_PartnerSkillActive", "tb_PartnerSkillAuto", "tb_PartnerSkillPassive", "tb_PartnerSkillActiveBuff", "tb_PartnerSkillAutoBuff" })
+            Rows(skills, eTextCategory.Partner, "SkillId", "PartnerSkillName_{0}", "PartnerSkilldesc_{0}");
+        Rows("tb_PartnerCheer", eTextCategory.Partner, "CheerId", "PartnerCheerName_{0}", "PartnerCheerdesc_{0}");
+        Rows("tb_PartnerStatus", eTextCategory.PartnerFishing, "PartnerFishingEffect1Type", "PartnerFishingEffect_{0}");
+        Rows("tb_PartnerStatus", eTextCategory.PartnerFishing, "PartnerFishingEffect2Type", "PartnerFishingEffect_{0}");
+        Rows("tb_Partner", eTextCategory.PartnerFishing, "Index", "PartnerFishingResult_Dialogue_{0}");
+        Rows("tb_Partner", eTextCategory.InGame, "Index", "InGame_PartnerNotice_Retry_{0}", "InGame_PartnerNotice_Retry_Check_{0}");
+        Rows("tb_UserGradeLevel", eTextCategory.Ranking, "GradeLevel", "tb_UserGradeLevel_name_{0}");
+        Rows("tb_ProductList", eTextCategory.tb_Shop, "Index", "tb_Shop_name_{0}");
+        keys.AddRange(new[] { ("Common_EmptyItem", eTextCategory.Common), ("Common_ShortCut", eTextCategory.Common), ("InGame_Warning_FullFishTank", eTextCategory.InGame),
+            ("Popup_CommonItemInfo_Number", eTextCategory.Popup), ("Partner_Skill_Lv_Locked", eTextCategory.Partner), ("PartnerSkill_Unlock", eTextCategory.Partner), ("PartnerCheer_Reinforce", eTextCategory.Partner) });
+        foreach (SystemLanguage language in new[] { SystemLanguage.Korean, SystemLanguage.English })
+        {
+            BF_Localization.Instance.SetCurrentLanguage(language);
+            Assert.Empty(keys.Where(x => BF_Localization.Instance.GetText(x.Item1, x.Item2) == x.Item1).Select(x => language + " " + x.Item1));
+        }
+        Assert.Equal("Fishing time -1%\nCoins +0.5%\n", string.Format(BF_Localization.Instance.GetPartnerFishingEffectName(1), 1f) + string.Format(BF_Localization.Instance.GetPartnerFishingEffectName(2), 0.5f));
+    }
+
     static int CountRows(string table)
     {
         return Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "src/Resources/Data", table + ".json"))).Count;
