@@ -269,7 +269,9 @@ namespace GameServer
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotFound);
 			if (multiple > HOOK_MAX_MULTIPLE || (int)stage["TierMatch"] > PlayerState.player.tier || PlayerState.partnerBitings.Exists(x => x.partner_idx == req.partner_idx && !_resulted.Contains(x.idx)))
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotAllowed);
-			if (!PlayerState.Pay(PlayerState.HOOK, (int)stage["CostHook"] * multiple))
+			// Each fishing partner holds one partner rod until its result: no rod left, no cast.
+			if (PlayerState.partnerBitings.FindAll(x => !_resulted.Contains(x.idx)).Count >= PlayerState.Count(BaseFrame.BF_Define.PARTNER_ROD_ITEM_INDEX)
+				|| !PlayerState.Pay(PlayerState.HOOK, (int)stage["CostHook"] * multiple))
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotEnough);
 			int[] fishes = GameData.Ints(stage, "FishIndex");
 			int fishIdx = fishes[_random.Next(fishes.Length)];

@@ -14,7 +14,7 @@ namespace GameServer
 		private const int FISHBOWL_MAX_POINT = 100;
 		private const int SPARE_WEAR = 2;
 		// Item index and count pairs: better gear of each kind, reinforce material, coupons and an item found on a stage.
-		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5901, 3 };
+		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5701, 1, 5901, 3 };
 		// Fish index, length, catch price and hours since the catch of the fish in the free tank (a day to full growth, at twice the catch price): one grown, one half way, one new.
 		private static readonly int[] STARTING_FISH = { 1001, 25, 50, 30, 1002, 45, 100, 12, 1003, 62, 150, 0 };
 		// The total experience at which each level from 2 on starts: any first catch makes level 2.

@@ -20,7 +20,7 @@ public class InventoryJobTests
     {
         string output = Run(41);
         Assert.Contains("Text_Durability_1: \"<color=#FFFFFF>100</color>/100\"", output);
-        Assert.Contains("Text_TotalItemCount: \"12/30\"", output);
+        Assert.Contains("Text_TotalItemCount: \"13/30\"", output);
         Assert.Contains("textDurability: \"198/200\"", output);
         Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"강화석\"", output);
         Assert.Contains("textName: \"중급 루어\"", output);
@@ -68,7 +68,7 @@ public class InventoryJobTests
         Assert.Contains("Text_Count: \"2\"", output);
         Assert.Contains("textCoin: \"3,600\"", output);
         Assert.Contains("textStackMaterial: \"8\"", output);
-        Assert.Contains("Text_TotalItemCount: \"11/30\"", output);
+        Assert.Contains("Text_TotalItemCount: \"12/30\"", output);
     }
 
     [Fact]
@@ -105,9 +105,9 @@ public class InventoryJobTests
     {
         string output = Run(48);
         Assert.Contains("Text_Cost: \"100\"", output);
-        Assert.Contains("Text_TotalItemCount: \"12/40\"", output);
+        Assert.Contains("Text_TotalItemCount: \"13/40\"", output);
         Assert.Contains("Text_Cost: \"200\"", output);
-        Assert.Contains("Text_TotalItemCount: \"12/50\"", output);
+        Assert.Contains("Text_TotalItemCount: \"13/50\"", output);
         Assert.Contains("Text_Cost: \"300\"", output);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_InventorySlotBuy/Button_Ok", output);
         Assert.Contains("textPearl: \"200\"", output);

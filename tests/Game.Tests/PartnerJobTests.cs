@@ -79,6 +79,7 @@ public class PartnerJobTests
         // The ten minutes count from the server's end time: the seconds shown depend on when the answer is read.
         Assert.Matches("Time: \"00:09:5[0-9]\"", output);
         Assert.Contains("textInfo: \"아직 할 수 없습니다.\"", output);
+        Assert.Contains("textInfo: \"재화가 부족합니다.\"", StartTests.After(output, "show FlowNavigation/System/Popup"));
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
