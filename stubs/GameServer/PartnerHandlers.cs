@@ -53,7 +53,7 @@ namespace GameServer
 			{
 				foreach (PartnerBitingInfo biting in PlayerState.partnerBitings)
 					biting.timepassing = biting.timepassing || DateTime.Parse(biting.end_time) <= DateTime.Now;
-				return new PartnerFishingInfoService.ResponseContext { hook_max_multiple = HOOK_MAX_MULTIPLE, biting_infos = PlayerState.partnerBitings.FindAll(x => !_resulted.Contains(x.idx)) };
+				return new PartnerFishingInfoService.ResponseContext { hook_max_multiple = HOOK_MAX_MULTIPLE, biting_infos = Fishing() };
 			});
 			Program.Route<PartnerFishingCastingService, PartnerFishingCastingService.RequestContext>(Casting);
 			Program.Route<PartnerFishingCompleteService, PartnerFishingCompleteService.RequestContext>(Complete);
@@ -90,6 +90,12 @@ namespace GameServer
 			partner.nickname = req.nickname;
 			partner.name_check = true;
 			return new PartnerNicknameService.ResponseContext { player = PlayerState.player, partner_status = partner };
+		}
+
+		/// <summary>The casts whose result hasn't been taken: each partner fishing, each holding a partner rod.</summary>
+		private static List<PartnerBitingInfo> Fishing()
+		{
+			return PlayerState.partnerBitings.FindAll(x => !_resulted.Contains(x.idx));
 		}
 
 		private static int RankPoint(int _fishIdx)
@@ -267,10 +273,10 @@ namespace GameServer
 			int multiple = Math.Max(1, req.hook_multiple);
 			if (stage == null || Partner(req.partner_idx) == null)
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotFound);
-			if (multiple > HOOK_MAX_MULTIPLE || (int)stage["TierMatch"] > PlayerState.player.tier || PlayerState.partnerBitings.Exists(x => x.partner_idx == req.partner_idx && !_resulted.Contains(x.idx)))
+			if (multiple > HOOK_MAX_MULTIPLE || (int)stage["TierMatch"] > PlayerState.player.tier || Fishing().Exists(x => x.partner_idx == req.partner_idx))
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotAllowed);
 			// Each fishing partner holds one partner rod until its result: no rod left, no cast.
-			if (PlayerState.partnerBitings.FindAll(x => !_resulted.Contains(x.idx)).Count >= PlayerState.Count(BaseFrame.BF_Define.PARTNER_ROD_ITEM_INDEX)
+			if (Fishing().Count >= PlayerState.Count(BaseFrame.BF_Define.PARTNER_ROD_ITEM_INDEX)
 				|| !PlayerState.Pay(PlayerState.HOOK, (int)stage["CostHook"] * multiple))
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotEnough);
 			int[] fishes = GameData.Ints(stage, "FishIndex");
@@ -299,7 +305,7 @@ namespace GameServer
 		/// </summary>
 		private static ResponseContextBase Complete(PartnerFishingCompleteService.RequestContext req)
 		{
-			PartnerBitingInfo biting = PlayerState.partnerBitings.Find(x => x.idx == req.biting_idx && !_resulted.Contains(x.idx));
+			PartnerBitingInfo biting = Fishing().Find(x => x.idx == req.biting_idx);
 			if (biting == null)
 				return Program.Refuse<PartnerFishingCompleteService.ResponseContext>(Codes.NotFound);
 			bool paid = req.cost_type == COST_TICKET
@@ -317,7 +323,7 @@ namespace GameServer
 		/// </summary>
 		private static ResponseContextBase Result(PartnerFishingResultService.RequestContext req)
 		{
-			PartnerBitingInfo biting = PlayerState.partnerBitings.Find(x => x.idx == req.biting_idx && !_resulted.Contains(x.idx));
+			PartnerBitingInfo biting = Fishing().Find(x => x.idx == req.biting_idx);
 			if (biting == null)
 				return Program.Refuse<PartnerFishingResultService.ResponseContext>(Codes.NotFound);
 			if (!biting.timepassing && DateTime.Parse(biting.end_time) > DateTime.Now)

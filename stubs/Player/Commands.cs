@@ -165,21 +165,13 @@ namespace UnityPlayer
             var t = Roots().FirstOrDefault(r => r.name == names[0]);
             for (int i = 1; i < names.Length && t != null; i++)
             {
-                Transform next = null;
                 var nth = System.Text.RegularExpressions.Regex.Match(names[i], @"^(.*)\[([0-9]+)\]$");
-                if (nth.Success)
-                {
-                    var same = Enumerable.Range(0, t.childCount).Select(t.GetChild)
-                        .Where(c => c.name == nth.Groups[1].Value && c.gameObject.activeInHierarchy).ToList();
-                    int n = int.Parse(nth.Groups[2].Value);
-                    t = n >= 1 && n <= same.Count ? same[n - 1] : null;
-                    continue;
-                }
-                for (int k = 0; k < t.childCount && next == null; k++)
-                    if (t.GetChild(k).name == names[i] && t.GetChild(k).gameObject.activeInHierarchy) next = t.GetChild(k);
-                for (int k = 0; k < t.childCount && next == null; k++)
-                    if (t.GetChild(k).name == names[i]) next = t.GetChild(k);
-                t = next;
+                string name = nth.Success ? nth.Groups[1].Value : names[i];
+                int n = nth.Success ? int.Parse(nth.Groups[2].Value) : 1;
+                var named = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == name).ToList();
+                var active = named.Where(c => c.gameObject.activeInHierarchy).ToList();
+                // Without [n], a hidden child of the name is taken when no active one is there.
+                t = n >= 1 && n <= active.Count ? active[n - 1] : nth.Success ? null : named.FirstOrDefault();
             }
             if (t == null) Console.WriteLine("not found: " + path);
             return t;
