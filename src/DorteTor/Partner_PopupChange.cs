@@ -388,8 +388,12 @@ namespace DorteTor
 		{
 			BF_Sound.Instance.PlayUiButtonSound();
 			var popup = FlowNavigationHelper.PushPopup<Popup_InputPartnerName>(ePopupUi.Popup_InputPartnerName);
-			// The profile is drawn again with the name the server keeps.
-			popup.Open(nickName => _partnerVm.RequestPartnerNickname(nickName).OnSuccessContinueWith(Init));
+			// The profile and the room's header are drawn again with the name the server keeps.
+			popup.Open(nickName => _partnerVm.RequestPartnerNickname(nickName).OnSuccessContinueWith(() =>
+			{
+				MessageBroker.Default.Publish(new Partner3DObjectViewController.ChangePartnerMessage());
+				Init();
+			}));
 		}
 
 		public override void OnBackKey()

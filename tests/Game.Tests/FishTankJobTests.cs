@@ -52,6 +52,7 @@ public class FishTankJobTests : GameScene
         string output = Run(52);
         Assert.Contains("Text_FishTankName: \"산호 어항\"\n  Text_Cost: \"100\"\n  Button_Ok: [button]", output);
         Assert.Contains("textFishCount: \"0/5\"", output);
+        Assert.DoesNotContain("textBuyCost", StartTests.After(output, "show " + PAGE + "/TankList"));
         Assert.Contains("textInfoCenter: \"슬롯을 늘렸습니다.\"", output);
         Assert.Contains("textFishCount: \"3/6\"", output);
         Assert.Contains("slot6\n  AddSlot\n    _addSlotButton: [button]", output);
@@ -66,6 +67,7 @@ public class FishTankJobTests : GameScene
         string output = Run(53);
         Assert.DoesNotContain("unsupported GridLayoutGroup constraint", output);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_FishTankChange/_scrollRect/content/Cell0/BtnChange", output);
+        Assert.DoesNotContain("textBuyCost", StartTests.After(output, "show FlowNavigation/Popup/Popup_FishTankChange"));
         Assert.Contains("textInfoCenter: \"물고기를 옮겼습니다.\"", output);
         Assert.Contains("textFishCount: \"2/5\"", output);
         Assert.Contains("textFishCount: \"1/5\"", output);

@@ -155,6 +155,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         string sold = After("show FlowNavigation/Popup");
         string price = Regex.Match(After("show FlowNavigation/Page/InGame_Ui/popupResult"), "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value;
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"\n    price: \"" + price + "\"", sold);
+        Assert.DoesNotContain("textPartner", sold);
         int coin = int.Parse(Regex.Match(After("show BF_UiManager/topInfo"), "textCoin: \"([0-9,]+)\"").Groups[1].Value, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
         Assert.True(coin >= 3000 + int.Parse(price), coin.ToString());
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", After("show FlowNavigation/Popup", 1));

@@ -234,6 +234,7 @@ public class OptionsJobTests : GameScene
         book.OnBtnFishInfo(4);
         var info = FlowNavigation.Instance.Get<FishInfomationViewController>(FlowNavigation.UiLayer.Popup, "FishInfomationViewController");
         Assert.Equal("angler", TextOf(info, "_worldRankerNickNameText"));
+        Assert.Equal(TableData.Instance.GetFish(1005).Rarity, Child(info, "_ratingVc").GetComponentsInChildren<Image>().Count(image => image.enabled));
         Assert.DoesNotContain("-", TextOf(info, "_myRecordText"));
         Assert.False(Child(info, "_shortCutButton").GetComponent<Button>().interactable);
     }

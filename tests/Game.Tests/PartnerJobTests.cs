@@ -24,12 +24,14 @@ public class PartnerJobTests
     {
         string output = Run("partner-room", "# 56");
 
-        // 56: the partner (turned 8.7 degrees by the drag), the stats of this one and of all, the three packs of treats in the bag.
+        // 56: the partner (turned 8.7 degrees by the drag), the stats of this one and of all, the three packs of treats in the bag,
+        // listed again by the gift tab's first press on the bag's second opening.
         Assert.Contains("_textPartnerName: \"미오\"\n  _textPartnerLevel: \"Lv 1\"", output);
         Assert.Contains("get_localEulerAngles\n= (0.0, 8.7, 0.0)", output);
         Assert.Contains("_titleStatusText: \"보너스 능력치\"", output);
         Assert.Contains("_titleStatusText: \"모든 파트너 능력치\"", output);
         Assert.Contains("_nameText: \"작은 간식\"\n    _countText: \"x15\"", output);
+        Assert.Contains("_nameText: \"작은 간식\"", StartTests.After(output, "show FlowNavigation/Popup/Partner_PopupInventory/_scrollContent", 1));
 
         // 57: nothing chosen gives nothing; 2 treats are 20 affection; 8 more reach level 2.
         Assert.Contains("> click FlowNavigation/Popup/Partner_PopupGift/_giveGiftBtn\nnot interactable", output);
@@ -47,11 +49,12 @@ public class PartnerJobTests
         Assert.Contains("_infoNameText: \"하나\"\n  _infoLevelText: \"Lv 1\"", output);
         Assert.Contains("Partner_Ui\n  _textPartnerName: \"하나\"\n  _textPartnerLevel: \"Lv 1\"\n  _partnerTouchButton: [button]\n  _fishBowlButton: [button]\n  _closeButton: [button]\n", output);
 
-        // 59: a name too short refused, the first name free, the next for 100 coral; the profile shows each.
+        // 59: a name too short refused, the first name free, the next for 100 coral; the profile shows each, the room's header the new one at once.
         Assert.Contains("textInfo: \"2자 이상 입력해 주세요.\"", output);
         Assert.Contains("_infoNickNameText: \"미미\"\n> click FlowNavigation/Popup/Partner_PopupChange/_nickNameBtn\n> show FlowNavigation/Popup/Popup_InputPartnerName/textCost\ntextCost: \"100\"", output);
         string renamed = Between(output, "type FlowNavigation/Popup/Popup_InputPartnerName/input 미오짱", "click FlowNavigation/Popup/Partner_PopupChange/_closeBtn");
         Assert.Contains("_infoNickNameText: \"미오짱\"", renamed);
+        Assert.Contains("_textPartnerName: \"미오짱\"", renamed);
         Assert.Contains("textCoral: \"0\"", renamed);
 
         // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.

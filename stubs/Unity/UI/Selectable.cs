@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's UI: Selectable and the controls (Button, Toggle, Slider, InputField, Dropdown).
+// Stand-in for the Unity engine's UI: Selectable and the controls (Button, Toggle, ToggleGroup, Slider, InputField, Dropdown).
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -23,6 +24,7 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool _isOn;
+        [SerializeField] private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -33,13 +35,36 @@ namespace UnityEngine.UI
             {
                 if (_isOn == value) return;
                 _isOn = value;
-                onValueChanged.Invoke(value);
+                // In a group, one turned on turns the others off; where none may be off, the one on stays on (and
+                // still sends its event, as a press on it does).
+                if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled && (_isOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                {
+                    _isOn = true;
+                    m_Group.NotifyToggleOn(this);
+                }
+                onValueChanged.Invoke(_isOn);
             }
         }
+
+        protected override void OnEnable() => m_Group?.RegisterToggle(this);
+        protected override void OnDisable() => m_Group?.UnregisterToggle(this);
     }
 
     public class ToggleGroup : UIBehaviour
     {
+        [SerializeField] private bool m_AllowSwitchOff;
+        private readonly List<Toggle> _toggles = new List<Toggle>();
+
+        internal bool allowSwitchOff => m_AllowSwitchOff;
+        internal void RegisterToggle(Toggle toggle) { if (!_toggles.Contains(toggle)) _toggles.Add(toggle); }
+        internal void UnregisterToggle(Toggle toggle) => _toggles.Remove(toggle);
+        internal bool AnyTogglesOn() => _toggles.Exists(t => t.isOn);
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in _toggles.ToArray())
+                if (other != toggle) other.isOn = false;
+        }
     }
 
     public class Slider : Selectable
