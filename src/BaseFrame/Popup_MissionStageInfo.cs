@@ -341,6 +341,9 @@ namespace BaseFrame
 			else
 			{
 				BF_DataManager.Instance.missionData.SetMissionDataInfo(res.mission);
+				// The stage's next mission, so that NextProgress and the story check know it.
+				if (res.next_mission != null)
+					BF_DataManager.Instance.missionData.SetMissionDataInfo(res.next_mission);
 			}
 			
 			// The notice gets OnCompleteRewardReceiveNotify as its did_ok, so the chain continues

@@ -80,12 +80,20 @@ namespace GameServer
 		private static ResponseContextBase TutorialStepUp(UserTutorialStepUpService.RequestContext req)
 		{
 			Reward reward = new Reward();
+			List<Gift> gifts = new List<Gift>();
 			if (req.step_idx + 1 > PlayerState.tutorialStep)
 			{
 				PlayerState.tutorialStep = req.step_idx + 1;
 				JObject row = GameData.Row("tb_TutorialReward", req.step_idx);
-				if (row != null)
-					PlayerState.GiveAll(GameData.Ints(row, "RewardIndex"), GameData.Ints(row, "RewardCount"), reward);
+				int[] indexes = row == null ? new int[0] : GameData.Ints(row, "RewardIndex"), counts = row == null ? new int[0] : GameData.Ints(row, "RewardCount");
+				// Currencies at once; items reach the bag through the mailbox.
+				for (int i = 0; i < indexes.Length && i < counts.Length; ++i)
+				{
+					if (GameData.ItemType(indexes[i]) == 0)
+						PlayerState.Give(indexes[i], counts[i], reward);
+					else
+						gifts.Add(PlayerState.AddGift(indexes[i], counts[i]));
+				}
 			}
 			return new UserTutorialStepUpService.ResponseContext
 			{
@@ -93,7 +101,7 @@ namespace GameServer
 				reward_currencies = reward.currencies,
 				reward_items = reward.items,
 				reward_partner_invens = reward.partnerInvens,
-				reward_gifts = new List<Gift>(),
+				reward_gifts = gifts,
 				tutorial = new Tutorial { current_step = PlayerState.tutorialStep },
 			};
 		}

@@ -95,11 +95,14 @@ namespace GameServer
 		/// The stage's next mission of tb_MissionStage after _afterIdx (the first with 0), offered
 		/// to the player.
 		/// </summary>
-		public static void OfferNext(int _stageIdx, int _afterIdx)
+		public static Mission OfferNext(int _stageIdx, int _afterIdx)
 		{
 			JObject next = GameData.Table("tb_MissionStage").Find(x => (int)x["StageIndex"] == _stageIdx && (int)x["Index"] > _afterIdx);
-			if (next != null)
-				PlayerState.missions.Add(new Mission { mission_idx = (int)next["Index"], type = TYPE_STORY, state = STATE_OFFERED });
+			if (next == null)
+				return null;
+			Mission mission = new Mission { mission_idx = (int)next["Index"], type = TYPE_STORY, state = STATE_OFFERED };
+			PlayerState.missions.Add(mission);
+			return mission;
 		}
 
 		/// <summary>
@@ -146,15 +149,14 @@ namespace GameServer
 				return Program.Refuse<MissionRewardService.ResponseContext>(Codes.NotAllowed);
 			mission.state = STATE_COMPLETE;
 			JObject row = Row(mission.type, mission.mission_idx);
-			if (mission.type == TYPE_STORY)
-				OfferNext((int)row["StageIndex"], mission.mission_idx);
+			Mission next = mission.type == TYPE_STORY ? OfferNext((int)row["StageIndex"], mission.mission_idx) : null;
 			Reward reward = new Reward();
 			PlayerState.GiveAll(GameData.Ints(row, "RewardIndex"), GameData.Ints(row, "RewardCount"), reward);
 			return new MissionRewardService.ResponseContext
 			{
 				player = PlayerState.player,
 				mission = mission,
-				next_mission = mission.type == TYPE_NORMAL ? NextAchievement(mission, (int)row["RepeatInfo"]) : null,
+				next_mission = mission.type == TYPE_NORMAL ? NextAchievement(mission, (int)row["RepeatInfo"]) : next,
 				reward_currencies = reward.currencies,
 				reward_exp = reward.exp,
 				reward_gifts = new List<Gift>(),

@@ -181,9 +181,11 @@ namespace GameServer
 			landed = null;
 		}
 
-		public static void AddGift(int _itemIndex, int _count)
+		public static Gift AddGift(int _itemIndex, int _count)
 		{
-			gifts.Add(new Gift { idx = NextIdx(), gb_type = 0, item_idx = _itemIndex, item_type = GameData.ItemType(_itemIndex), item_count = _count, title_code = 1, send_date = Now(), expire_date = DateTime.Now.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") });
+			Gift gift = new Gift { idx = NextIdx(), gb_type = 0, item_idx = _itemIndex, item_type = GameData.ItemType(_itemIndex), item_count = _count, title_code = 1, send_date = Now(), expire_date = DateTime.Now.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") };
+			gifts.Add(gift);
+			return gift;
 		}
 
 		public static PartnerStatus NewPartner(int _partnerIdx, bool _selected)

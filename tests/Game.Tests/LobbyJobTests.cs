@@ -25,6 +25,8 @@ public class LobbyJobTests : GameScene
         Assert.Matches("RankingText: \"([0-9]+(st|nd|rd|th)|-- th)\"", output);
         Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_newMarkMail\n> ", output);
         Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_masterEffectObj\n> ", output);
+        Assert.Contains("not interactable: FlowNavigation/Page/Lobby_Ui/_partnerFishingButton", output);
+        Assert.DoesNotContain("Popup_PartnerFishing", output);
         Assert.Contains("> call FlowNavigation/Page/Lobby_Ui OnBackKey\n> show FlowNavigation/Page/Lobby_Ui/SubMenuObj\n> ", output);
         Assert.Contains("textInfo: \"게임을 종료하시겠습니까?\"", output);
         Assert.Contains("OnBtnCancel\n> show FlowNavigation/Popup/Popup_Lobby\n> ", output);
@@ -77,6 +79,7 @@ public class LobbyJobTests : GameScene
         Assert.DoesNotContain("Popup_LobbyContentsOpen", parts[4]);
         Assert.Contains("Popup_PartnerFishing", parts[4]);
         Assert.Contains("Name: \"호수\"", parts[4]);
+        Assert.Contains("_partnerFishingButton: [button]\n", parts[4]);
     }
 
     /// <summary>The lobby of a new account on the server's stand-in, entered as the title does.</summary>

@@ -112,7 +112,10 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("Text_Title: \"호수의 부탁\"", taken);
         Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
         Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Text_stageMissionProgress"));
-        Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", After("show FlowNavigation/System/Popup_MissionStageInfo", 2));
+        // The claim's reply brings the next mission: the lake offers it at once, after its story.
+        string next = After("show FlowNavigation/System/Popup_MissionStageInfo", 2);
+        Assert.Contains("Text_Title: \"호수의 두 번째 부탁\"", next);
+        Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", next);
         Assert.DoesNotContain("not found", After("show FlowNavigation/System/Popup_MissionStageStory"));
     }
 
@@ -150,6 +153,9 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("textItemName: \"중급 낚싯대\"", parts[3]);
         Assert.Contains("Popup_Attendance", parts[4]);
         Assert.Contains("textCoral: \"120\"", parts[4]);
+        // The chapter's rod comes by mail; once received, the bag lists it beside the two it had.
+        Assert.Contains("_itemNameText: \"중급 낚싯대 x1\"", After(_chapter, "show \"FlowNavigation/Page/Mail_Ui", 0));
+        Assert.Contains("InventoryListUnit_3\n      Slot0\n        textReinforceCount: \"\"\n        textDurability: \"200/200\"\n        textName: \"중급 낚싯대\"", After(_chapter, "show FlowNavigation/Page/Inventory_Ui/scroll", 0));
         Assert.Contains("textStory: \"입질이 왔어요! 두 번째 연습은 여기까지예요.\"", parts[5]);
         Assert.Contains("textItemName: \"중급 낚싯줄\"", parts[6]);
     }

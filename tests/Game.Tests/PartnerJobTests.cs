@@ -83,7 +83,8 @@ public class PartnerJobTests
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
-        Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
+        // One hook fewer than without the lake catch that reached level 2 first.
+        Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"3\"", output);
         Assert.Contains("Shop_Ui/CurrencyGroup\nCurrencyGroup\n", output);
     }
 

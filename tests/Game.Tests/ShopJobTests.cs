@@ -209,6 +209,9 @@ public class ShopJobTests : GameScene, IDisposable
         Assert.Contains("_refreshCountLabel: \"(5/5)\"", shop);
         Assert.Matches("_remainingTimeLabel: \"[0-9]{2}:[0-9]{2}\"", shop);
         Assert.Contains("textPearl: \"480\"", StartTests.After(output, "show BF_UiManager/topInfo/textPearl"));
+        // The rod comes by mail; once received, the bag lists it beside the two it had.
+        Assert.Contains("_itemNameText: \"중급 낚싯대 x1\"", StartTests.After(output, "show \"FlowNavigation/Page/Mail_Ui"));
+        Assert.Contains("InventoryListUnit_3\n      Slot0\n        textReinforceCount: \"\"\n        textDurability: \"200/200\"\n        textName: \"중급 낚싯대\"", StartTests.After(output, "show FlowNavigation/Page/Inventory_Ui/scroll"));
     }
 
     [Fact]
