@@ -10,14 +10,14 @@ using Xunit;
 // menu and the in-game settings.
 public class InGameMenuJobTests
 {
-    static string Play(string file) => StartTests.Play(file);
+    static string Play(string file, int level = 1) => StartTests.Play(file, null, level);
 
     static string After(string output, string command, int n = 0) => StartTests.After(output, command, n);
 
     [Fact]
     public void Job10_ShortOfCoralTheUnlockWaitsThenPaidItLiftsTheLocksOfTierTwo()
     {
-        string output = Play("ingame-10.txt");
+        string output = Play("ingame-10.txt", 10);
         Assert.Contains("_currencyAmount: \"100\"\n  _needLv: \"Lv 10\"", After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell0/_tierLocked"));
         Assert.Contains("_okButton: [button, not interactable] \"열기\"", After(output, "show FlowNavigation/Popup/Popup_ConfirmConsumption"));
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_ConfirmConsumption/_okButton", output);
@@ -63,7 +63,7 @@ public class InGameMenuJobTests
     [Fact]
     public void Job22_TheMenuLeadsToEachPageAndBackToTheLobbyStageMapAndCup()
     {
-        string output = Play("ingame-22.txt");
+        string output = Play("ingame-22.txt", 10);
         Assert.Contains("InGame_PopupMenu\n    btnSelectMap: [button]", After(output, "show FlowNavigation/Popup\n"));
         Assert.Contains("not active: FlowNavigation/Popup/InGame_PopupMenu/btnMasterCup", output);
         Assert.Contains("Text_TotalItemCount: \"", After(output, "show FlowNavigation/Page/Inventory_Ui/Text_TotalItemCount"));

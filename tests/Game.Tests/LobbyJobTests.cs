@@ -26,7 +26,9 @@ public class LobbyJobTests : GameScene
         Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_newMarkMail\n> ", output);
         Assert.Contains("> show FlowNavigation/Page/Lobby_Ui/_masterEffectObj\n> ", output);
         Assert.Contains("not interactable: FlowNavigation/Page/Lobby_Ui/_partnerFishingButton", output);
+        Assert.Contains("not interactable: FlowNavigation/Page/Lobby_Ui/_gradeShopButton", output);
         Assert.DoesNotContain("Popup_PartnerFishing", output);
+        Assert.DoesNotContain("Popup_GradeShop", output);
         Assert.Contains("> call FlowNavigation/Page/Lobby_Ui OnBackKey\n> show FlowNavigation/Page/Lobby_Ui/SubMenuObj\n> ", output);
         Assert.Contains("textInfo: \"게임을 종료하시겠습니까?\"", output);
         Assert.Contains("OnBtnCancel\n> show FlowNavigation/Popup/Popup_Lobby\n> ", output);

@@ -9,7 +9,7 @@ using Xunit;
 // account against the server's stand-in, then the view models' rules in-process against the stand-in.
 public class RankingJobTests : GameScene
 {
-    static string Run(int job) => StartTests.Play("ranking-" + job + ".txt", "# Job " + job);
+    static string Run(int job, int level = 1) => StartTests.Play("ranking-" + job + ".txt", "# Job " + job, level);
 
     [Fact]
     public void Job65_TheSeasonListsTheTopThreeAndTheEndedSeasonPaysItsRewardOnce()
@@ -28,7 +28,7 @@ public class RankingJobTests : GameScene
     [Fact]
     public void Job66_TheEndedCupRanksAndRewardsAndTheOpenOneIsJoinedAndFished()
     {
-        string output = Run(66);
+        string output = Run(66, 10);
         Assert.Contains("_textCupList: \"MasterCup_1 END\\n> MasterCup_1 IN_PROGRESS\"", output);
         Assert.Contains("_textMyRank: \"2\"", output);
         Assert.Contains("NickNameText: \"tempName1\"\n  GradeText: \"1\"\n  RankSroreText: \"42.5\"", output);

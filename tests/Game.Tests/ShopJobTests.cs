@@ -203,7 +203,7 @@ public class ShopJobTests : GameScene, IDisposable
     [Fact]
     public void Job40_TheGradeShopOpensOnTheDaysStock()
     {
-        string output = StartTests.Play("shop-40.txt");
+        string output = StartTests.Play("shop-40.txt", null, 10);
         string shop = StartTests.After(output, "show FlowNavigation/Popup/Popup_GradeShop");
         Assert.Contains("Cell2", shop);
         Assert.Contains("_refreshCountLabel: \"(5/5)\"", shop);

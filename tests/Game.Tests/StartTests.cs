@@ -14,7 +14,7 @@ public class StartTests : IDisposable
     private readonly string _dir = Directory.CreateTempSubdirectory("start").FullName;
     private readonly string _root;
     private readonly string _resources;
-    private readonly Process _server;
+    private Process _server;
 
     public StartTests()
     {
@@ -25,11 +25,33 @@ public class StartTests : IDisposable
         File.WriteAllText(Path.Combine(_resources, "ServerSetting.json"),
             "{ \"serverType\": \"Dev\", \"statusServerUrl\": \"" + url + "\", \"gameServerUrl\": \"" + url + "\" }");
 
-        _server = Start(typeof(GameServer.Program), _resources);
+        _server = StartServer();
+    }
+
+    private Process StartServer()
+    {
+        Process server = Start(typeof(GameServer.Program), _resources, Path.Combine(_dir, "server.json"));
         var listening = new ManualResetEventSlim();
-        _server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
-        _server.BeginErrorReadLine();
+        server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
+        server.BeginErrorReadLine();
         Assert.True(listening.Wait(30000));
+        return server;
+    }
+
+    /// <summary>
+    /// Makes the account of the title chain one of the given level, as a player who has fished long enough: the
+    /// server's stand-in is stopped, its saved player raised, and it starts again on the same port.
+    /// </summary>
+    private void ReachLevel(int level)
+    {
+        RunPlayer();
+        _server.Kill();
+        _server.WaitForExit();
+        string state = Path.Combine(_dir, "server.json");
+        var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(state));
+        json["player"]["level"] = level;
+        File.WriteAllText(state, json.ToString());
+        _server = StartServer();
     }
 
     [Fact]
@@ -55,11 +77,15 @@ public class StartTests : IDisposable
     /// The Player's output for a job's command file (Jobs/<paramref name="jobFile"/>) on a new account, from the
     /// first command that starts with <paramref name="from"/> on (all of it without); no exception may show.
     /// </summary>
-    internal static string Play(string jobFile, string from = null)
+    internal static string Play(string jobFile, string from = null, int level = 1)
     {
         string output;
         using (var start = new StartTests())
+        {
+            if (level > 1)
+                start.ReachLevel(level);
             output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile)).Replace("\r", "");
+        }
         Assert.DoesNotContain("Exception", output);
         return from == null ? output : output.Substring(output.IndexOf("> " + from));
     }
