@@ -154,6 +154,7 @@ public class PartnerSkillViewController : PopupViewController
     {
         ActiveSkillDeSpawnPool();
         _activeImg.spriteName = ResourceHelper.GetPartnerActiveSkillName(_skillDec.Active.Item.SkillId);
+        _activeNameText.text = BF_Localization.Instance.GetText(string.Format("PartnerSkillName_{0}", _skillDec.Active.Item.SkillId), eTextCategory.Partner);
         _activeSkillLvText.text = "Lv " + _skillDec.Active.Level;
         _activeNewMark.SetActive(_partnerVm.IsActiveSkillNotifications());
 
@@ -175,6 +176,7 @@ public class PartnerSkillViewController : PopupViewController
         AutoDeSpawnPool();
 
         _autoImg.spriteName = ResourceHelper.GetPartnerAutoSkillName(_skillDec.Auto.SkillId);
+        _autoNameText.text = BF_Localization.Instance.GetText(string.Format("PartnerSkillName_{0}", _skillDec.Auto.SkillId), eTextCategory.Partner);
         // At level 0, the unlock requirement is shown instead of a level. For example, Level 0
         // with Item.PartnerLevel 10 hides the level object and shows "Lv 10" in the condition
         // object.

@@ -10,6 +10,9 @@ public class StoryCharacter : MonoBehaviour
     [SerializeField] private RawImage imageFace;
     private Animator animator;
 
+    // The character who guides the tutorials (a partner index).
+    public const int TUTORIAL_NPC_ID = 70001;
+
     private int npcId;
 
     private void Awake()
@@ -38,7 +41,7 @@ public class StoryCharacter : MonoBehaviour
 
     public void SetDataForTutorial(int _faceId, string _aniName)
     {
-        npcId = 70001;
+        npcId = TUTORIAL_NPC_ID;
 
         this.SetFace(_faceId);
         this.PlayAni(_aniName);

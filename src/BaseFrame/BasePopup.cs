@@ -105,6 +105,8 @@ namespace BaseFrame
 
 			textInfo.text = info;
 			textInfoCenter.text = info;
+			// A popup opened without a title shows the general notice title.
+			textTitle.text = UnityExtension.IsNullOrEmpty(title) ? BF_Singleton<BF_Localization>.Instance.GetText("Common_Notify", eTextCategory.Common) : title;
 
 			if (UnityExtension.IsNullOrEmpty(strTextOk) == true)
 			{

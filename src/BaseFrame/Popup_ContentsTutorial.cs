@@ -170,6 +170,7 @@ namespace BaseFrame
 			if( 0 < storyId )
 			{
 				textNpcName.gameObject.SetActive(!string.Equals(npcAni, "0") );
+				textNpcName.text = BF_Localization.Instance.GetText(string.Format("PartnerName_{0}", StoryCharacter.TUTORIAL_NPC_ID), eTextCategory.Partner);
 				strStory = BF_Localization.Instance.GetText( string.Format( "TutorialStory_Contents_{0}_{1}", (int)contentsType, storyId ), eTextCategory.TutorialStory);
 			}
 			SetText( strStory );

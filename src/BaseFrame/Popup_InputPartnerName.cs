@@ -25,6 +25,7 @@ namespace BaseFrame
             // The cost comes from definedvalue row 1, Field2.
             cost = TableData.Instance.GetDefinedvalue(1).Field2;
             textCost.text = cost.ToString();
+            textOk.text = BF_Singleton<BF_Localization>.Instance.GetText("Common_Ok", eTextCategory.Common);
             guideText.text = string.Format(BF_Singleton<BF_Localization>.Instance.GetText("Popup_InputPartnerName_Guide", eTextCategory.Popup), BF_Define.PARTNER_NAME_MIN_CHAR, BF_Define.PARTNER_NAME_MAX_CHAR);
 
             PartnerDesc tbPartner = GameIoc.PartnerViewModel.GetSelectedPartner();

@@ -191,6 +191,7 @@ namespace BaseFrame
 			if (0 < this.storyId)
 			{
 				this.textNpcName.gameObject.SetActive(!string.Equals(this.npcAni, "0"));
+				this.textNpcName.text = BF_Singleton<BF_Localization>.Instance.GetText(string.Format("PartnerName_{0}", StoryCharacter.TUTORIAL_NPC_ID), eTextCategory.Partner);
 
 				// 스토리.
 				text = BF_Singleton<BF_Localization>.Instance.GetText(string.Format("TutorialStory_Intro_{0}", this.storyId), eTextCategory.TutorialStory);

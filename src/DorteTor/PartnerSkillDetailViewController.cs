@@ -271,6 +271,7 @@ public class PartnerSkillDetailViewController : PopupViewController
 	    _skillBind.Skill.Image.atlas = SingletonMonoBehaviour<AtlasManager>.Instance.GetPartnerSkillAtlas(_skillType);
 	    _skillBind.Skill.Image.spriteName = _skillType == BF_Enum.ePartnerSkillType.ActiveSkill ? ResourceHelper.GetPartnerActiveSkillName(_selectedSkillDesc.SkillId) : ResourceHelper.GetPartnerAutoSkillName(_selectedSkillDesc.SkillId);
 	    _skillBind.Skill.LockObject.SetActive(!_selectedSkillDesc.Unlocked);
+	    _skillBind.Name.text = BF_Singleton<BF_Localization>.Instance.GetText(string.Format("PartnerSkillName_{0}", _selectedSkillDesc.SkillId), eTextCategory.Partner);
 	    _skillBind.Type.text = _skillType == BF_Enum.ePartnerSkillType.ActiveSkill ? BF_Singleton<BF_Localization>.Instance.GetText("PartnerSkill_Active", eTextCategory.Partner) : BF_Singleton<BF_Localization>.Instance.GetText("PartnerSkill_Auto", eTextCategory.Partner);
 	    // A level of 0 means the skill is not learned yet, so the badge shows the partner level
 	    // the skill requires instead; for example Item.PartnerLevel 10 shows "Lv 10" on

@@ -154,6 +154,11 @@ public class DataTests
         Assert.NotEmpty(indexes);
         Assert.All(indexes, x => Assert.True(data.GetItem(x) != null || data.GetPartnerItem(x) != null, "item " + x));
         Assert.All(data.Table<tb_MissionAchieve>().Values, x => Assert.True(x.TargetCount > 0));
+        // Job 43: the item info's shop shortcut shows for type-23 items; a chapter reward hands this one out.
+        tb_ContentsConnect shop = tb_ContentsConnect.Objects.Single(x => x.ConnectContentsType == (int)BF_Enum.eConnetContentsType.Shop);
+        Assert.Equal((int)BF_Enum.eItemType.Item, data.GetItem(shop.ItemIndex).ItemType);
+        Assert.True(System.Enum.IsDefined(typeof(ShopType), shop.ShopConnect));
+        Assert.Contains(shop.ItemIndex, data.Table<tb_TutorialReward>().Values.SelectMany(x => x.RewardIndex));
 
         foreach (var chapter in data.GetTutorialChapterRaw().Values.GroupBy(x => x.TutorialChapterIndex))
         {
@@ -211,6 +216,37 @@ public class DataTests
         Rows("tb_Partner", eTextCategory.InGame, "Index", "InGame_PartnerNotice_Retry_{0}", "InGame_PartnerNotice_Retry_Check_{0}");
         Rows("tb_UserGradeLevel", eTextCategory.Ranking, "GradeLevel", "tb_UserGradeLevel_name_{0}");
         Rows("tb_ProductList", eTextCategory.tb_Shop, "Index", "tb_Shop_name_{0}");
+        void Each(string table, eTextCategory category, System.Func<Newtonsoft.Json.Linq.JToken, string> key)
+        {
+            foreach (var row in Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "src/Resources/Data", table + ".json"))))
+                if (key(row) is string text)
+                    keys.Add((text, category));
+        }
+        Rows("tb_Partner", eTextCategory.InGame, "Index", "InGame_PartnerNotice_FailTension_{0}", "InGame_PartnerNotice_FailDistance_{0}", "InGame_PartnerNotice_AutoSkill_{0}", "InGame_PartnerNotice_FishDie_{0}");
+        Rows("tb_TutorialChapter", eTextCategory.Tutorial, "TutorialChapterIndex", "Tutorial_Chapter_Name_{0}");
+        Rows("tb_Contentsunlock", eTextCategory.ContentsUnlock, "ContentsCode", "Contents_Unlock_{0}", "Contents_Lock_MoveGuide_{0}", "Contents_Lock_LobbyGuide_{0}");
+        Rows("tb_ShopCategory", eTextCategory.Shop, "Index", "Shop_Category_{0}");
+        Rows("tb_ShopTap", eTextCategory.Shop, "Index", "Tab_Category_{0}");
+        Rows("tb_MissionItem", eTextCategory.Mission, "Index", "tb_MissionItem_name_{0}");
+        Each("tb_ProductList", eTextCategory.MissionNpc, x => (int)x["PartnerLimit"] == 0 ? null : "MissionNpc_" + x["PartnerLimit"]);
+        Each("tb_Item", eTextCategory.Common, x => (int)x["ItemType"] == 0 ? "Common_ConsumeItemName_" + x["Index"] : null);
+        Each("tb_Item", eTextCategory.Itemtrade, x => "Itemtrade_DropdownBox" + ((int)x["Rarity"] + 2));
+        Each("tb_PartnerInfo", eTextCategory.Partner, x => (int)x["InfoType"] > 1 ? "Partner_Info_Contents_" + x["Index"] : null);
+        foreach (string format in new[] { "Tier_{0}", "Tier_Unlock_Popup_Title_{0}", "Tier_Unlock_Popup_Effect_Desc_{0}" })
+            Each("tb_Tier", eTextCategory.Tier, x => (int)x["Index"] > 1 ? string.Format(format, x["Index"]) : null);
+        Each("tb_PartnerSkillActiveBuff", eTextCategory.StatusEffect, x => (float)x["Ability"][5] > 0 ? "StatusEffect_" + (float)x["Ability"][5] : null);
+        keys.AddRange(System.Enum.GetNames(typeof(ListUnitTierLocked.OwnerType)).Select(x => ("Tier_Unlock_" + x, eTextCategory.Tier)));
+        keys.AddRange(Enumerable.Range(1, ItemData.EQUIP_TYPE_COUNT).Select(x => ("Item_Name_" + x, eTextCategory.Item)));
+        foreach (var mission in Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "src/Resources/Data/MissionStageStory.json"))).Properties())
+        {
+            bool sudden = TableData.Instance.Table<tb_MissionSudden>().ContainsKey(int.Parse(mission.Name));
+            foreach (var story in mission.Value.Children<Newtonsoft.Json.Linq.JProperty>().SelectMany(x => x.Value))
+                keys.Add(sudden ? ("MissionSuddenStory_" + story["StoryId"], eTextCategory.MissionSuddenStory) : ("MissionStageStory_" + story["StoryId"], eTextCategory.MissionStageStory));
+        }
+        // Every key that the code names by a literal.
+        foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot(), "src"), "*.cs", SearchOption.AllDirectories))
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"GetText(?:Common)?\(\s*""([^""]+)""\s*(?:,\s*(?:BaseFrame\.)?eTextCategory\.(\w+)\s*)?\)"))
+                keys.Add((m.Groups[1].Value, m.Groups[2].Success ? System.Enum.Parse<eTextCategory>(m.Groups[2].Value) : eTextCategory.Common));
         keys.AddRange(new[] { ("Common_EmptyItem", eTextCategory.Common), ("Common_ShortCut", eTextCategory.Common), ("InGame_Warning_FullFishTank", eTextCategory.InGame),
             ("Popup_CommonItemInfo_Number", eTextCategory.Popup), ("Partner_Skill_Lv_Locked", eTextCategory.Partner), ("PartnerSkill_Unlock", eTextCategory.Partner), ("PartnerCheer_Reinforce", eTextCategory.Partner) });
         foreach (SystemLanguage language in new[] { SystemLanguage.Korean, SystemLanguage.English })

@@ -15,7 +15,7 @@ public class InGameGearJobTests
     public void Job24_GearIsRepairedForCoinsTheCapsuleTakenOffAndChangeOpensTheBag()
     {
         string output = Run(24, "click FlowNavigation/Page/Lobby_Ui/_mailButton");
-        Assert.Contains("OnBtnRepairAll\n> show FlowNavigation/System/Popup\nPopup\n  btnBlindOk: [button]\n  textTitle: \"\"\n  textInfo: \"수리할 장비가 없습니다.\"", output);
+        Assert.Contains("OnBtnRepairAll\n> show FlowNavigation/System/Popup\nPopup\n  btnBlindOk: [button]\n  textTitle: \"알림\"\n  textInfo: \"수리할 장비가 없습니다.\"", output);
         Assert.Contains("Text_Durability_5: \"x<color=#FFFFFF>10</color>\"\n> call FlowNavigation/Page/InGame_Ui OnBtnStartFishing", output);
         Assert.Contains("Text_ItemDurability0: \"99/100\"\n  Text_ItemDurability1: \"100/100\"\n  Text_ItemName: \"초급 낚싯대\"\n  Text_Price: \"10\"", output);
         Assert.Contains("textInfoCenter: \"수리했습니다.\"", output);
@@ -46,7 +46,7 @@ public class InGameGearJobTests
     {
         string output = Run(26, "click FlowNavigation/Page/Lobby_Ui/_fishingButton");
         Assert.Contains("Text_Title: \"호수의 부탁\"\n  Text_Name: \"호수에서 3마리 낚기\"\n  Text_Info: \"호수의 물고기를 낚아 주세요.\"\n  Text_Progress: \"(0 / 3)\"", output);
-        Assert.Contains("OnBtnOk 2\n> show FlowNavigation/System/Popup\nPopup\n  btnBlindOk: [button]\n  textTitle: \"\"\n  textInfo: \"아직 할 수 없습니다.\"", output);
+        Assert.Contains("OnBtnOk 2\n> show FlowNavigation/System/Popup\nPopup\n  btnBlindOk: [button]\n  textTitle: \"알림\"\n  textInfo: \"아직 할 수 없습니다.\"", output);
         Assert.Contains("OnBtnOk 1\n> show FlowNavigation/System\nSystem\n>", output);
         Assert.Contains("txtTitle: \"호수의 부탁\"\n      txtName: \"호수에서 3마리 낚기\"\n      txtAchieveCount: \"0 / 3\"", output);
         Assert.Contains("textNickName: \"tempName1\"", output);

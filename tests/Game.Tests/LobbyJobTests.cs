@@ -179,7 +179,7 @@ public class LobbyJobTests : GameScene
     {
         string output = Run(6);
         Assert.Contains("textInfo: \"계정을 연동하면 게임을 다시 시작합니다. 계속하시겠습니까?\"", output);
-        Assert.Contains("textInfoCenter: \"계정 연동이 끝났습니다. 게임을 다시 시작합니다.\"", output);
+        Assert.Contains("textTitle: \"알림\"\n  textInfoCenter: \"계정 연동이 끝났습니다. 게임을 다시 시작합니다.\"", output);
         Assert.Contains("PlatformService: achievements of local-", After(output, "show BF_UiManager/topInfo/textCoral"));
     }
 

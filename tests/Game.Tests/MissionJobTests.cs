@@ -72,6 +72,7 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
     public void Job75_TheSupplyBoxExplainsItselfOnTheFirstVisitOnly()
     {
         Assert.Contains("textStory: \"보급", After("show FlowNavigation/System/Popup_ContentsTutorial"));
+        Assert.Contains("textNpcName: \"미오\"", After("show FlowNavigation/System/Popup_ContentsTutorial"));
         Assert.DoesNotContain("Popup_ContentsTutorial", After("show FlowNavigation/System\n", 1));
     }
 
@@ -152,6 +153,8 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         Assert.Contains("textCoral: \"120\"", parts[4]);
         Assert.Contains("textStory: \"입질이 왔어요! 두 번째 연습은 여기까지예요.\"", parts[5]);
         Assert.Contains("textItemName: \"중급 낚싯줄\"", parts[6]);
+        Assert.Contains("textNpcName: \"미오\"", parts[5]);
+        Assert.Contains("textClear: \"CLEAR\"", After(_chapter, "show FlowNavigation/Page/SelectMap_Ui/_tutorialInfo/Chapter1", 0));
     }
 }
 
@@ -164,6 +167,8 @@ public class MissionRuleTests : GameScene
         TutorialManager tutorial = TutorialManager.Instance;
         tutorial.CheckTutorialChapter(0);
         Assert.NotNull(Object.FindObjectOfType<Popup_TutorialIntro>());
+        PlayerLoop.RunUntilIdle(2f);
+        Assert.Equal("미오", Object.FindObjectOfType<Popup_TutorialIntro>().transform.Find("textNpcName").GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(tutorial.isTutorialPrologue);
 
         tutorial.CheckTutorialChapter(tutorial.TUTORIAL_CHAPTER1_PROLOGUE_INDEX);

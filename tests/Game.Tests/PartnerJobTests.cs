@@ -59,6 +59,14 @@ public class PartnerJobTests
         Assert.Contains("CurrentLevel: \"Lv 2\"", skill);
         Assert.Contains("NextLevel: \"Lv 3\"", skill);
         Assert.Contains("_materialText: \"3/3\"", skill);
+        Assert.Contains("Name: \"물보라 일격\"", skill);
+        Assert.Contains("_activeNameText: \"물보라 일격\"", output);
+        Assert.Contains("_autoNameText: \"응원의 노래\"", output);
+        Assert.Contains("textOk: \"확인\"", output);
+        // The buff's explanation names its status effect, no key.
+        string buff = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent/BuffPrefeb001/buttonSkillInfo", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffUnlock");
+        Assert.Contains("기절", buff);
+        Assert.DoesNotContain("StatusEffect", buff);
         // 60: the buff unlocked (its condition gone), then the auto skill unlocked at level 1: three buttons apart.
         Assert.Contains("BuffUnlock\n> show FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent\nBuffScrollContent\n  BuffPrefeb001\n    textSkillLevel: \"\"", output);
         Assert.Contains("Skill: [button]\n  LevelObj: \"Lv 1\"", output);

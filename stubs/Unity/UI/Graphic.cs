@@ -15,7 +15,9 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text { get; set; } = "";
+        // Serialized as Unity serializes it, so a prefab can hold the text its view shows.
+        [SerializeField] private string m_Text = "";
+        public string text { get => m_Text; set => m_Text = value; }
         public int fontSize { get; set; } = 14;
     }
 
