@@ -17,16 +17,16 @@ public class InGameMenuJobTests
     [Fact]
     public void Job10_ShortOfCoralTheUnlockWaitsThenPaidItLiftsTheLocksOfTierTwo()
     {
-        string output = Play("ingame-10.txt", 10);
+        string output = Play("ingame-10.txt");
         Assert.Contains("_currencyAmount: \"100\"\n  _needLv: \"Lv 10\"", After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell0/_tierLocked"));
         Assert.Contains("_okButton: [button, not interactable] \"열기\"", After(output, "show FlowNavigation/Popup/Popup_ConfirmConsumption"));
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_ConfirmConsumption/_okButton", output);
-        Assert.Contains("textCoral: \"120\"", After(output, "show BF_UiManager/topInfo/textCoral"));
+        Assert.Contains("textCoral: \"110\"", After(output, "show BF_UiManager/topInfo/textCoral"));
         Assert.Contains("2티어가 열렸어요!", After(output, "show FlowNavigation/Popup\n"));
         string row = After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell0\n");
         Assert.DoesNotContain("_tierLocked", row);
         Assert.DoesNotContain("not interactable", row);
-        Assert.Contains("textCoral: \"20\"", After(output, "show BF_UiManager/topInfo/textCoral", 1));
+        Assert.Contains("textCoral: \"10\"", After(output, "show BF_UiManager/topInfo/textCoral", 1));
         Assert.Contains("_textTier: \"T2\"", After(output, "show FlowNavigation/Page/SelectMap_Ui"));
         Assert.Contains("_startButton: [button]\n", After(output, "show FlowNavigation/Page/SelectMap_Ui"));
     }
