@@ -266,6 +266,18 @@ namespace DorteTor
             MessageBroker.Default.Publish(new PartnerFishingViewController.RefreshMessage());
         }
 
+        /// <summary>
+        /// Casts this Casting row with the partner at the given index of the partner array, as
+        /// picking that partner and pressing Casting does.
+        /// </summary>
+        public IEnumerator Casting(int partnerArrayIndex)
+        {
+            _selectedPartnerArrayIndex = partnerArrayIndex;
+            _partnerRecord = _partnerArray[partnerArrayIndex].Item;
+            SetupPartner();
+            return OnClickCasting();
+        }
+
         private IEnumerator OnClickImmediateCompletion()
         {
             BF_Sound.Instance.PlayUiButtonSound();

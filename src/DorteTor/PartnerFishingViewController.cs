@@ -123,6 +123,27 @@ namespace DorteTor
 
     private void OnClickAllCasting()
     {
+      this.StartCoroutine(this.AllCasting());
+    }
+
+    /// <summary>
+    /// Casts, on the focused stage, each owned partner that is not fishing yet through the Casting
+    /// row, one after another, each with that row's default hook multiple. A refused cast (no
+    /// partner rod or hooks left) leaves the row in Casting and ends the run.
+    /// </summary>
+    private IEnumerator AllCasting()
+    {
+      PartnerDesc[] partners = GameIoc.PartnerViewModel.GetPartners();
+      for (int i = 0; i < partners.Length; ++i)
+      {
+        int partnerIndex = partners[i].PartnerIndex;
+        if (this._stageList.Exists((Predicate<PartnerFishingStageListItem>) (x => this._partnerFishingVm.GetFightingList(x.StageRecord.Index).Any<PartnerFishingFightingDesc>((Func<PartnerFishingFightingDesc, bool>) (y => y.BitingInfo.partner_idx == partnerIndex)))))
+          continue;
+        PartnerFishingFishingListItem casting = this._fishingList.Last<PartnerFishingFishingListItem>();
+        yield return (object) casting.StartCoroutine(casting.Casting(i));
+        if (casting.GetState() == PartnerFishingFightingState.Null)
+          yield break;
+      }
     }
 
     /// <summary>

@@ -14,7 +14,6 @@ namespace GameServer
 		private const int COMPLETE_CORAL_PER_MULTIPLE = 10;
 		private const int COST_CORAL = 0, COST_TICKET = 1;
 		private static readonly Random _random = new Random();
-		private static readonly HashSet<int> _resulted = new HashSet<int>();
 
 		public static void Register()
 		{
@@ -95,7 +94,7 @@ namespace GameServer
 		/// <summary>The casts whose result hasn't been taken: each partner fishing, each holding a partner rod.</summary>
 		private static List<PartnerBitingInfo> Fishing()
 		{
-			return PlayerState.partnerBitings.FindAll(x => !_resulted.Contains(x.idx));
+			return PlayerState.partnerBitings.FindAll(x => !PlayerState.partnerResulted.Contains(x.idx));
 		}
 
 		private static int RankPoint(int _fishIdx)
@@ -328,7 +327,7 @@ namespace GameServer
 				return Program.Refuse<PartnerFishingResultService.ResponseContext>(Codes.NotFound);
 			if (!biting.timepassing && DateTime.Parse(biting.end_time) > DateTime.Now)
 				return Program.Refuse<PartnerFishingResultService.ResponseContext>(Codes.NotAllowed);
-			_resulted.Add(biting.idx);
+			PlayerState.partnerResulted.Add(biting.idx);
 			int exp = biting.exp + biting.plus_exp;
 			PlayerState.Give(PlayerState.EXP, exp, new Reward());
 			return new PartnerFishingResultService.ResponseContext { player = PlayerState.player, reward_info = new List<RewardItem> { new RewardItem { index = PlayerState.EXP, count = exp } } };
@@ -336,13 +335,13 @@ namespace GameServer
 
 		private static PartnerBitingInfo Resulted(int _bitingIdx)
 		{
-			return _resulted.Contains(_bitingIdx) ? PlayerState.partnerBitings.Find(x => x.idx == _bitingIdx) : null;
+			return PlayerState.partnerResulted.Contains(_bitingIdx) ? PlayerState.partnerBitings.Find(x => x.idx == _bitingIdx) : null;
 		}
 
 		private static void Take(PartnerBitingInfo _biting)
 		{
 			PlayerState.partnerBitings.Remove(_biting);
-			_resulted.Remove(_biting.idx);
+			PlayerState.partnerResulted.Remove(_biting.idx);
 		}
 
 		private static ResponseContextBase Put(PartnerFishingPutService.RequestContext req)

@@ -38,6 +38,8 @@ namespace GameServer
 		public static List<Gift> gifts;
 		public static List<SupplyBox> supplyBoxes;
 		public static List<PartnerBitingInfo> partnerBitings;
+		// The partner catches whose result is taken: their rods are free, the fish waits to be put, sold or given.
+		public static HashSet<int> partnerResulted = new HashSet<int>();
 		public static List<UserGradeItem> gradeItems;
 		public static int gradeResetCount;
 		public static Dictionary<int, int> stageRetries;
@@ -166,6 +168,7 @@ namespace GameServer
 			AddGift(5801, 2);
 			supplyBoxes = new List<SupplyBox>();
 			partnerBitings = new List<PartnerBitingInfo>();
+			partnerResulted = new HashSet<int>();
 			gradeItems = new List<UserGradeItem>();
 			gradeResetCount = 0;
 			stageRetries = new Dictionary<int, int>();

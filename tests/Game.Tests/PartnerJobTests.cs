@@ -75,16 +75,38 @@ public class PartnerJobTests
     [Fact]
     public void Job64_APartnerFishesAndTheCatchGoesToTheTankTheSaleAndTheBowl()
     {
-        string output = Run("partner-fishing-64", "# Job 64");
+        string output, restarted;
+        using (var start = new StartTests())
+        {
+            output = start.RunPlayer(StartTests.Job("partner-fishing-64.txt")).Replace("\r", "");
+            // The next start, on a saved player given a second partner rod (no shop sells one).
+            start.RestartServer(state => state["items"].First(x => (int)x["item_idx"] == BF_Define.PARTNER_ROD_ITEM_INDEX)["count"] = 2);
+            restarted = start.RunPlayer(StartTests.Job("partner-fishing-64-restart.txt")).Replace("\r", "");
+        }
+        Assert.DoesNotContain("Exception", output + restarted);
+        output = output.Substring(output.IndexOf("> # Job 64"));
+        // Cast all with one rod: the first partner goes with one hook, the second is refused and spends none.
+        Assert.Contains("textInfo: \"재화가 부족합니다.\"", StartTests.After(output, "show FlowNavigation/System/Popup"));
+        string all = StartTests.After(output, "show FlowNavigation/Popup/Popup_PartnerFishing");
+        Assert.Contains("PartnerRodCount: \"0/1\"", all);
+        Assert.Contains("NeedleCount: \"9\"", all);
+        // Each row shows its state's part alone: the casting row has no instant finish to press.
+        Assert.Matches("FishingItem\\(Clone\\)\n      Fighting\n        State: \"\"\n        Time: \"00:04:5[0-9]\"\n        ImmediateComplete: \\[button\\]\n    FishingItem\\(Clone\\)\n      Casting\n        PartnerName: \"하나\"", all);
+        Assert.DoesNotContain("Result", all);
+        Assert.Contains("not active: FlowNavigation/Popup/Popup_PartnerFishing/FishingGrid/FishingItem(Clone)[2]/Fighting/ImmediateComplete", output);
+        Assert.Contains("FishingItem(Clone)\n    Result\n      Message: \"\"\n      Result: [button]\n  FishingItem(Clone)\n    Casting\n", output);
         // The ten minutes count from the server's end time: the seconds shown depend on when the answer is read.
         Assert.Matches("Time: \"00:09:5[0-9]\"", output);
-        Assert.Contains("textInfo: \"아직 할 수 없습니다.\"", output);
-        Assert.Contains("textInfo: \"재화가 부족합니다.\"", StartTests.After(output, "show FlowNavigation/System/Popup"));
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
-        Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
+        Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"5\"", output);
         Assert.Contains("Shop_Ui/CurrencyGroup\nCurrencyGroup\n", output);
+        // The catch taken before the new start holds no rod; with two rods cast all sends both partners.
+        Assert.Contains("PartnerRodCount: \"2/2\"", restarted);
+        string both = StartTests.After(restarted, "show FlowNavigation/Popup/Popup_PartnerFishing", 1);
+        Assert.Contains("PartnerRodCount: \"0/2\"", both);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(both, "      Fighting\n").Count);
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The start as ./start runs it: the server's stand-in and the Player, each a process, on a free
@@ -14,7 +15,7 @@ public class StartTests : IDisposable
     private readonly string _dir = Directory.CreateTempSubdirectory("start").FullName;
     private readonly string _root;
     private readonly string _resources;
-    private readonly Process _server;
+    private Process _server;
 
     public StartTests()
     {
@@ -25,7 +26,26 @@ public class StartTests : IDisposable
         File.WriteAllText(Path.Combine(_resources, "ServerSetting.json"),
             "{ \"serverType\": \"Dev\", \"statusServerUrl\": \"" + url + "\", \"gameServerUrl\": \"" + url + "\" }");
 
-        _server = Start(typeof(GameServer.Program), _resources);
+        StartServer();
+    }
+
+    /// <summary>Ends the server's stand-in and starts it again on the player it saved, changed first by
+    /// <paramref name="change"/>, as the next ./start does.</summary>
+    internal void RestartServer(Action<JObject> change)
+    {
+        _server.Kill();
+        _server.WaitForExit();
+        _server.Dispose();
+        string file = Path.Combine(_dir, "server.json");
+        JObject state = JObject.Parse(File.ReadAllText(file));
+        change(state);
+        File.WriteAllText(file, state.ToString());
+        StartServer();
+    }
+
+    private void StartServer()
+    {
+        _server = Start(typeof(GameServer.Program), _resources, Path.Combine(_dir, "server.json"));
         var listening = new ManualResetEventSlim();
         _server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
         _server.BeginErrorReadLine();
@@ -59,10 +79,12 @@ public class StartTests : IDisposable
     {
         string output;
         using (var start = new StartTests())
-            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile)).Replace("\r", "");
+            output = start.RunPlayer(Job(jobFile)).Replace("\r", "");
         Assert.DoesNotContain("Exception", output);
         return from == null ? output : output.Substring(output.IndexOf("> " + from));
     }
+
+    internal static string Job(string jobFile) => Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile);
 
     /// <summary>The Player's output for the title chain's commands, then those of a job (a file's lines) when given.</summary>
     internal string RunPlayer(string jobCommands = null)
