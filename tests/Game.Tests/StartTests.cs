@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The start as ./start runs it: the server's stand-in and the Player, each a process, on a free
@@ -25,17 +26,30 @@ public class StartTests : IDisposable
         File.WriteAllText(Path.Combine(_resources, "ServerSetting.json"),
             "{ \"serverType\": \"Dev\", \"statusServerUrl\": \"" + url + "\", \"gameServerUrl\": \"" + url + "\" }");
 
-        _server = StartServer();
+        StartServer();
     }
 
-    private Process StartServer()
+    /// <summary>Ends the server's stand-in and starts it again on the player it saved, changed first by
+    /// <paramref name="change"/>, as the next ./start does.</summary>
+    internal void RestartServer(Action<JObject> change)
     {
-        Process server = Start(typeof(GameServer.Program), _resources, Path.Combine(_dir, "server.json"));
+        _server.Kill();
+        _server.WaitForExit();
+        _server.Dispose();
+        string file = Path.Combine(_dir, "server.json");
+        JObject state = JObject.Parse(File.ReadAllText(file));
+        change(state);
+        File.WriteAllText(file, state.ToString());
+        StartServer();
+    }
+
+    private void StartServer()
+    {
+        _server = Start(typeof(GameServer.Program), _resources, Path.Combine(_dir, "server.json"));
         var listening = new ManualResetEventSlim();
-        server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
-        server.BeginErrorReadLine();
+        _server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
+        _server.BeginErrorReadLine();
         Assert.True(listening.Wait(30000));
-        return server;
     }
 
     /// <summary>
@@ -45,13 +59,7 @@ public class StartTests : IDisposable
     private void ReachLevel(int level)
     {
         RunPlayer();
-        _server.Kill();
-        _server.WaitForExit();
-        string state = Path.Combine(_dir, "server.json");
-        var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(state));
-        json["player"]["level"] = level;
-        File.WriteAllText(state, json.ToString());
-        _server = StartServer();
+        RestartServer(state => state["player"]["level"] = level);
     }
 
     [Fact]
@@ -84,11 +92,13 @@ public class StartTests : IDisposable
         {
             if (level > 1)
                 start.ReachLevel(level);
-            output = start.RunPlayer(Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile)).Replace("\r", "");
+            output = start.RunPlayer(Job(jobFile)).Replace("\r", "");
         }
         Assert.DoesNotContain("Exception", output);
         return from == null ? output : output.Substring(output.IndexOf("> " + from));
     }
+
+    internal static string Job(string jobFile) => Path.Combine(Path.GetDirectoryName(Here()), "Jobs", jobFile);
 
     /// <summary>The Player's output for the title chain's commands, then those of a job (a file's lines) when given.</summary>
     internal string RunPlayer(string jobCommands = null)
