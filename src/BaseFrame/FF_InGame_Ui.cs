@@ -2037,6 +2037,9 @@ namespace BaseFrame
 
 		public void OnBtnAuto()
 		{
+			BF_Singleton<BF_DataManager>.Instance.SetAutoPlay(true);
+			Buttons["Button_StopAuto"].gameObject.SetActive(true);
+			AutoPlayControlReelPress();
 		}
 
 		private void DidCallBack_Pause()

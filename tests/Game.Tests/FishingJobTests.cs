@@ -14,7 +14,8 @@ using Xunit;
 // Jobs 9-20 as the Player plays them (Jobs/fishing.txt) against the server's stand-in on a new account:
 // the stage map, the ready screen, three casts fought to the landing, the catch sold, kept, given away;
 // a lost fish retried, lost again and given up. Jobs 15-17 each on a new account of their own
-// (Jobs/fishing-NN.txt): a line broken over the limit, the partner's runaway brake, the predator radar.
+// (Jobs/fishing-NN.txt): a line broken over the limit, the partner's runaway brake, the predator radar;
+// job 78's auto play (Jobs/autoplay-78.txt).
 public class FishingJobTests : IClassFixture<FishingJobTests.Run>
 {
     public sealed class Run
@@ -134,6 +135,23 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         Assert.Contains("info: \"predt\"", landed);
         int price = int.Parse(Regex.Match(landed, "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value);
         Assert.Contains("textCoin: \"" + (3500 - 100 + price).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo"));
+    }
+
+    [Fact]
+    public void Job78_AutoPlayFishesOnItsOwnUntilStopOrTheLastHook()
+    {
+        string output = Play("autoplay-78.txt");
+        const string STOP = "show FlowNavigation/Page/InGame_Ui/uiButtons_Fishing", HOOKS = "show BF_UiManager/topInfo";
+        Assert.DoesNotContain("Button_StopAuto", After(output, STOP));
+        Assert.Contains("Button_StopAuto: [button]", After(output, STOP, 1));
+        Assert.DoesNotContain("Button_StopAuto", After(output, STOP, 2));
+        Assert.Matches("fish_name_fail: \"(붕어|잉어|송어|배스|메기)\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
+        Assert.Contains("textHook: \"9/10\"", After(output, HOOKS));
+        Assert.Contains("textHook: \"2/10\"", After(output, HOOKS, 1));
+        Assert.Contains("textHook: \"0/10\"", After(output, HOOKS, 2));
+        Assert.Contains("textInfo: \"훅이(가) 부족합니다. 구매하시겠습니까?\"", After(output, "show FlowNavigation/System"));
+        Assert.DoesNotContain("Button_StopAuto", After(output, STOP, 3));
+        Assert.Contains("textFishCount: \"5/5\"", After(output, "show FlowNavigation/Page/FishTank_Ui/TankList"));
     }
 
     [Fact]
