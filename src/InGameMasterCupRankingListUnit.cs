@@ -55,7 +55,7 @@ public class InGameMasterCupRankingListUnit : MonoBehaviour
                 }
             case BF_Enum.eMasterCupType.BIG_FISH:
                 {
-                    val = string.Format("{0:F2}", BF_Util.ConvertUnitFishSize(_record.score));
+                    val = string.Format("{0:F2}", BF_Util.ConvertUnitFishSize(_record.score * 0.01f));
                     // The unit name is appended straight after the number with no space.
                     text = BF_Singleton<BF_DataManager>.Instance.distanceUnitType.ToString();
                     break;

@@ -212,7 +212,7 @@ public class MasterCupViewModel
         _masterCupsDesc.AddRange(items);
     }
 
-    private void UpdateSelectMasterCupInfo(MastercupRankingInfoService.ResponseContext res)
+    public void UpdateSelectMasterCupInfo(MastercupRankingInfoService.ResponseContext res)
     {
         // Lazy projection. It is evaluated in AddRange, after the new desc is already assigned.
         var items = res.rankings.Select(x => new RankingInfoDesc

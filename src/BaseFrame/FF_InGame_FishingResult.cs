@@ -216,6 +216,7 @@ namespace BaseFrame
 			// open the level-up popup.
 			this.oldPlayerLevel = BF_Singleton<BF_DataManager>.Instance.playerData.PlayerLevel.Value;
 			this.oldTier = BF_Singleton<BF_DataManager>.Instance.playerData.GetPlayerTier();
+			this.oldPartnerLevel = this.partnerDataInfo.Level;
 
 			var playerModel = GameIoc.ViewModel.GetInstance<PlayerViewModel>();
 			playerModel.UpdatePlayer(res.player);
@@ -274,7 +275,6 @@ namespace BaseFrame
 				friendPlayerImageUrl = res.friend_record.pf_img;
 				playerRecordeFishSize = res.player_max_length;
 				
-				this.oldPartnerLevel = this.partnerDataInfo.Level;
 				this.gainPartnerExp = res.partner_exp;
 				GameIoc.PartnerViewModel.UpdatePartnerInfo(res.partner_status);
 

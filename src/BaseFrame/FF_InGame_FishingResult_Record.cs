@@ -45,7 +45,10 @@ namespace BaseFrame
 
 			textRank.text = _ranking.rank.ToString();
 			textNickName.text = _ranking.nickname;
-			textRecord.text = _ranking.score.ToString();
+			// A big fish cup's score is the length in hundredths, shown as the in-game ranking list shows it.
+			textRecord.text = BF_Singleton<BF_DataManager>.Instance.masterCupType == BF_Enum.eMasterCupType.BIG_FISH
+				? string.Format("{0:F2}{1}", BF_Util.ConvertUnitFishSize(_ranking.score * 0.01f), BF_Singleton<BF_DataManager>.Instance.distanceUnitType)
+				: _ranking.score.ToString();
 			SetCountry(_ranking.lang);
 		}
 

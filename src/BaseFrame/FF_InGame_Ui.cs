@@ -2032,7 +2032,9 @@ namespace BaseFrame
 
 		private void OnCompleteServerMasterCupRanking(MastercupRankingInfoService.ResponseContext res)
 		{
-
+			GameIoc.MasterCupViewModel.SelectMstCupType = BF_Singleton<BF_DataManager>.Instance.masterCupType;
+			GameIoc.MasterCupViewModel.UpdateSelectMasterCupInfo(res);
+			FlowNavigation.Instance.Push<MasterCup_PopupRankingInfo>(FlowNavigation.UiLayer.Popup, "MasterCup_PopupRankingInfo", null);
 		}
 
 		public void OnBtnAuto()

@@ -171,7 +171,7 @@ namespace GameServer
 
 			JObject tbFish = GameData.Row("tb_Fish", bite.fish_idx);
 			PlayerState.rankScore += tbFish == null ? 0 : (int)tbFish["RankPoint"];
-			List<Ranking> cupRankings = MasterCupHandlers.Score(PlayerState.biteCup, bite.fish_length);
+			List<Ranking> cupRankings = MasterCupHandlers.Score(PlayerState.biteCup, bite.fish_length, req);
 
 			PartnerStatus partner = PlayerState.SelectedPartner();
 			if (partner != null)

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the master cup (last week's cup, ended, and this week's, open).
+// Stand-in for the game server: the master cups of the data, one a week (last week's ended, this week's open, the next to come).
 using System;
 using System.Collections.Generic;
 using DorteTor.Service;
@@ -9,11 +9,14 @@ namespace GameServer
 {
 	public static class MasterCupHandlers
 	{
+		private const int STATUS_PREPARING = 0;
 		public const int STATUS_OPEN = 1;
 		private const int STATUS_END = 4;
+		// tb_Contentsunlock's code of the master cup: its level is the cups' min_level.
+		private const int CONTENTS_MASTER_CUP = 4;
 		private const int ENDED_MTS_IDX = 1;
 		private const int OPEN_MTS_IDX = 2;
-		/// <summary>The player's score in the ended cup, in hundredths of a centimetre as the client shows it.</summary>
+		/// <summary>The player's score in the ended cup, in its type's figure (see Score).</summary>
 		private const int ENDED_CUP_SCORE = 4250;
 		private const int CUP_RIVAL_SCORE = 6000;
 
@@ -22,17 +25,13 @@ namespace GameServer
 			Program.Route<MastercupInfoService, MastercupInfoService.RequestContext>(req =>
 			{
 				List<MasterCupSchedule> schedules = new List<MasterCupSchedule>();
-				foreach (int idx in new[] { ENDED_MTS_IDX, OPEN_MTS_IDX })
-				{
-					MasterCupSchedule schedule = Schedule(idx);
-					if (schedule != null)
-						schedules.Add(schedule);
-				}
+				for (int idx = ENDED_MTS_IDX; Schedule(idx) != null; idx++)
+					schedules.Add(Schedule(idx));
 				return new MastercupInfoService.ResponseContext { mastercup_schedules = schedules };
 			});
 			Program.Route<MastercupJoinService, MastercupJoinService.RequestContext>(Join);
 			Program.Route<MastercupRankingInGameInfoService, MastercupRankingInGameInfoService.RequestContext>(req =>
-				new MastercupRankingInGameInfoService.ResponseContext { rankings = InGame(Rankings(req.mts_idx)) });
+				new MastercupRankingInGameInfoService.ResponseContext { rankings = Rankings(req.mts_idx) });
 			Program.Route<MastercupRankingInfoService, MastercupRankingInfoService.RequestContext>(RankingInfo);
 			Program.Route<MastercupRewardInfoService, MastercupRewardInfoService.RequestContext>(req =>
 				new MastercupRewardInfoService.ResponseContext { mastercup_rewards = RankingHandlers.RewardChart() });
@@ -40,26 +39,29 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Two cups on the last stage of the data: last week's, ended, which the player took part in,
-		/// and this week's, open.
+		/// The cups of tb_Mastercup in turn, a week each, on the last stage of the data: the first row's
+		/// ended last week (the player took part in it), the second's is open this week, the others come
+		/// after it.
 		/// </summary>
 		public static MasterCupSchedule Schedule(int _mtsIdx)
 		{
 			List<JObject> cups = GameData.Table("tb_Mastercup");
 			List<JObject> stages = GameData.Table("tb_Stage");
-			if ((_mtsIdx != ENDED_MTS_IDX && _mtsIdx != OPEN_MTS_IDX) || cups.Count == 0 || stages.Count == 0)
+			if (_mtsIdx < ENDED_MTS_IDX || cups.Count < _mtsIdx || stages.Count == 0)
 				return null;
 			JObject stage = stages[stages.Count - 1];
 			int[] fishes = GameData.Ints(stage, "FishIndex");
-			DateTime begin = _mtsIdx == ENDED_MTS_IDX ? DateTime.Today.AddDays(-14) : DateTime.Today;
-			int cupIndex = (int)cups[0]["Index"];
+			DateTime begin = DateTime.Today.AddDays(7 * (_mtsIdx - OPEN_MTS_IDX));
+			JObject cup = cups[_mtsIdx - 1];
+			int cupIndex = (int)cup["Index"];
+			JObject unlock = GameData.Table("tb_Contentsunlock").Find(x => (int)x["ContentsCode"] == CONTENTS_MASTER_CUP);
 			List<Ranking> rankings = Rankings(_mtsIdx);
 			return new MasterCupSchedule
 			{
 				mts_idx = _mtsIdx,
 				mts_seq = _mtsIdx,
 				mastercup_id = cupIndex,
-				status = _mtsIdx == ENDED_MTS_IDX ? STATUS_END : STATUS_OPEN,
+				status = _mtsIdx == ENDED_MTS_IDX ? STATUS_END : _mtsIdx == OPEN_MTS_IDX ? STATUS_OPEN : STATUS_PREPARING,
 				begin_date = begin.ToString("yyyy-MM-dd HH:mm:ss"),
 				end_date = begin.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"),
 				master_cup = new MasterCup
@@ -67,10 +69,10 @@ namespace GameServer
 					index = cupIndex,
 					mastercup_id = cupIndex,
 					name = "MasterCup_" + cupIndex,
-					mastercup_type = (int)BaseFrame.BF_Enum.eMasterCupType.BIG_FISH,
+					mastercup_type = (int)cup["MastercupType"],
 					fish_index = fishes.Length > 0 ? fishes[0] : 0,
 					stage = (int)stage["Index"],
-					min_level = 1,
+					min_level = unlock == null ? 1 : (int)unlock["ContentsUnlockCondCount"],
 					max_level = 999,
 					player_joined = Joined(_mtsIdx),
 					player_rank = RankingHandlers.PlayerOf(rankings),
@@ -96,25 +98,22 @@ namespace GameServer
 			return Joined(_mtsIdx) ? RankingHandlers.Rankings(CupScore(_mtsIdx), CUP_RIVAL_SCORE) : new List<Ranking>();
 		}
 
-		/// <summary>The in-game list (InGameMasterCupRankingListUnit) reads a BIG_FISH score in centimetres.</summary>
-		private static List<Ranking> InGame(List<Ranking> _rankings)
-		{
-			_rankings.ForEach(x => x.score /= 100);
-			return _rankings;
-		}
-
 		/// <summary>
-		/// A cup's score is the length of its biggest fish in hundredths of a centimetre; the reply lists
-		/// the cup's rankings for the in-game list.
+		/// A catch's score is its cup type's figure as the client shows it: the damage dealt (UFF), the
+		/// length in hundredths of a centimetre (BIG_FISH) or the fight's duration in milliseconds
+		/// (TIME_ATTACK); the cup keeps the best, and the reply lists its rankings for the in-game list.
 		/// </summary>
-		public static List<Ranking> Score(int _mtsIdx, float _length)
+		public static List<Ranking> Score(int _mtsIdx, float _length, FishingSuccService.RequestContext _req)
 		{
 			if (_mtsIdx == 0 || !PlayerState.joinedCups.Contains(_mtsIdx))
 				return new List<Ranking>();
-			int score = (int)Math.Round(_length * 100);
+			int type = Schedule(_mtsIdx).master_cup.mastercup_type;
+			int score = type == (int)BaseFrame.BF_Enum.eMasterCupType.UFF ? _req.fish_deal
+				: type == (int)BaseFrame.BF_Enum.eMasterCupType.TIME_ATTACK ? _req.fgt_dur
+				: (int)Math.Round(_length * 100);
 			if (score > CupScore(_mtsIdx))
 				PlayerState.cupScores[_mtsIdx] = score;
-			return InGame(Rankings(_mtsIdx));
+			return Rankings(_mtsIdx);
 		}
 
 		private static ResponseContextBase Join(MastercupJoinService.RequestContext req)

@@ -50,7 +50,8 @@ public class InGameGearJobTests
         Assert.Contains("OnBtnOk 1\n> show FlowNavigation/System\nSystem\n>", output);
         Assert.Contains("txtTitle: \"호수의 부탁\"\n      txtName: \"호수에서 3마리 낚기\"\n      txtAchieveCount: \"0 / 3\"", output);
         Assert.Contains("textNickName: \"tempName1\"", output);
-        Assert.EndsWith("OnBtnMasterCupRanking\n> show FlowNavigation/System\nSystem\n", output);
+        Assert.Contains("OnBtnMasterCupRanking\n> show FlowNavigation/System\nSystem\n>", output);
+        Assert.Contains("_closeBtn: [button]\n  RankingText: \"4\"\n  LevelText: \"Lv 1\"\n  NickNameText: \"tempName1\"", StartTests.After(output, "show FlowNavigation/Popup/MasterCup_PopupRankingInfo"));
     }
 
     // The rules the gear panel rests on: repair all waits for enough coins; the worn list the in-game

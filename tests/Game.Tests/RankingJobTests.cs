@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Service;
@@ -29,10 +31,10 @@ public class RankingJobTests : GameScene
     public void Job66_TheEndedCupRanksAndRewardsAndTheOpenOneIsJoinedAndFished()
     {
         string output = Run(66);
-        Assert.Contains("_textCupList: \"MasterCup_1 END\\n> MasterCup_1 IN_PROGRESS\"", output);
+        Assert.Contains("_textCupList: \"MasterCup_1 END\\n> MasterCup_2 IN_PROGRESS\\nMasterCup_3 PREPARING\"", output);
         Assert.Contains("_textMyRank: \"2\"", output);
-        Assert.Contains("NickNameText: \"tempName1\"\n  GradeText: \"1\"\n  RankSroreText: \"42.5\"", output);
-        Assert.Contains("_title: \"빅피시 대회 순위 보상\"", output);
+        Assert.Contains("NickNameText: \"tempName1\"\n  GradeText: \"1\"\n  RankSroreText: \"4,250\"", output);
+        Assert.Contains("_title: \"UFF 대회 순위 보상\"", output);
         Assert.Contains("_receiveRewardButton\n_receiveRewardButton: [button, not interactable]", output);
         Assert.Contains("OnBtnJoin\n> show FlowNavigation/Page/MasterCup_Ui/_textStatus\n_textStatus: \"END\"", output);
         Assert.Contains("place_text: \"대회 연못\"", output);
@@ -40,7 +42,50 @@ public class RankingJobTests : GameScene
         Assert.Contains("Unit3\n    textRanking: \"4\"\n    textNickName: \"tempName1\"", output);
         Assert.Contains("textNickName: \"Marlin\"\n    textRecord: \"60.00cm\"", output);
         Assert.DoesNotContain("\"tempName1\"\n    textRecord: \"0.00cm\"", StartTests.After(output, "show FlowNavigation/Page/InGame_Ui/masterCupRankingInfo", 1));
+        string size = Regex.Match(output, "Text_ResultValue2: \"([0-9.]+cm)\"").Groups[1].Value;
+        Assert.Contains("textNickName: \"tempName1\"\n    textRecord: \"" + size + "\"", StartTests.After(output, "show FlowNavigation/Page/InGame_Ui/masterCupRankingInfo", 1));
+        Assert.Matches("worldRecordInfo\n    textRank: \"1\"\n    textNickName: \"[^\"]+\"\n    textRecord: \"[0-9]+\\.[0-9]{2}cm\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
+        Assert.DoesNotContain("Popup_PartnerLevelUp", StartTests.After(output, "show FlowNavigation/Popup\n"));
+    }
+
+    /// <summary>
+    /// The data's second cup is this week's: given each type in turn (the server reads the table at its
+    /// first cup request), it is joined and a catch ranks by that type's figure.
+    /// </summary>
+    [Theory]
+    [InlineData(BF_Enum.eMasterCupType.UFF)]
+    [InlineData(BF_Enum.eMasterCupType.BIG_FISH)]
+    [InlineData(BF_Enum.eMasterCupType.TIME_ATTACK)]
+    public void EachCupTypeRanksACatchByItsOwnFigure(BF_Enum.eMasterCupType type)
+    {
+        using (Process server = OptionsJobTests.StartServer())
+        try
+        {
+            string table = Path.Combine(Resources.RootPath, "Data", "tb_Mastercup.json");
+            File.WriteAllText(table, File.ReadAllText(table).Replace("\"Index\": 2, \"MastercupType\": 2", "\"Index\": 2, \"MastercupType\": " + (int)type));
+            NewAccount();
+            MasterCupViewModel cups = GameIoc.MasterCupViewModel;
+            Wait(cups.RequestMasterCupInfo());
+            MasterCupScheduleDesc cup = cups.GetNowMasterCupDesc();
+            Assert.Equal(type, cup.MasterCupType);
+            Assert.Equal(10, cup.MasterCups.MinLevel);
+            Assert.True(Wait(cups.RequestMasterCupJoin(cup.Idx)).IsSuccess());
+
+            var bite = BitingFishService.Spawn();
+            bite.Context.ig_type = (int)BF_Enum.eInGameType.MasterCup;
+            bite.Context.stage_idx = cup.MasterCups.StageIndex;
+            bite.Context.mts_idx = cup.Idx;
+            float length = 0;
+            Wait(bite.Request(false).OnSuccess(res => length = res.biteFish.bite_fish.fish_length));
+            var catched = FishingSuccService.Spawn();
+            catched.Context.fish_deal = 1234;
+            catched.Context.fgt_dur = 5678;
+            int score = -1;
+            Wait(catched.Request(false).OnSuccess(res => score = res.mc_rankings.Find(x => x.nickname == "angler").score));
+            Assert.Equal(type == BF_Enum.eMasterCupType.UFF ? 1234 : type == BF_Enum.eMasterCupType.TIME_ATTACK ? 5678 : (int)System.Math.Round(length * 100), score);
+        }
+        finally { server.Kill(); }
     }
 
     /// <summary>A new account on the server's stand-in, as the title makes it.</summary>
@@ -93,7 +138,7 @@ public class RankingJobTests : GameScene
             MasterCupViewModel cups = GameIoc.MasterCupViewModel;
 
             Assert.True(Wait(cups.RequestMasterCupInfo()).IsSuccess());
-            Assert.Equal(new[] { MasterCupStatus.END, MasterCupStatus.IN_PROGRESS }, cups.GetMasterCupListDesc().ConvertAll(x => x.Status));
+            Assert.Equal(new[] { MasterCupStatus.END, MasterCupStatus.IN_PROGRESS, MasterCupStatus.PREPARING }, cups.GetMasterCupListDesc().ConvertAll(x => x.Status));
             Assert.Equal(2, cups.GetNowMasterCupDesc().Idx);
             Assert.False(cups.GetNowMasterCupDesc().MasterCups.IsPlayerJoined);
 
