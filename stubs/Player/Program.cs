@@ -6,7 +6,7 @@
 // working directory.
 // The game's log lines (Debug.Log*) go to standard output, in order with the Player's own.
 // When the game quits after starting its activity again (the first play's restart), the Player starts a
-// new process of itself, as the device would, and hands it the commands not yet run.
+// new process of itself, as the device would, hands it the commands not yet run and ends when it ends.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -30,11 +30,10 @@ namespace UnityPlayer
                 else file = args[i];
             }
             Console.SetError(Console.Out);
-            using (TextReader input = file != null ? new StreamReader(file) : Console.In)
-            {
-                Run(input, data);
-                return Application.relaunchRequested ? Relaunch(input) : 0;
-            }
+            // Not disposed: a relaunch's reader may still wait on it (Console.In's Dispose would wait for that line).
+            TextReader input = file != null ? new StreamReader(file) : Console.In;
+            Run(input, data);
+            return Application.relaunchRequested ? Relaunch(input) : 0;
         }
 
         static int Relaunch(TextReader input)
@@ -45,9 +44,13 @@ namespace UnityPlayer
             foreach (var arg in new[] { "--data", Application.persistentDataPath, "--resources", Resources.RootPath }) start.ArgumentList.Add(arg);
             using (var player = Process.Start(start))
             {
-                string line;
-                while ((line = input.ReadLine()) != null) player.StandardInput.WriteLine(line);
-                player.StandardInput.Close();
+                // The relaunched game may end (quit) before the input does: this one ends with it.
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    string line;
+                    while ((line = input.ReadLine()) != null) player.StandardInput.WriteLine(line);
+                    player.StandardInput.Close();
+                });
                 player.WaitForExit();
                 return player.ExitCode;
             }

@@ -3,6 +3,7 @@
 //   PlayerLoop.RunFrames(n)               n frames
 //   PlayerLoop.RunUntilIdle(maxSeconds)   frames until nothing is pending (coroutines, invokes, destroys,
 //                                         scene loads, web requests, PlayerLoop.BusyChecks) or maxSeconds passed
+// A request in flight takes no game time: a frame waits for its reply (at most ReplyWait real seconds).
 // A frame: time advances, pending scene load, Start, FixedUpdate (every Time.fixedDeltaTime), Update,
 // invokes, coroutines, LateUpdate, end-of-frame coroutines, destroys.
 using System;
@@ -14,6 +15,7 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         public static float FrameStep = 1f / 30f;
+        const float ReplyWait = 60f;
         /// <summary>Other stand-ins (plug-ins) report here while they have work pending.</summary>
         public static readonly List<Func<bool>> BusyChecks = new List<Func<bool>>();
 
@@ -50,7 +52,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameStep);
-            Networking.UnityWebRequest.WaitForAny(FrameStep);
+            Networking.UnityWebRequest.WaitForAny(ReplyWait);
             BeforeFrame?.Invoke();
 
             foreach (var c in _live.ToArray())

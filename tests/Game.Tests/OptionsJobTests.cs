@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BaseFrame;
 using DorteTor;
@@ -116,10 +114,7 @@ public class OptionsJobTests : GameScene
     /// </summary>
     internal static Process StartServer()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = StartTests.FreePort();
         string dir = Directory.CreateTempSubdirectory("res").FullName;
         foreach (string file in Directory.GetFiles(Resources.RootPath, "*", SearchOption.AllDirectories))
         {
@@ -137,13 +132,10 @@ public class OptionsJobTests : GameScene
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
         start.ArgumentList.Add(dir);
         Process server = Process.Start(start);
-        server.ErrorDataReceived += (s, e) => { };
+        var listening = new ManualResetEventSlim();
+        server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
         server.BeginErrorReadLine();
-        for (int i = 0; i < 600; i++, Thread.Sleep(100))
-            try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch (SocketException) { }
-        // A first request warms the server up, so the game's first request isn't slower than its frames' wait.
-        using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(60) })
-            http.PostAsync("http://127.0.0.1:" + port + "/servicestatus", new System.Net.Http.StringContent("{}")).Wait();
+        Assert.True(listening.Wait(60000));
         return server;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -102,13 +103,20 @@ public class StartTests : IDisposable
         return Process.Start(start);
     }
 
-    private static int FreePort()
+    private static readonly HashSet<int> _ports = new HashSet<int>();
+
+    /// <summary>A free loopback port that no other server of this run has had.</summary>
+    internal static int FreePort()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
+        while (true)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            if (_ports.Add(port))
+                return port;
+        }
     }
 
     private static void CopyDirectory(string from, string to)
