@@ -1,7 +1,8 @@
 namespace BaseFrame
 {
+	// The currency shop's tabs in order (coral, then coins and hooks): the hooks stand on the second.
 	public enum eCurrencyShopListType
 	{
-		Hook
+		Hook = 1
 	}
 }

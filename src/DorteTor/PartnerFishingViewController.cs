@@ -63,7 +63,7 @@ namespace DorteTor
       {
         BF_Singleton<BF_Sound>.Instance.PlayEffect(BF_Enum.eSound.FX_BT_Tok);
         BaseFrame.Parameters parameters = FlowNavigationHelper.SpawnParam();
-        parameters["shop_type"] = (object) ShopType.PartnerItem;
+        parameters["shop_type"] = (object) ShopType.Item;
         this.StartCoroutine((IEnumerator) this.RequestShopInfo(parameters));
         this.OnClickClose();
       }));

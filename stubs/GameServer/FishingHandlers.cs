@@ -51,8 +51,8 @@ namespace GameServer
 		/// <summary>
 		/// Spends the stage's hooks (or the master cup's entry cost) and the radar's cost (coins, or its
 		/// ticket), and picks a fish of the stage (of the player's tier); a used radar brings, at its rate,
-		/// a predator of the stage that swallows a small fish (the bait) on the hook. A paid retry bites
-		/// the same fish again with the hp it got away with.
+		/// a predator of the stage that swallows a small fish (the bait) on the hook; a spent ticket comes back
+		/// with its new count. A paid retry bites the same fish again with the hp it got away with.
 		/// </summary>
 		private static ResponseContextBase BitingFish(BitingFishService.RequestContext req)
 		{
@@ -64,6 +64,7 @@ namespace GameServer
 
 			bool retrying = PlayerState.bite != null && PlayerState.biteStage == req.stage_idx && RetryCount(req.stage_idx) > 0;
 			JObject radar = null;
+			Item ticket = null;
 			if (!retrying)
 			{
 				int costIndex = PlayerState.HOOK;
@@ -99,6 +100,8 @@ namespace GameServer
 				if (PlayerState.Count(costIndex) < costCount || (radarCostCount > 0 && PlayerState.Count(radarCostIndex) < radarCostCount))
 					return Program.Refuse<BitingFishService.ResponseContext>(Codes.NotEnough);
 				PlayerState.Pay(costIndex, costCount);
+				if (radar != null && req.cost_type == (int)BaseFrame.BF_Enum.eRadarCostType.Ticket)
+					ticket = PlayerState.items.Find(x => x.item_idx == radarCostIndex);
 				PlayerState.Pay(radarCostIndex, radarCostCount);
 
 				int[] fishIndexes = GameData.Ints(stage, "FishIndex");
@@ -135,6 +138,7 @@ namespace GameServer
 			{
 				player = PlayerState.player,
 				biteFish = new BiteFish { bait_fish_idx = PlayerState.biteBait, bite_fish = PlayerState.bite, is_predator = PlayerState.biteIsPredator ? 1 : 0 },
+				coupon_item = ticket == null ? null : new Item { idx = ticket.idx, item_idx = ticket.item_idx, item_type = ticket.item_type, count = PlayerState.Count(ticket.item_idx) },
 				retry_info = new RetryInfo { count = RetryCount(req.stage_idx), remain_hp = PlayerState.biteRemainHp },
 				predator_rate = PredatorRates(req.stage_idx),
 				server_time = PlayerState.Now(),

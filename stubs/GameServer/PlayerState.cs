@@ -13,8 +13,9 @@ namespace GameServer
 		private const int START_BAG_SIZE = 30;
 		private const int FISHBOWL_MAX_POINT = 100;
 		private const int SPARE_WEAR = 2;
-		// Item index and count pairs: better gear of each kind, reinforce material, coupons and an item found on a stage.
-		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5602, 2, 5701, 1, 5901, 3 };
+		// Item index and count pairs: better gear of each kind, partner fishing's instant finish tickets, reinforce material,
+		// coupons, the partner rod, a radar ticket and an item found on a stage.
+		private static readonly int[] STARTING_BAG = { 1102, 2, 2102, 1, 3102, 1, 4102, 1, 5601, 10, 5603, 10, 5602, 2, 5701, 1, 5702, 1, 5901, 3 };
 		// Fish index, length, catch price and hours since the catch of the fish in the free tank (a day to full growth, at twice the catch price): one grown, one half way, one new.
 		private static readonly int[] STARTING_FISH = { 1001, 25, 50, 30, 1002, 45, 100, 12, 1003, 62, 150, 0 };
 		// The total experience at which each level from 2 on starts: any first catch makes level 2.
@@ -161,7 +162,7 @@ namespace GameServer
 			AddGift(HOOK, 5);
 			AddGift(HOOK, 3);
 			AddGift(COIN, 500);
-			AddGift(5601, 3);
+			AddGift(5603, 3);
 			AddGift(5101, 1);
 			AddGift(5801, 2);
 			supplyBoxes = new List<SupplyBox>();

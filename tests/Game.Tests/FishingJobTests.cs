@@ -134,6 +134,17 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         Assert.Contains("info: \"predt\"", landed);
         int price = int.Parse(Regex.Match(landed, "Text_ResultValueSellPrice: \"([0-9]+)\"").Groups[1].Value);
         Assert.Contains("textCoin: \"" + (3500 - 100 + price).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo"));
+
+        // The ticket cast spends the one radar ticket (no coins): the radar is off after it and the ticket no longer
+        // offered; paid in coins it still casts; the partner rod stays.
+        Assert.Contains("Text_RadarOnOff: \"꺼짐\"", After(output, "show FlowNavigation/Page/InGame_Ui/Text_RadarOnOff"));
+        string spent = After(output, "show FlowNavigation/Popup/InGame_PopupRadar/content/slot0");
+        Assert.Contains("txtTicketCountInfo: \"<color=#FF0000>0</color>/1\"", spent);
+        Assert.DoesNotContain("btnTicket", spent);
+        int ticketCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/Text_ResultValueSellPrice").Split('"')[1]);
+        int coinCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/Text_ResultValueSellPrice", 1).Split('"')[1]);
+        Assert.Contains("textCoin: \"" + (3500 - 100 + price + ticketCast - 100 + coinCast).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo", 1));
+        Assert.Contains("PartnerRodCount: \"1/1\"", After(output, "show FlowNavigation/Popup/Popup_PartnerFishing/PartnerRodCount"));
     }
 
     [Fact]
@@ -179,13 +190,13 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
 // The rules the casts rest on, on the game's own fishing screen.
 public class FishingRuleTests : GameScene
 {
-    static FF_InGame_Ui EnterStage()
+    static FF_InGame_Ui EnterStage(int listIndex = 1)
     {
         BF_DataManager data = BF_Singleton<BF_DataManager>.Instance;
         data.inGameType = BF_Enum.eInGameType.Stage;
         data.isInGameStartSunglasses = false;
-        data.playerData.SetStageData(TableData.Instance.GetStageToList()[1]);
-        data.playerData.SaveLastPlayStageListIndex(1);
+        data.playerData.SetStageData(TableData.Instance.GetStageToList()[listIndex]);
+        data.playerData.SaveLastPlayStageListIndex(listIndex);
         FlowNavigationHelper.ChangeScene(eScene.InGame);
         PlayerLoop.RunUntilIdle(5f);
         return FlowNavigationHelper.GetPageViewController<FF_InGame_Ui>(ePageUi.InGame_Ui);
@@ -253,6 +264,18 @@ public class FishingRuleTests : GameScene
         PlayerLoop.RunUntilIdle(2f);
         UnityEngine.Object.FindObjectOfType<InGame_PopupRadar>().OnBtnCancel();
         Assert.False(radar.active);
+    }
+
+    [Fact]
+    public void TheRadarOpensWithBothItsRadarsOnTheSecondTiersStage()
+    {
+        FillPlayer();
+        FF_InGame_Ui ui = EnterStage(3);
+        Assert.Equal(103, ui.tbStage.Index);
+        ui.OnBtnRadarSetting();
+        PlayerLoop.RunUntilIdle(2f);
+        InGame_PopupRadar popup = UnityEngine.Object.FindObjectOfType<InGame_PopupRadar>();
+        Assert.Equal("x200", popup.transform.Find("content/slot1/txtDefaultCost").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class InventoryJobTests
     {
         string output = Run(41);
         Assert.Contains("Text_Durability_1: \"<color=#FFFFFF>100</color>/100\"", output);
-        Assert.Contains("Text_TotalItemCount: \"13/30\"", output);
+        Assert.Contains("Text_TotalItemCount: \"15/30\"", output);
         Assert.Contains("textDurability: \"198/200\"", output);
         Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"강화석\"", output);
         Assert.Contains("textName: \"중급 루어\"", output);
@@ -68,7 +68,7 @@ public class InventoryJobTests
         Assert.Contains("Text_Count: \"2\"", output);
         Assert.Contains("textCoin: \"3,600\"", output);
         Assert.Contains("textStackMaterial: \"8\"", output);
-        Assert.Contains("Text_TotalItemCount: \"12/30\"", output);
+        Assert.Contains("Text_TotalItemCount: \"14/30\"", output);
     }
 
     [Fact]
@@ -98,6 +98,10 @@ public class InventoryJobTests
         int level = int.Parse(last[0].Split('"')[1].TrimStart('+').PadLeft(1, '0'));
         Assert.Equal("  Text_NewItemReinforce: \"+" + (level + 1) + "\"", last[1]);
         Assert.Contains("Text_Reinforce_1: \"+" + (level + 1) + "\"", output);
+        // The stone spent is a reinforce stone, not one of partner fishing's instant finish tickets.
+        string bag = StartTests.After(output, "show FlowNavigation/Page/Inventory_Ui/scroll");
+        Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"즉시 완료권\"", bag);
+        Assert.Contains("textStackMaterial: \"9\"\n        textNameMaterial: \"강화석\"", bag);
     }
 
     [Fact]
@@ -105,9 +109,9 @@ public class InventoryJobTests
     {
         string output = Run(48);
         Assert.Contains("Text_Cost: \"100\"", output);
-        Assert.Contains("Text_TotalItemCount: \"13/40\"", output);
+        Assert.Contains("Text_TotalItemCount: \"15/40\"", output);
         Assert.Contains("Text_Cost: \"200\"", output);
-        Assert.Contains("Text_TotalItemCount: \"13/50\"", output);
+        Assert.Contains("Text_TotalItemCount: \"15/50\"", output);
         Assert.Contains("Text_Cost: \"300\"", output);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_InventorySlotBuy/Button_Ok", output);
         Assert.Contains("textPearl: \"200\"", output);

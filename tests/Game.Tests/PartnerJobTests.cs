@@ -84,7 +84,14 @@ public class PartnerJobTests
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
         Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
-        Assert.Contains("Shop_Ui/CurrencyGroup\nCurrencyGroup\n", output);
+        // Each shortcut lands on the tab of what it is for, and buying there raises that count; the stones stay.
+        Assert.Contains("Cell1\n        Price\n          Amount: \"5\"\n        textName: \"훅 5개\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/CurrencyGroup"));
+        Assert.Contains("textName: \"즉시 완료권\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell2"));
+        Assert.Contains("textName: \"파트너 낚싯대\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell3"));
+        Assert.Contains("PartnerRodCount: \"2/2\"\n  DirectTicketCount: \"8\"\n  NeedleCount: \"9\"", output);
+        string bag = StartTests.After(output, "show FlowNavigation/Page/Inventory_Ui/scroll");
+        Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"강화석\"", bag);
+        Assert.Contains("textStackMaterial: \"1\"\n        textNameMaterial: \"레이더 티켓\"", bag);
     }
 
     [Fact]

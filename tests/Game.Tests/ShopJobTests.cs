@@ -91,7 +91,7 @@ public class ShopJobTests : GameScene, IDisposable
         Shop_Ui shop = OpenShop();
         Click(shop, "ItemShop");
         List<Transform> items = Cells(shop, "ItemGroup/List");
-        Assert.Equal(new[] { "300", "2500" }, items.Select(x => TextAt(x, "Price/Amount")));
+        Assert.Equal(new[] { "300", "2500", "10", "1000" }, items.Select(x => TextAt(x, "Price/Amount")));
         Assert.Equal(BF_Localization.Instance.GetText("tb_Shop_name_1001", eTextCategory.tb_Shop), TextAt(items[0], "textName"));
 
         shop.OnBtnSetListType(1);

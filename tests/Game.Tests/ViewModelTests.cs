@@ -301,7 +301,7 @@ public class ViewModelTests : IDisposable
         Assert.Equal(0, shop.GetBuyValidCount(3001));
         Assert.Equal(new[] { 5, 6 }, shop.GetShopCategoryList().Select(x => x.Index));
         Assert.Equal(new[] { 6 }, shop.GetTabCategoryList(1).Select(x => x.Index));
-        Assert.Equal(new[] { 1001, 1003 }, Enumerable.Range(0, shop.GetShopProductCnt(0, 0)).Select(i => shop.GetItemProductByIndex(i).ProductList.Index));
+        Assert.Equal(new[] { 1001, 1003, 1004, 1005 }, Enumerable.Range(0, shop.GetShopProductCnt(0, 0)).Select(i => shop.GetItemProductByIndex(i).ProductList.Index));
         Assert.True(shop.ListUp(ShopType.Package, 0) > 0);
         Assert.True(shop.IsHavePackage());
 
