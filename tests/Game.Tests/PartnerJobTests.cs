@@ -90,8 +90,8 @@ public class PartnerJobTests
         using (var start = new StartTests())
         {
             output = start.RunPlayer(StartTests.Job("partner-fishing-64.txt")).Replace("\r", "");
-            // The next start, on a saved player given a second partner rod (no shop sells one).
-            start.RestartServer(state => state["items"].First(x => (int)x["item_idx"] == BF_Define.PARTNER_ROD_ITEM_INDEX)["count"] = 2);
+            // The next start, on the saved player (the second partner rod bought in the shop).
+            start.RestartServer(state => { });
             restarted = start.RunPlayer(StartTests.Job("partner-fishing-64-restart.txt")).Replace("\r", "");
         }
         Assert.DoesNotContain("Exception", output + restarted);
@@ -113,8 +113,15 @@ public class PartnerJobTests
         Assert.Contains("textFishbowlExp: \"", output);
         // One hook fewer than without the lake catch that reached level 2 first.
         Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
-        Assert.Contains("Shop_Ui/CurrencyGroup\nCurrencyGroup\n", output);
-        // The catch taken before the new start holds no rod; with two rods cast all sends both partners.
+        // Each shortcut lands on the tab of what it is for, and buying there raises that count; the stones stay.
+        Assert.Contains("Cell1\n        Price\n          Amount: \"5\"\n        textName: \"훅 5개\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/CurrencyGroup"));
+        Assert.Contains("textName: \"즉시 완료권\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell2"));
+        Assert.Contains("textName: \"파트너 낚싯대\"", StartTests.After(output, "show FlowNavigation/Page/Shop_Ui/ItemGroup/List/content/Cell3"));
+        Assert.Contains("PartnerRodCount: \"2/2\"\n  DirectTicketCount: \"8\"\n  NeedleCount: \"9\"", output);
+        string bag = StartTests.After(output, "show FlowNavigation/Page/Inventory_Ui/scroll");
+        Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"강화석\"", bag);
+        Assert.Contains("textStackMaterial: \"1\"\n        textNameMaterial: \"레이더 티켓\"", bag);
+        // The catch taken before the new start holds no rod; with the two rods cast all sends both partners.
         Assert.Contains("PartnerRodCount: \"2/2\"", restarted);
         string both = StartTests.After(restarted, "show FlowNavigation/Popup/Popup_PartnerFishing", 1);
         Assert.Contains("PartnerRodCount: \"0/2\"", both);
