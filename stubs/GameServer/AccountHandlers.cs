@@ -86,13 +86,11 @@ namespace GameServer
 				PlayerState.tutorialStep = req.step_idx + 1;
 				JObject row = GameData.Row("tb_TutorialReward", req.step_idx);
 				int[] indexes = row == null ? new int[0] : GameData.Ints(row, "RewardIndex"), counts = row == null ? new int[0] : GameData.Ints(row, "RewardCount");
-				// Currencies at once; items reach the bag through the mailbox.
 				for (int i = 0; i < indexes.Length && i < counts.Length; ++i)
 				{
-					if (GameData.ItemType(indexes[i]) == 0)
-						PlayerState.Give(indexes[i], counts[i], reward);
-					else
-						gifts.Add(PlayerState.AddGift(indexes[i], counts[i]));
+					Gift gift = PlayerState.GiveOrMail(indexes[i], counts[i], reward);
+					if (gift != null)
+						gifts.Add(gift);
 				}
 			}
 			return new UserTutorialStepUpService.ResponseContext

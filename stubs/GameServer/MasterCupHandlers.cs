@@ -25,8 +25,9 @@ namespace GameServer
 			Program.Route<MastercupInfoService, MastercupInfoService.RequestContext>(req =>
 			{
 				List<MasterCupSchedule> schedules = new List<MasterCupSchedule>();
-				for (int idx = ENDED_MTS_IDX; Schedule(idx) != null; idx++)
-					schedules.Add(Schedule(idx));
+				MasterCupSchedule schedule;
+				while ((schedule = Schedule(ENDED_MTS_IDX + schedules.Count)) != null)
+					schedules.Add(schedule);
 				return new MastercupInfoService.ResponseContext { mastercup_schedules = schedules };
 			});
 			Program.Route<MastercupJoinService, MastercupJoinService.RequestContext>(Join);

@@ -364,6 +364,15 @@ namespace GameServer
 				player.level++;
 		}
 
+		/// <summary>A currency given at once; an item (or partner item) sent as a gift, through which it reaches the bag.</summary>
+		public static Gift GiveOrMail(int _itemIndex, int _count, Reward _reward)
+		{
+			if (GameData.ItemType(_itemIndex) != 0)
+				return AddGift(_itemIndex, _count);
+			Give(_itemIndex, _count, _reward);
+			return null;
+		}
+
 		public static void GiveAll(int[] _indexes, int[] _counts, Reward _reward)
 		{
 			for (int i = 0; i < _indexes.Length && i < _counts.Length; ++i)

@@ -159,11 +159,7 @@ namespace GameServer
 				return Program.Refuse<T>(Codes.BagFull);
 			if (!PlayerState.Pay((int)row["CostIndex"], (int)row["CostCount"]))
 				return Program.Refuse<T>(Codes.NotEnough);
-			// Currencies at once; items and partner items reach the bag through the mailbox.
-			if (GameData.ItemType(itemIndex) == 0)
-				PlayerState.Give(itemIndex, (int)row["ItemCount"], new Reward());
-			else
-				PlayerState.AddGift(itemIndex, (int)row["ItemCount"]);
+			PlayerState.GiveOrMail(itemIndex, (int)row["ItemCount"], new Reward());
 			stock.is_soldout = true;
 			T response = new T();
 			typeof(T).GetField("player").SetValue(response, PlayerState.player);

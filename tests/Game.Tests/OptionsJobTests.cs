@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Data;
@@ -116,12 +115,7 @@ public class OptionsJobTests : GameScene
     {
         int port = StartTests.FreePort();
         string dir = Directory.CreateTempSubdirectory("res").FullName;
-        foreach (string file in Directory.GetFiles(Resources.RootPath, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(dir, Path.GetRelativePath(Resources.RootPath, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        StartTests.CopyDirectory(Resources.RootPath, dir);
         string setting = Path.Combine(dir, "ServerSetting.json");
         File.WriteAllText(setting, File.ReadAllText(setting).Replace(":7480", ":" + port));
         Resources.RootPath = dir;
@@ -132,10 +126,7 @@ public class OptionsJobTests : GameScene
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
         start.ArgumentList.Add(dir);
         Process server = Process.Start(start);
-        var listening = new ManualResetEventSlim();
-        server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
-        server.BeginErrorReadLine();
-        Assert.True(listening.Wait(60000));
+        StartTests.AwaitListening(server, 60000);
         return server;
     }
 

@@ -47,10 +47,16 @@ public class StartTests : IDisposable
     private void StartServer()
     {
         _server = Start(typeof(GameServer.Program), _resources, Path.Combine(_dir, "server.json"));
+        AwaitListening(_server, 30000);
+    }
+
+    /// <summary>Waits for the server stand-in's own line that it listens (its standard error redirected).</summary>
+    internal static void AwaitListening(Process server, int milliseconds)
+    {
         var listening = new ManualResetEventSlim();
-        _server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
-        _server.BeginErrorReadLine();
-        Assert.True(listening.Wait(30000));
+        server.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("stand-in on")) listening.Set(); };
+        server.BeginErrorReadLine();
+        Assert.True(listening.Wait(milliseconds));
     }
 
     /// <summary>
@@ -155,7 +161,7 @@ public class StartTests : IDisposable
         }
     }
 
-    private static void CopyDirectory(string from, string to)
+    internal static void CopyDirectory(string from, string to)
     {
         foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
             Directory.CreateDirectory(dir.Replace(from, to));
