@@ -12,7 +12,7 @@ namespace GameServer
 		private const int COIN_PER_RANK_POINT = 5;
 		private const int FISH_GRADE_PREDATOR = 2;
 		private const int MAX_BAIT_RARITY = 2;
-		private static readonly Random _random = new Random();
+		private static readonly Random _random = Program.NewRandom();
 
 		public static void Register()
 		{

@@ -13,7 +13,7 @@ namespace GameServer
 	{
 		private const int COST_ITEM = 0, COST_CORAL = 1, COST_COUPON = 2;
 		private const int COUPON_SUCCESS = 1;
-		private static readonly Random _random = new Random();
+		private static readonly Random _random = Program.NewRandom();
 
 		public static void Register()
 		{

@@ -13,7 +13,7 @@ namespace GameServer
 		private const int FISHING_MINUTES = 5;
 		private const int COMPLETE_CORAL_PER_MULTIPLE = 10;
 		private const int COST_CORAL = 0, COST_TICKET = 1;
-		private static readonly Random _random = new Random();
+		private static readonly Random _random = Program.NewRandom();
 
 		public static void Register()
 		{

@@ -74,6 +74,12 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>A handler's draws: seeded from GAME_RANDOM_SEED when it is set (the tests set it, so that a run repeats), else at random.</summary>
+		public static Random NewRandom()
+		{
+			return int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed) ? new Random(seed) : new Random();
+		}
+
 		public static T Refuse<T>(int _code) where T : ResponseContextBase, new()
 		{
 			return new T { code = _code };

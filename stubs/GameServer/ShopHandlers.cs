@@ -10,7 +10,7 @@ namespace GameServer
 {
 	public static class ShopHandlers
 	{
-		private static readonly Random _random = new Random();
+		private static readonly Random _random = Program.NewRandom();
 
 		public static void Register()
 		{

@@ -107,7 +107,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random Rng = new System.Random();
+        // Seeded from GAME_RANDOM_SEED when it is set (the tests set it, so that a run repeats), else at random.
+        static readonly System.Random Rng = int.TryParse(System.Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
         public static int Range(int min, int max) => max <= min ? min : Rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)Rng.NextDouble() * (max - min);
     }
