@@ -123,7 +123,6 @@ public class OptionsJobTests : GameScene
             UnityEngine.Object.DestroyImmediate(left.gameObject);
 
         var start = new ProcessStartInfo("dotnet") { RedirectStandardError = true, RedirectStandardOutput = true };
-        start.Environment["GAME_RANDOM_SEED"] = StartTests.Seed;
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
         start.ArgumentList.Add(dir);
         Process server = Process.Start(start);

@@ -139,15 +139,11 @@ public class StartTests : IDisposable
     private Process Start(Type program, params string[] args)
     {
         var start = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = program == typeof(GameServer.Program), WorkingDirectory = _root };
-        start.Environment["GAME_RANDOM_SEED"] = Seed;
         start.ArgumentList.Add(program.Assembly.Location);
         foreach (string arg in args)
             start.ArgumentList.Add(arg);
         return Process.Start(start);
     }
-
-    /// <summary>The seed of the draws of the server's stand-in and the engine's stand-in, so that a job's run repeats.</summary>
-    internal const string Seed = "1";
 
     private static readonly HashSet<int> _ports = new HashSet<int>();
 
