@@ -13,6 +13,7 @@ namespace GameServer
 		private const int FISHING_MINUTES = 5;
 		private const int COMPLETE_CORAL_PER_MULTIPLE = 10;
 		private const int COST_CORAL = 0, COST_TICKET = 1;
+		private const int EFFECT_TIME = 1, EFFECT_COIN = 2;
 		private static readonly Random _random = Program.NewRandom();
 
 		public static void Register()
@@ -95,6 +96,17 @@ namespace GameServer
 		private static List<PartnerBitingInfo> Fishing()
 		{
 			return PlayerState.partnerBitings.FindAll(x => !PlayerState.partnerResulted.Contains(x.idx));
+		}
+
+		/// <summary>The percent of a fishing effect type that the partner's level gives (tb_PartnerStatus).</summary>
+		private static float Effect(PartnerStatus _partner, int _type)
+		{
+			JObject row = GameData.Table("tb_PartnerStatus").Find(x => (int)x["PartnerIndex"] == _partner.partner_idx && (int)x["Level"] == _partner.level);
+			float per = 0f;
+			for (int i = 1; row != null && i <= 2; ++i)
+				if ((int)row["PartnerFishingEffect" + i + "Type"] == _type)
+					per += (float)row["PartnerFishingEffect" + i + "Per"];
+			return per;
 		}
 
 		private static int RankPoint(int _fishIdx)
@@ -264,13 +276,14 @@ namespace GameServer
 
 		/// <summary>
 		/// The partner fishes the stage for hook_multiple times its hooks, for a while; the catch is
-		/// picked now and worth as many times more.
+		/// picked now and worth as many times more. The partner's effects cut the while and add coins.
 		/// </summary>
 		private static ResponseContextBase Casting(PartnerFishingCastingService.RequestContext req)
 		{
 			JObject stage = GameData.Row("tb_Stage", req.stage_idx);
 			int multiple = Math.Max(1, req.hook_multiple);
-			if (stage == null || Partner(req.partner_idx) == null)
+			PartnerStatus partner = Partner(req.partner_idx);
+			if (stage == null || partner == null)
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotFound);
 			if (multiple > HOOK_MAX_MULTIPLE || (int)stage["TierMatch"] > PlayerState.player.tier || Fishing().Exists(x => x.partner_idx == req.partner_idx))
 				return Program.Refuse<PartnerFishingCastingService.ResponseContext>(Codes.NotAllowed);
@@ -292,8 +305,9 @@ namespace GameServer
 				fish_rarity = fish == null ? 1 : (int)fish["Rarity"],
 				exp = RankPoint(fishIdx) * multiple,
 				coin = RankPoint(fishIdx) * 5 * multiple,
+				plus_coin = (int)(RankPoint(fishIdx) * 5 * multiple * Effect(partner, EFFECT_COIN) / 100f),
 				cost_data = COMPLETE_CORAL_PER_MULTIPLE * multiple,
-				end_time = DateTime.Now.AddMinutes(FISHING_MINUTES * multiple).ToString("yyyy-MM-dd HH:mm:ss"),
+				end_time = DateTime.Now.AddMinutes(FISHING_MINUTES * multiple * (1f - Effect(partner, EFFECT_TIME) / 100f)).ToString("yyyy-MM-dd HH:mm:ss"),
 			};
 			PlayerState.partnerBitings.Add(biting);
 			return new PartnerFishingCastingService.ResponseContext { player = PlayerState.player, biting_info = biting };

@@ -70,14 +70,23 @@ public class PartnerJobTests
         string buff = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent/BuffPrefeb001/buttonSkillInfo", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffUnlock");
         Assert.Contains("기절", buff);
         Assert.DoesNotContain("StatusEffect", buff);
+        Assert.DoesNotContain("ConsumeAmount", buff);
         // 60: the buff unlocked (its condition gone), then the auto skill unlocked at level 1: three buttons apart.
         Assert.Contains("BuffUnlock\n> show FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent\nBuffScrollContent\n  BuffPrefeb001\n    textSkillLevel: \"\"", output);
         Assert.Contains("Skill: [button]\n  LevelObj: \"Lv 1\"", output);
+        // A locked skill's detail shows its condition and no cost.
+        string locked = Between(output, "call FlowNavigation/Popup/PartnerSkillViewController ButtonAuto", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillUnlock");
+        Assert.Contains("LockExplain: \"열리는 조건: 미오 Lv 2\"", locked);
+        Assert.DoesNotContain("ConsumeAmount", locked);
 
         // 61: both cheers at level 1, the next level refused two treats short, the second cheer chosen.
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
         Assert.Contains("_levelpUpBtn\nnot interactable", output);
         Assert.Contains("textCoin: \"1,200\"", output);
+        // The second cheer at its last level: no price.
+        string max = Between(output, "click FlowNavigation/Popup/Popup_PartnerCheerInfo/_cheerContent/_cheerItem002/_button", "click FlowNavigation/Popup/Popup_PartnerCheerInfo/_cheerContent/_cheerItem001/_button");
+        Assert.Contains("_cheerNameText: \"할 수 있어요!\"\n  _cheerLevelText: \"Lv 1\"", max);
+        Assert.DoesNotContain("_priceText", max);
 
         // 61: the second partner has its cheers too, the first to unlock at level 1.
         Assert.Contains("_nextLevelText: \"Lv 1\"", output.Substring(output.IndexOf("> # 61: the second")));
@@ -110,6 +119,9 @@ public class PartnerJobTests
         Assert.Matches("Time: \"00:09:5[0-9]\"", output);
         Assert.Contains("textInfo: \"물고기를 어항에 넣었습니다.\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
+        // The 2x cast of the second partner (coins +1%): a fish of rarity 3, its bonus shown and paid by the sale.
+        Assert.Contains("Gold: \"+ 303 (+3)\"\n> call FlowNavigation/Popup/Popup_PartnerFishingResult/Rating/Check3 get_enabled\n= True\n> call FlowNavigation/Popup/Popup_PartnerFishingResult/Rating/Check4 get_enabled\n= False", output);
+        Assert.Contains("price: \"303\"", output);
         Assert.Contains("textFishbowlExp: \"", output);
         // One hook fewer than without the lake catch that reached level 2 first.
         Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);
