@@ -64,7 +64,8 @@ namespace DorteTor
         public void OnBtnJoin()
         {
             MasterCupScheduleDesc cup = GetSelectedCup();
-            if (cup == null || cup.Status != MasterCupStatus.IN_PROGRESS)
+            // Below the cup's level the join is refused, as its button shows.
+            if (cup == null || cup.Status != MasterCupStatus.IN_PROGRESS || BF_DataManager.Instance.playerData.PlayerLevel.Value < cup.MasterCups.MinLevel)
                 return;
 
             BF_Sound.Instance.PlayUiButtonSound();
@@ -163,7 +164,7 @@ namespace DorteTor
             _textCupList.text = builder.ToString();
 
             MasterCupScheduleDesc cup = GetSelectedCup();
-            _joinButton.interactable = cup != null && cup.Status == MasterCupStatus.IN_PROGRESS;
+            _joinButton.interactable = cup != null && cup.Status == MasterCupStatus.IN_PROGRESS && cup.MasterCups.MinLevel <= BF_DataManager.Instance.playerData.PlayerLevel.Value;
             _rankingButton.interactable = cup != null;
             _rewardInfoButton.interactable = cup != null;
             _receiveRewardButton.interactable = cup != null && cup.Status == MasterCupStatus.END;

@@ -87,6 +87,8 @@ public class RankingRewardInfoViewController : MonoBehaviour {
   private RankingViewModel _rankingVm;
   [SerializeField] private GameObject _bg1;
   [SerializeField] private GameObject _bg2;
+  // A master cup's chart row reads the cup's chart (MasterCup_PopupRankRewardInfo) and marks no tier.
+  [SerializeField] private bool _masterCup;
   private RankingRewardDesc _rankingRewardDesc;
 
   /// <summary>
@@ -100,8 +102,9 @@ public class RankingRewardInfoViewController : MonoBehaviour {
     InitTopRankObjs();
     SetBg();
     _rankingVm = GameIoc.RankingViewModel;
-    _rankingRewardDesc = _rankingVm.GetRankingRewardChart(index);
-    int recieveIndex = _rankingVm.GetWiilRecieveRewardIndex();
+    _rankingRewardDesc = _masterCup ? GameIoc.MasterCupViewModel.GetMasterCupRankingRewardChart(index)
+                                    : _rankingVm.GetRankingRewardChart(index);
+    int recieveIndex = _masterCup ? 0 : _rankingVm.GetWiilRecieveRewardIndex();
     if (index % 2 == 1) {
       _bg2.SetActive(true);
     } else {

@@ -122,6 +122,8 @@ namespace GameServer
 			MasterCupSchedule schedule = Schedule(req.mts_idx);
 			if (schedule == null || schedule.status != STATUS_OPEN)
 				return Program.Refuse<MastercupJoinService.ResponseContext>(Codes.MasterCupClosed);
+			if (PlayerState.player.level < schedule.master_cup.min_level)
+				return Program.Refuse<MastercupJoinService.ResponseContext>(Codes.NotAllowed);
 			PlayerState.joinedCups.Add(req.mts_idx);
 			return new MastercupJoinService.ResponseContext();
 		}

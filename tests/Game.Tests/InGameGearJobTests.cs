@@ -9,7 +9,7 @@ using Xunit;
 public class InGameGearJobTests
 {
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job, string first) => StartTests.Play("ingame-" + job + ".txt", first);
+    static string Run(int job, string first, int level = 1) => StartTests.Play("ingame-" + job + ".txt", first, level);
 
     [Fact]
     public void Job24_GearIsRepairedForCoinsTheCapsuleTakenOffAndChangeOpensTheBag()
@@ -44,14 +44,14 @@ public class InGameGearJobTests
     [Fact]
     public void Job26_TheStageMissionShowsItsProgressTheMissionPopupOpensAndTheCupRanks()
     {
-        string output = Run(26, "click FlowNavigation/Page/Lobby_Ui/_fishingButton");
+        string output = Run(26, "click FlowNavigation/Page/Lobby_Ui/_fishingButton", 10);
         Assert.Contains("Text_Title: \"호수의 부탁\"\n  Text_Name: \"호수에서 3마리 낚기\"\n  Text_Info: \"호수의 물고기를 낚아 주세요.\"\n  Text_Progress: \"(0 / 3)\"", output);
         Assert.Contains("OnBtnOk 2\n> show FlowNavigation/System/Popup\nPopup\n  btnBlindOk: [button]\n  textTitle: \"알림\"\n  textInfo: \"아직 할 수 없습니다.\"", output);
         Assert.Contains("OnBtnOk 1\n> show FlowNavigation/System\nSystem\n>", output);
         Assert.Contains("txtTitle: \"호수의 부탁\"\n      txtName: \"호수에서 3마리 낚기\"\n      txtAchieveCount: \"0 / 3\"", output);
         Assert.Contains("textNickName: \"tempName1\"", output);
         Assert.Contains("OnBtnMasterCupRanking\n> show FlowNavigation/System\nSystem\n>", output);
-        Assert.Contains("_closeBtn: [button]\n  RankingText: \"4\"\n  LevelText: \"Lv 1\"\n  NickNameText: \"tempName1\"", StartTests.After(output, "show FlowNavigation/Popup/MasterCup_PopupRankingInfo"));
+        Assert.Contains("_closeBtn: [button]\n  RankingText: \"4\"\n  LevelText: \"Lv 10\"\n  NickNameText: \"tempName1\"", StartTests.After(output, "show FlowNavigation/Popup/MasterCup_PopupRankingInfo"));
     }
 
     // The rules the gear panel rests on: repair all waits for enough coins; the worn list the in-game

@@ -45,7 +45,7 @@ public class InGameMenuJobTests
     }
 
     [Fact]
-    public void Job21_PauseFreezesTheFightAndGivingUpReloadsTheStage()
+    public void Job21_PauseFreezesTheFightAndGivingUpReloadsTheStageWhereTheCupRefusesLevelOne()
     {
         string output = Play("ingame-21.txt");
         // Paused after the second press (the bite's random time leaves the fish nearer or farther), and 5 s later.
@@ -58,6 +58,7 @@ public class InGameMenuJobTests
         Assert.DoesNotContain(distance, After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
         Assert.Contains("textInfo: \"낚시를 포기하시겠습니까?\"", After(output, "show FlowNavigation/System/Popup"));
         Assert.Contains("Button_Start: [button]", After(output, "show FlowNavigation/Page/InGame_Ui/uiButtons_Ready/Button_Start"));
+        Assert.Contains("_joinButton: [button, not interactable]", After(output, "show FlowNavigation/Page/MasterCup_Ui/_joinButton"));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class RankingJobTests : GameScene
         Assert.Contains("_textCupList: \"MasterCup_1 END\\n> MasterCup_2 IN_PROGRESS\\nMasterCup_3 PREPARING\"", output);
         Assert.Contains("_textMyRank: \"2\"", output);
         Assert.Contains("NickNameText: \"tempName1\"\n  GradeText: \"1\"\n  RankSroreText: \"4,250\"", output);
-        Assert.Contains("_title: \"UFF 대회 순위 보상\"", output);
+        Assert.Contains("Cell0\n        Reward0\n          Count: \"x30\"\n        _rankText: \"3위까지\"\n      Cell1\n        Reward0\n          Count: \"x10\"\n        _rankText: \"100위까지\"\n  _closeBtn: [button]\n  _title: \"UFF 대회 순위 보상\"", output);
         Assert.Contains("_receiveRewardButton\n_receiveRewardButton: [button, not interactable]", output);
         Assert.Contains("OnBtnJoin\n> show FlowNavigation/Page/MasterCup_Ui/_textStatus\n_textStatus: \"END\"", output);
         Assert.Contains("place_text: \"대회 연못\"", output);
@@ -50,8 +50,8 @@ public class RankingJobTests : GameScene
     }
 
     /// <summary>
-    /// The data's second cup is this week's: given each type in turn (the server reads the table at its
-    /// first cup request), it is joined and a catch ranks by that type's figure.
+    /// The data's second cup is this week's: given each type in turn and the new account's level (the server
+    /// reads the tables at its first cup request), it is joined and a catch ranks by that type's figure.
     /// </summary>
     [Theory]
     [InlineData(BF_Enum.eMasterCupType.UFF)]
@@ -64,12 +64,13 @@ public class RankingJobTests : GameScene
         {
             string table = Path.Combine(Resources.RootPath, "Data", "tb_Mastercup.json");
             File.WriteAllText(table, File.ReadAllText(table).Replace("\"Index\": 2, \"MastercupType\": 2", "\"Index\": 2, \"MastercupType\": " + (int)type));
+            string unlock = Path.Combine(Resources.RootPath, "Data", "tb_Contentsunlock.json");
+            File.WriteAllText(unlock, File.ReadAllText(unlock).Replace("\"ContentsUnlockCondCount\": 10", "\"ContentsUnlockCondCount\": 1"));
             NewAccount();
             MasterCupViewModel cups = GameIoc.MasterCupViewModel;
             Wait(cups.RequestMasterCupInfo());
             MasterCupScheduleDesc cup = cups.GetNowMasterCupDesc();
             Assert.Equal(type, cup.MasterCupType);
-            Assert.Equal(10, cup.MasterCups.MinLevel);
             Assert.True(Wait(cups.RequestMasterCupJoin(cup.Idx)).IsSuccess());
 
             var bite = BitingFishService.Spawn();
@@ -129,7 +130,7 @@ public class RankingJobTests : GameScene
     }
 
     [Fact]
-    public void OnlyTheRunningCupCanBeJoinedAndOnlyAnEndedOnePaysItsRankReward()
+    public void OnlyTheRunningCupFromItsLevelCanBeJoinedAndOnlyAnEndedOnePaysItsRankReward()
     {
         using (Process server = OptionsJobTests.StartServer())
         try
@@ -144,10 +145,8 @@ public class RankingJobTests : GameScene
 
             Assert.Equal(1402, Wait(cups.RequestMasterCupJoin(1)).code);
             Assert.Equal(1206, Wait(cups.RequestMasterCupRecieveReward(2)).code);
-            Assert.True(Wait(cups.RequestMasterCupJoin(2)).IsSuccess());
-            Wait(cups.RequestMasterCupEstimatedRanking(2));
-            Assert.Equal(new[] { 1, 2, 3, 4 }, cups.masterCupRankingForInGame.ConvertAll(x => x.rank));
-            Assert.Equal(0, cups.masterCupRankingForInGame[3].score);
+            Assert.Equal(10, cups.GetNowMasterCupDesc().MasterCups.MinLevel);
+            Assert.Equal(1206, Wait(cups.RequestMasterCupJoin(2)).code);
 
             Assert.True(Wait(cups.RequestMasterCupRankingChart(1)).IsSuccess());
             Assert.Equal(MasterCupStatus.END, cups.GetSelectedMasterCupStatus());
