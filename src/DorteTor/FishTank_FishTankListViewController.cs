@@ -10,6 +10,7 @@ namespace DorteTor
 	/// The list of fish tanks in the fish tank page and the tank now open. The open tank starts as
 	/// the represent tank (else the first owned one); entering another changes it. Buying a tank
 	/// and choosing the represent tank are handled here; the page handles entering and new slots.
+	/// A tank or slot bought from a fish's change popup redraws the list too.
 	/// </summary>
 	public class FishTank_FishTankListViewController : MonoBehaviour
 	{
@@ -42,6 +43,7 @@ namespace DorteTor
 
 			_disposables.Add(MessageBroker.Default.Receive<FishTankListUnit.BuyMessage>().Subscribe(msg => BuyFishTank(msg.Index)));
 			_disposables.Add(MessageBroker.Default.Receive<FishTankListUnit.RepresentMessage>().Subscribe(msg => SetRepresent(msg.Info)));
+			_disposables.Add(MessageBroker.Default.Receive<Popup_FishTankChange.ChangedMessage>().Subscribe(_ => ChangeFishTankInfo()));
 
 			List<FishTankInfo> infos = GameIoc.ViewModel.GetInstance<FishTankViewModel>().GetFishTankInfoList();
 			FishTankInfo start = infos.Find(x => x.isOpen && x.isRepresent) ?? infos.Find(x => x.isOpen);

@@ -68,6 +68,7 @@ namespace DorteTor
             InitInternalLabel();
             InitInternalSprite();
             InitInternalTexture();
+            contentsUnLockInfo.GetComponent<Button>().onClick.AddListener(OnBtnTradeItem);
         }
 
         /// <summary>

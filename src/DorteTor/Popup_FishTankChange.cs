@@ -91,13 +91,14 @@ namespace DorteTor
         public void AddSlot(int fishTankIndex)
         {
             // fishTankIndex is a position in listItem. The popup stays open and its list is
-            // refreshed after the slot is bought.
+            // refreshed after the slot is bought; the page's tank list hears ChangedMessage.
             var fishTankInfo = listItem[fishTankIndex]; 
 
             var popup = FlowNavigationHelper.PushPopup<Popup_FishTankSlotBuy>(ePopupUi.Popup_FishTankSlotBuy);
             popup.Open(fishTankInfo, () =>
             {
 	            RefreshFishTankList();
+	            MessageBroker.Default.Publish(new ChangedMessage());
                 var text = BF_Localization.Instance.GetText("Common_Result_Buy_Slot", eTextCategory.Common);
                 BF_PopupManager.OpenPopupLobby(ePopupType.ButtonType1, text, string.Empty);
             });

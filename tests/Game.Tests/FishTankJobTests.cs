@@ -67,6 +67,7 @@ public class FishTankJobTests : GameScene
         string output = Run(53);
         Assert.DoesNotContain("unsupported GridLayoutGroup constraint", output);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_FishTankChange/_scrollRect/content/Cell0/BtnChange", output);
+        Assert.DoesNotContain("textBuyCost", StartTests.After(output, "show " + PAGE + "/TankList"));
         Assert.DoesNotContain("textBuyCost", StartTests.After(output, "show FlowNavigation/Popup/Popup_FishTankChange"));
         Assert.Contains("textInfoCenter: \"물고기를 옮겼습니다.\"", output);
         Assert.Contains("textFishCount: \"2/5\"", output);

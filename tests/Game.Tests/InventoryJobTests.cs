@@ -13,7 +13,7 @@ using Xunit;
 public class InventoryJobTests
 {
     /// <summary>The Player's output from the job's first command on.</summary>
-    static string Run(int job) => StartTests.Play("inventory-" + job + ".txt", "click FlowNavigation/Page/Lobby_Ui/_tackleButton");
+    static string Run(int job, int level = 1) => StartTests.Play("inventory-" + job + ".txt", "click FlowNavigation/Page/Lobby_Ui/_tackleButton", level);
 
     [Fact]
     public void Job41_TheBagShowsEquippedSlotsCapacityAndTabs()
@@ -21,6 +21,7 @@ public class InventoryJobTests
         string output = Run(41);
         Assert.Contains("Text_Durability_1: \"<color=#FFFFFF>100</color>/100\"", output);
         Assert.Contains("Text_TotalItemCount: \"15/30\"", output);
+        Assert.Contains("not interactable: FlowNavigation/Page/Inventory_Ui/Button_TradeItem", output);
         Assert.Contains("textDurability: \"198/200\"", output);
         Assert.Contains("textStackMaterial: \"10\"\n        textNameMaterial: \"강화석\"", output);
         Assert.Contains("textName: \"중급 루어\"", output);
@@ -120,7 +121,7 @@ public class InventoryJobTests
     [Fact]
     public void Job49_TheSpareRodAndStonesAreTradedForTheExpertRod()
     {
-        string output = Run(49);
+        string output = Run(49, 4);
         Assert.Contains("not interactable: FlowNavigation/Popup/Popup_ItemTrade/tradeBtnInfo/Button_Trade", output);
         Assert.Contains("textNeedItems: \"중급 낚싯대 1/1\\n강화석 10/3\"", output);
         Assert.Contains("Popup_ItemTradeResult\n  textItemName: \"고급 낚싯대\"", output);
