@@ -18,8 +18,9 @@ namespace BaseFrame
         private Dictionary<int, Dictionary<eStageMissionStoryStartType, List<MissionStoryData>>> _stories;
 
         /// <summary>
-        /// A stage mission not yet seen shows its start story, then its info popup; didOk runs
-        /// when that popup closes. Otherwise didOk runs at once.
+        /// A stage mission not yet seen shows its start story, one that reached its target its
+        /// reward story, then its info popup; didOk runs when that popup closes. Otherwise didOk
+        /// runs at once.
         /// </summary>
         public void CheckStageMissionStory(Action didOk)
         {
@@ -27,7 +28,7 @@ namespace BaseFrame
 
             int stageIndex = BF_Singleton<BF_DataManager>.Instance.playerData.GetTbStage().Index;
             MissionDataInfo missionDataInfo = BF_Singleton<BF_DataManager>.Instance.missionData.GetMissionDataInfoForNowStage(stageIndex);
-            if (missionDataInfo == null || missionDataInfo.missionStatus != eMissionStatus.DontKnow)
+            if (missionDataInfo == null || (missionDataInfo.missionStatus != eMissionStatus.DontKnow && missionDataInfo.missionStatus != eMissionStatus.Reward))
             {
                 _didOk = null;
                 didOk.CallSafe();
@@ -35,7 +36,8 @@ namespace BaseFrame
             }
 
             _nowMissionDataInfo = missionDataInfo;
-            if (PushStory(missionDataInfo, eStageMissionStoryStartType.Wait, false) == false)
+            eStageMissionStoryStartType startType = missionDataInfo.missionStatus == eMissionStatus.Reward ? eStageMissionStoryStartType.Reward : eStageMissionStoryStartType.Wait;
+            if (PushStory(missionDataInfo, startType, false) == false)
                 OpenPopupInfo();
         }
 

@@ -383,7 +383,7 @@ namespace BaseFrame
 		private void NextProgress()
 		{
 			// Sudden rewards end by calling did_ok. Others first recompute the all-clear flag for
-			// the in-game stage, then pass did_ok to the stage story check.
+			// the stage played, then pass did_ok to the stage story check.
 			if (isSuddenMissionRewardComplete)
 			{
 				m_didOk.CallSafe();
@@ -392,9 +392,8 @@ namespace BaseFrame
 
 			else
 			{
-				var inGameUi = FlowNavigationHelper.GetPageViewController<FF_InGame_Ui>(ePageUi.InGame_Ui);
 				BF_DataManager.Instance.missionData.isAllClearStageMission =
-					BF_DataManager.Instance.missionData.IsAllClearStageMission(inGameUi.tbStage.Index);
+					BF_DataManager.Instance.missionData.IsAllClearStageMission(BF_DataManager.Instance.playerData.GetTbStage().Index);
 				BF_Singleton_MonoBehaviour<MissionStageStoryManager>.Instance.CheckStageMissionStory(m_didOk);
 			}
 
@@ -404,6 +403,8 @@ namespace BaseFrame
 		private void CallBackServerMissionGiveup(MissionGiveupService.ResponseContext res)
 		{
 			SuccessGiveUp();
+			// The server offers the mission again; the stage shows it at its next entry.
+			BF_DataManager.Instance.missionData.SetMissionDataInfo(res.mission);
 		}
 
 		/// <summary>

@@ -32,7 +32,7 @@ namespace GameServer
 					return Program.Refuse<MissionGiveupService.ResponseContext>(Codes.NotFound);
 				mission.state = STATE_OFFERED;
 				mission.count = 0;
-				return new MissionGiveupService.ResponseContext();
+				return new MissionGiveupService.ResponseContext { mission = mission };
 			});
 			Program.Route<MissionRewardService, MissionRewardService.RequestContext>(ReceiveReward);
 		}

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using BaseFrame;
 using DorteTor;
 using DorteTor.Data;
@@ -111,10 +112,17 @@ public class MissionJobTests : IClassFixture<MissionJobTests.Run>
         string taken = After("show FlowNavigation/System/Popup_MissionStageInfo", 1);
         Assert.Contains("StatusProgress", taken);
         Assert.Contains("Text_Title: \"호수의 부탁\"", taken);
-        Assert.Contains("txtTitle: \"???\"", After("show FlowNavigation/Popup/Popup_Mission/Stage/List"));
-        Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Text_stageMissionProgress"));
+        // Given up, the mission is offered again on entering the lake.
+        Assert.Equal(After("show FlowNavigation/System/Popup_MissionStageInfo"), After("show FlowNavigation/System/Popup_MissionStageInfo", 2));
+        Assert.Contains("Text_stageMissionProgress: \"(0 / 1)\"", After("show FlowNavigation/Page/InGame_Ui/Button_stageMissionInfo"));
+        // Its target reached, the button hides with its labels; the next ready screen offers the claim, which pays 200 coins.
+        Assert.DoesNotContain("Text_stageMission", After("show FlowNavigation/Page/InGame_Ui\n"));
+        Assert.Contains("Text_Progress: \"(3 / 3)\"\n    StatusReward", After("show FlowNavigation/System/Popup_MissionStageInfo", 3));
+        Assert.Contains("200 코인", After("show FlowNavigation/Popup/Popup_MissionRewardReceiveNotify"));
+        int[] coins = new[] { 1, 2 }.Select(n => int.Parse(Regex.Match(After("show BF_UiManager/topInfo", n), "textCoin: \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""))).ToArray();
+        Assert.Equal(coins[0] + 200, coins[1]);
         // The claim's reply brings the next mission: the lake offers it at once, after its story.
-        string next = After("show FlowNavigation/System/Popup_MissionStageInfo", 2);
+        string next = After("show FlowNavigation/System/Popup_MissionStageInfo", 4);
         Assert.Contains("Text_Title: \"호수의 두 번째 부탁\"", next);
         Assert.Contains("Text_Progress: \"(0 / 1)\"\n    StatusDontKnow", next);
         Assert.DoesNotContain("not found", After("show FlowNavigation/System/Popup_MissionStageStory"));

@@ -23,6 +23,7 @@ namespace DorteTor.Service
 		[System.Serializable]
 		public class ResponseContext : ResponseContextBase
 		{
+			public Param.Mission mission;
 		}
 
 		public static MissionGiveupService Spawn()
