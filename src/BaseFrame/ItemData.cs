@@ -54,6 +54,7 @@ namespace BaseFrame
             BF_Enum.eAbilityType.HighFeverInc,
             BF_Enum.eAbilityType.HpRecoveryDec,
             BF_Enum.eAbilityType.ResurrectionRateDec,
+            BF_Enum.eAbilityType.Elasticity,
         };
 
         private readonly float[] _itemSetAbility = new float[ABILITY_TYPE_COUNT];

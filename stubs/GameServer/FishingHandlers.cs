@@ -221,12 +221,18 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The fish got away: the bite stays for a retry with the fish's remaining hp.
+		/// The fish got away: the bite stays for a retry with the fish's remaining hp; a predator that got
+		/// away (predator_seen) is hooked itself on the retry, with no new predation.
 		/// </summary>
 		private static ResponseContextBase FishingFail(FishingFailService.RequestContext req)
 		{
 			int stage = PlayerState.biteStage;
 			PlayerState.biteRemainHp = req.remain_hp;
+			if (req.predator_seen == 1 && PlayerState.bite != null)
+			{
+				PlayerState.biteBait = PlayerState.bite.fish_idx;
+				PlayerState.biteIsPredator = false;
+			}
 			return new FishingFailService.ResponseContext
 			{
 				retry_info = new RetryInfo { count = RetryCount(stage), remain_hp = req.remain_hp },

@@ -146,6 +146,11 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         int coinCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/Text_ResultValueSellPrice", 1).Split('"')[1]);
         Assert.Contains("textCoin: \"" + (3500 - 100 + price + ticketCast - 100 + coinCast).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo", 1));
         Assert.Contains("PartnerRodCount: \"1/1\"", After(output, "show FlowNavigation/Popup/Popup_PartnerFishing/PartnerRodCount"));
+
+        // The predator that got away is retried: the 메기 itself is fought and landed (job 20).
+        Assert.Contains("fish_name_fail: \"메기\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult", 1));
+        Assert.Contains("textFishName: \"메기\"\n  textHp: \"100%\"", After(output, "show FlowNavigation/Page/InGame_Ui/fishInfo", 1));
+        Assert.Contains("fish_name_landing: \"메기\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult", 2));
     }
 
     [Fact]

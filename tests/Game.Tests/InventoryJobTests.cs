@@ -33,6 +33,7 @@ public class InventoryJobTests
         Assert.Contains("textName: \"중급 릴\"", output);
         Assert.Contains("textAbilityName: \"공격력\"\n      textAbilityBefore: \"10\"\n      textAbilityAfter: \"20\"", output);
         Assert.Contains("textAbilityBefore: \"50\"\n      textAbilityAfter: \"100\"", output);
+        Assert.Contains("textAbilityName: \"탄성\"\n      textAbilityBefore: \"5%\"\n      textAbilityAfter: \"10%\"", output);
         string list = output.Substring(output.LastIndexOf("> show FlowNavigation/Page/Inventory_Ui/scroll"));
         Assert.True(list.IndexOf("중급 낚싯대") < list.IndexOf("초급 낚싯대"));
     }

@@ -146,11 +146,11 @@ namespace DorteTor.Model
         }
 
         /// <summary>
-        /// The reel's elasticity as a fraction: 20 gives 0.2.
+        /// The reel's elasticity, a fraction as tb_Item holds it: 0.2 is 20%.
         /// </summary>
         public float GetReelSpeed()
         {
-            return GetTotalAbility(BF_Enum.eAbilityType.Elasticity) / 100f;
+            return GetTotalAbility(BF_Enum.eAbilityType.Elasticity);
         }
 
         public PredatorRadarData GetPredatorRadar(int _stageIndex)
