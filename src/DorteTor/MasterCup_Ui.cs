@@ -64,8 +64,7 @@ namespace DorteTor
         public void OnBtnJoin()
         {
             MasterCupScheduleDesc cup = GetSelectedCup();
-            // Below the cup's level the join is refused, as its button shows.
-            if (cup == null || cup.Status != MasterCupStatus.IN_PROGRESS || BF_DataManager.Instance.playerData.PlayerLevel.Value < cup.MasterCups.MinLevel)
+            if (!CanJoin(cup))
                 return;
 
             BF_Sound.Instance.PlayUiButtonSound();
@@ -143,6 +142,12 @@ namespace DorteTor
             FlowNavigationHelper.Pop(this);
         }
 
+        /// <summary>A running cup is joined from its level on; the join button shows the same.</summary>
+        private static bool CanJoin(MasterCupScheduleDesc cup)
+        {
+            return cup != null && cup.Status == MasterCupStatus.IN_PROGRESS && cup.MasterCups.MinLevel <= BF_DataManager.Instance.playerData.PlayerLevel.Value;
+        }
+
         private MasterCupScheduleDesc GetSelectedCup()
         {
             List<MasterCupScheduleDesc> cups = _masterCupVm.GetMasterCupListDesc();
@@ -164,7 +169,7 @@ namespace DorteTor
             _textCupList.text = builder.ToString();
 
             MasterCupScheduleDesc cup = GetSelectedCup();
-            _joinButton.interactable = cup != null && cup.Status == MasterCupStatus.IN_PROGRESS && cup.MasterCups.MinLevel <= BF_DataManager.Instance.playerData.PlayerLevel.Value;
+            _joinButton.interactable = CanJoin(cup);
             _rankingButton.interactable = cup != null;
             _rewardInfoButton.interactable = cup != null;
             _receiveRewardButton.interactable = cup != null && cup.Status == MasterCupStatus.END;

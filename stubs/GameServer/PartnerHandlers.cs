@@ -295,6 +295,7 @@ namespace GameServer
 			int fishIdx = fishes[_random.Next(fishes.Length)];
 			JObject fish = GameData.Row("tb_Fish", fishIdx);
 			float minLength = fish == null ? 10f : (float)fish["MinLength"];
+			int coin = RankPoint(fishIdx) * 5 * multiple;
 			PartnerBitingInfo biting = new PartnerBitingInfo
 			{
 				idx = PlayerState.NextIdx(),
@@ -304,8 +305,8 @@ namespace GameServer
 				fish_length = (float)Math.Round(minLength * (1f + (float)_random.NextDouble()), 1),
 				fish_rarity = fish == null ? 1 : (int)fish["Rarity"],
 				exp = RankPoint(fishIdx) * multiple,
-				coin = RankPoint(fishIdx) * 5 * multiple,
-				plus_coin = (int)(RankPoint(fishIdx) * 5 * multiple * Effect(partner, EFFECT_COIN) / 100f),
+				coin = coin,
+				plus_coin = (int)(coin * Effect(partner, EFFECT_COIN) / 100f),
 				cost_data = COMPLETE_CORAL_PER_MULTIPLE * multiple,
 				end_time = DateTime.Now.AddMinutes(FISHING_MINUTES * multiple * (1f - Effect(partner, EFFECT_TIME) / 100f)).ToString("yyyy-MM-dd HH:mm:ss"),
 			};
