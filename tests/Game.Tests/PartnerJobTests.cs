@@ -58,7 +58,7 @@ public class PartnerJobTests
         Assert.Contains("textCoral: \"0\"", renamed);
 
         // 60: the active skill at level 2, paid with two treats; its buff waits for level 2 of the skill.
-        string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
+        string skill = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/ExplainPanel/SkillGroup/SkillUpkBtbObj/SkillEnhance", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent");
         Assert.Contains("CurrentLevel: \"Lv 2\"", skill);
         Assert.Contains("NextLevel: \"Lv 3\"", skill);
         Assert.Contains("_materialText: \"3/3\"", skill);
@@ -67,7 +67,7 @@ public class PartnerJobTests
         Assert.Contains("_autoNameText: \"응원의 노래\"", output);
         Assert.Contains("textOk: \"확인\"", output);
         // The buff's explanation names its status effect, no key.
-        string buff = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent/BuffPrefeb001/buttonSkillInfo", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffUnlock");
+        string buff = Between(output, "click FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent/BuffPrefeb001/buttonSkillInfo", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/ExplainPanel/BuffGroup/BuffUnlock");
         Assert.Contains("기절", buff);
         Assert.DoesNotContain("StatusEffect", buff);
         Assert.DoesNotContain("ConsumeAmount", buff);
@@ -75,9 +75,14 @@ public class PartnerJobTests
         Assert.Contains("BuffUnlock\n> show FlowNavigation/Popup/Popup_PartnerSkillDetail/BuffScrollContent\nBuffScrollContent\n  BuffPrefeb001\n    textSkillLevel: \"\"", output);
         Assert.Contains("Skill: [button]\n  LevelObj: \"Lv 1\"", output);
         // A locked skill's detail shows its condition and no cost.
-        string locked = Between(output, "call FlowNavigation/Popup/PartnerSkillViewController ButtonAuto", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/SkillUnlock");
+        string locked = Between(output, "call FlowNavigation/Popup/PartnerSkillViewController ButtonAuto", "click FlowNavigation/Popup/Popup_PartnerSkillDetail/ExplainPanel/SkillGroup/SkillUnlock");
         Assert.Contains("LockExplain: \"열리는 조건: 미오 Lv 2\"", locked);
         Assert.DoesNotContain("ConsumeAmount", locked);
+        // 60: the auto skill's buff shows no skill button; the active skill's detail after it, no buff button or condition.
+        string view = "show FlowNavigation/Popup/Popup_PartnerSkillDetail/ExplainPanel";
+        Assert.Contains("응원의 노래 Lv 2", StartTests.After(output, view));
+        Assert.DoesNotContain("SkillUnlock", StartTests.After(output, view));
+        Assert.DoesNotContain("Buff", StartTests.After(output, view, 1));
 
         // 61: both cheers at level 1, the next level refused two treats short, the second cheer chosen.
         Assert.Contains("_cheerItem001\n      _levelText: \"Lv 1\"\n      _button: [button]\n    _cheerItem002\n      _levelText: \"Lv 1\"", output);
