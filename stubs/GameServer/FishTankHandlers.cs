@@ -41,6 +41,15 @@ namespace GameServer
 			return PlayerState.fishes.FindAll(x => x.aquarium_idx == _aquariumIdx).Count;
 		}
 
+		/// <summary>
+		/// The tank a kept fish goes into: the represented one while it has room, else the first with room (null when all are full).
+		/// </summary>
+		public static Aquarium TankWithRoom()
+		{
+			return PlayerState.aquariums.Find(x => x.is_represent && FishCount(x.aquarium_idx) < x.slot_count)
+				?? PlayerState.aquariums.Find(x => FishCount(x.aquarium_idx) < x.slot_count);
+		}
+
 		private static ResponseContextBase Buy(BuyAquariumService.RequestContext req)
 		{
 			JObject row = GameData.Row("tb_FishTank", req.aquarium_idx);

@@ -271,15 +271,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Puts the landed fish in the represented tank; a full tank answers 1601.
+		/// Puts the landed fish in the represented tank, or another with room; when all are full it answers 1601.
 		/// </summary>
 		private static ResponseContextBase CaughtFishPut(CaughtFishPutService.RequestContext req)
 		{
 			Fish fish = PlayerState.landed;
 			if (fish == null)
 				return Program.Refuse<CaughtFishPutService.ResponseContext>(Codes.NotFound);
-			Aquarium tank = PlayerState.aquariums.Find(x => x.is_represent) ?? (PlayerState.aquariums.Count > 0 ? PlayerState.aquariums[0] : null);
-			if (tank == null || FishTankHandlers.FishCount(tank.aquarium_idx) >= tank.slot_count)
+			Aquarium tank = FishTankHandlers.TankWithRoom();
+			if (tank == null)
 				return Program.Refuse<CaughtFishPutService.ResponseContext>(Codes.TankFull);
 			fish.aquarium_idx = tank.aquarium_idx;
 			PlayerState.fishes.Add(fish);

@@ -364,8 +364,7 @@ namespace GameServer
 			PartnerBitingInfo biting = Resulted(req.biting_idx);
 			if (biting == null)
 				return Program.Refuse<PartnerFishingPutService.ResponseContext>(Codes.NotAllowed);
-			Aquarium tank = PlayerState.aquariums.Find(x => x.is_represent && FishTankHandlers.FishCount(x.aquarium_idx) < x.slot_count)
-				?? PlayerState.aquariums.Find(x => FishTankHandlers.FishCount(x.aquarium_idx) < x.slot_count);
+			Aquarium tank = FishTankHandlers.TankWithRoom();
 			if (tank == null)
 				return Program.Refuse<PartnerFishingPutService.ResponseContext>(Codes.TankFull);
 			Take(biting);

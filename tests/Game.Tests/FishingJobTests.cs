@@ -163,11 +163,14 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         Assert.DoesNotContain("Button_StopAuto", After(output, STOP, 2));
         Assert.Matches("fish_name_fail: \"(붕어|잉어|송어|배스|메기)\"", After(output, "show FlowNavigation/Page/InGame_Ui/popupResult"));
         Assert.Contains("textHook: \"9/10\"", After(output, HOOKS));
-        Assert.Contains("textHook: \"2/10\"", After(output, HOOKS, 1));
+        Assert.Contains("textHook: \"3/10\"", After(output, HOOKS, 1));
         Assert.Contains("textHook: \"0/10\"", After(output, HOOKS, 2));
         Assert.Contains("textInfo: \"훅이(가) 부족합니다. 구매하시겠습니까?\"", After(output, "show FlowNavigation/System"));
         Assert.DoesNotContain("Button_StopAuto", After(output, STOP, 3));
-        Assert.Contains("textFishCount: \"5/5\"", After(output, "show FlowNavigation/Page/FishTank_Ui/TankList"));
+        // The first tank full, the third catch is kept in the coral tank bought before.
+        string tanks = After(output, "show FlowNavigation/Page/FishTank_Ui/TankList");
+        Assert.Contains("\"5/5\"\n      textFishTankName: \"기본 어항\"", tanks);
+        Assert.Contains("\"1/5\"\n      textFishTankName: \"산호 어항\"", tanks);
     }
 
     [Fact]
