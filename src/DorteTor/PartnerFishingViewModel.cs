@@ -172,6 +172,7 @@ namespace DorteTor
             service.Context.fishbowl_id = _fishBowlId;
             return service.Request(true).OnSuccess(res =>
             {
+                GameIoc.PlayerViewModel.UpdatePlayer(res.player);
                 GameIoc.PartnerViewModel.UpdatePartnerInfo(res.partner_status);
                 GameIoc.PartnerViewModel.ReplaceFishbowl(res.user_fishbowl);
             });

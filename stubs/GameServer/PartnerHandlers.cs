@@ -333,7 +333,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Takes a finished catch's experience; the fish then waits to be put, sold or given.
+		/// Opens a finished catch: the fish then waits to be put, sold or given, which gives its experience.
 		/// </summary>
 		private static ResponseContextBase Result(PartnerFishingResultService.RequestContext req)
 		{
@@ -343,9 +343,7 @@ namespace GameServer
 			if (!biting.timepassing && DateTime.Parse(biting.end_time) > DateTime.Now)
 				return Program.Refuse<PartnerFishingResultService.ResponseContext>(Codes.NotAllowed);
 			PlayerState.partnerResulted.Add(biting.idx);
-			int exp = biting.exp + biting.plus_exp;
-			PlayerState.Give(PlayerState.EXP, exp, new Reward());
-			return new PartnerFishingResultService.ResponseContext { player = PlayerState.player, reward_info = new List<RewardItem> { new RewardItem { index = PlayerState.EXP, count = exp } } };
+			return new PartnerFishingResultService.ResponseContext { player = PlayerState.player, reward_info = new List<RewardItem> { new RewardItem { index = PlayerState.EXP, count = biting.exp + biting.plus_exp } } };
 		}
 
 		private static PartnerBitingInfo Resulted(int _bitingIdx)
@@ -357,6 +355,7 @@ namespace GameServer
 		{
 			PlayerState.partnerBitings.Remove(_biting);
 			PlayerState.partnerResulted.Remove(_biting.idx);
+			PlayerState.Give(PlayerState.EXP, _biting.exp + _biting.plus_exp, new Reward());
 		}
 
 		private static ResponseContextBase Put(PartnerFishingPutService.RequestContext req)
@@ -393,7 +392,7 @@ namespace GameServer
 			Take(biting);
 			UserFishbowl bowl = Fishbowl(req.fishbowl_id);
 			Present(partner, bowl, RankPoint(biting.fish_index), biting.fish_index);
-			return new PartnerFishingAddBowlService.ResponseContext { partner_status = partner, user_fishbowl = bowl };
+			return new PartnerFishingAddBowlService.ResponseContext { player = PlayerState.player, partner_status = partner, user_fishbowl = bowl };
 		}
 	}
 }

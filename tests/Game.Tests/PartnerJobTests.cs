@@ -122,6 +122,9 @@ public class PartnerJobTests
         // The 2x cast of the second partner (coins +1%): a fish of rarity 3, its bonus shown and paid by the sale.
         Assert.Contains("Gold: \"+ 303 (+3)\"\n> call FlowNavigation/Popup/Popup_PartnerFishingResult/Rating/Check3 get_enabled\n= True\n> call FlowNavigation/Popup/Popup_PartnerFishingResult/Rating/Check4 get_enabled\n= False", output);
         Assert.Contains("price: \"303\"", output);
+        // Its exp, given with the sale, reaches level 3: the level-up opens; the gift's reaches 4 and its contents guide.
+        Assert.Contains("textNowLevel: \"3\"", StartTests.After(output, "show FlowNavigation/Popup/Popup_LevelUp"));
+        Assert.Contains("레벨 4에", StartTests.After(output, "show FlowNavigation/Popup/Popup_ContentsOpenGuide"));
         Assert.Contains("textFishbowlExp: \"", output);
         // One hook fewer than without the lake catch that reached level 2 first.
         Assert.Contains("DirectTicketCount: \"7\"\n  NeedleCount: \"4\"", output);

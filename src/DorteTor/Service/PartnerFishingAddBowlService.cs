@@ -27,6 +27,7 @@ namespace DorteTor.Service
 		[System.Serializable]
 		public class ResponseContext : ResponseContextBase
 		{
+			public Param.Player player;
 			public Param.PartnerStatus partner_status;
 			public Param.UserFishbowl user_fishbowl;
 		}
