@@ -106,7 +106,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         Assert.InRange(reeled, 31.2f, 59f);
         string lost = After(output, "show FlowNavigation/Page/InGame_Ui/popupResult");
         Assert.Matches("fish_name_fail: \"(붕어|잉어|송어|배스|메기)\"", lost);
-        Assert.Contains("fish_name_landing: \"\"", lost);
+        Assert.DoesNotContain("fish_name_landing", lost);
         Assert.Contains("Text_retry_cost_count: \"100\"", lost);
     }
 
@@ -142,8 +142,8 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         string spent = After(output, "show FlowNavigation/Popup/InGame_PopupRadar/content/slot0");
         Assert.Contains("txtTicketCountInfo: \"<color=#FF0000>0</color>/1\"", spent);
         Assert.DoesNotContain("btnTicket", spent);
-        int ticketCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/Text_ResultValueSellPrice").Split('"')[1]);
-        int coinCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/Text_ResultValueSellPrice", 1).Split('"')[1]);
+        int ticketCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/popupSuccess/resultStageObj/Text_ResultValueSellPrice").Split('"')[1]);
+        int coinCast = int.Parse(After(output, "show FlowNavigation/Page/InGame_Ui/popupResult/popupSuccess/resultStageObj/Text_ResultValueSellPrice", 1).Split('"')[1]);
         Assert.Contains("textCoin: \"" + (3500 - 100 + price + ticketCast - 100 + coinCast).ToString("N0", CultureInfo.InvariantCulture) + "\"", After(output, "show BF_UiManager/topInfo", 1));
         Assert.Contains("PartnerRodCount: \"1/1\"", After(output, "show FlowNavigation/Popup/Popup_PartnerFishing/PartnerRodCount"));
 
@@ -205,6 +205,7 @@ public class FishingJobTests : IClassFixture<FishingJobTests.Run>
         string lost = After("show FlowNavigation/Page/InGame_Ui/popupResult", 3);
         string again = After("show FlowNavigation/Page/InGame_Ui/popupResult", 4);
         Assert.Contains("Text_retry_cost_count: \"100\"", lost);
+        Assert.DoesNotContain("fish_name_landing", lost);
         Assert.Contains("textInfo: \"같은 물고기에 다시 도전하시겠습니까?\"", After("show FlowNavigation/System"));
         Assert.Contains("Text_retry_cost_count: \"200\"", again);
         string fish = Regex.Match(lost, "fish_name_fail: \"([^\"]+)\"").Groups[1].Value;

@@ -44,7 +44,7 @@ public class RankingJobTests : GameScene
         Assert.DoesNotContain("\"tempName1\"\n    textRecord: \"0.00cm\"", StartTests.After(output, "show FlowNavigation/Page/InGame_Ui/masterCupRankingInfo", 1));
         string size = Regex.Match(output, "Text_ResultValue2: \"([0-9.]+cm)\"").Groups[1].Value;
         Assert.Contains("textNickName: \"tempName1\"\n    textRecord: \"" + size + "\"", StartTests.After(output, "show FlowNavigation/Page/InGame_Ui/masterCupRankingInfo", 1));
-        Assert.Matches("worldRecordInfo\n    textRank: \"1\"\n    textNickName: \"[^\"]+\"\n    textRecord: \"[0-9]+\\.[0-9]{2}cm\"", output);
+        Assert.Matches("worldRecordInfo\n      textRank: \"1\"\n      textNickName: \"[^\"]+\"\n      textRecord: \"[0-9]+\\.[0-9]{2}cm\"", output);
         Assert.Contains("textInfo: \"물고기를 판매했습니다.\"", output);
         Assert.DoesNotContain("Popup_PartnerLevelUp", StartTests.After(output, "show FlowNavigation/Popup\n"));
     }
