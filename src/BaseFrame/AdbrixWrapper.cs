@@ -19,7 +19,10 @@ namespace BaseFrame
 
         void Awake()
         {
-            this.SetAndroid();
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                this.SetIos();
+            else
+                this.SetAndroid();
             this.StartSession();
             isStart = true;
         }
