@@ -63,7 +63,7 @@ namespace BaseFrame
 
 		public void Open2did(ePopupType _type, string info, string title = "", Action didCancel = null, Action didOk = null, bool _isLockBackKey = false)
 		{
-			// Only this overload sets _didCancel. BtnOk clears it after use.
+			// Only this overload sets _didCancel. BtnOk and BtnCancel clear it after use.
 			_didCancel = didCancel;
 			Open(_type, info, title, didOk, _isLockBackKey);
 		}
@@ -124,6 +124,8 @@ namespace BaseFrame
 			// The waiter receives 1 for Cancel and 0 for OK, set before the callback runs.
 			WaitForRun.SetReturnValue(1);
 			UnityExtension.CallSafe(_didCancel);
+
+			_didCancel = null;
 
 			// Cleared so the next Open falls back to the default OK label.
 			strTextOk = string.Empty;
