@@ -737,6 +737,7 @@ namespace BaseFrame
 			if(partnerNotice)
 			{
 				BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.Ui, partnerNotice);
+				partnerNotice = null;
 			}
 		}
 
@@ -1114,7 +1115,7 @@ namespace BaseFrame
 			// ends the result screen.
 			BF_PopupManager.OpenLandingFishHandleResult(this.fishHandleResult_info, this.fishHandleResult_title, 
 				landingFishHandleType, this.fishHandleResult_getCoin,
-				this.fishHandleResult_oldPartnerLevel, this.afterLandingInfo.present_partner_exp,
+				this.fishHandleResult_oldPartnerLevel, (this.afterLandingInfo != null) ? this.afterLandingInfo.present_partner_exp : 0,
 				this.fishHandleResult_oldPartnerFishbowlRewardCount, fishHandleResult_oldPartnerFishbowlPoint, GoRestart);
 			// This runs as soon as the handle-result popup opens, without waiting for it to close.
 			// ViewLandingReward also reaches it later, so oldPartnerLevel is raised at the end of
@@ -1150,7 +1151,11 @@ namespace BaseFrame
 		{
 			for (int i = 0; i < markTrans.Length; ++i)
 			{
-				BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.Ui, markTrans[i]);
+				if (markTrans[i] != null)
+				{
+					BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.Ui, markTrans[i]);
+					markTrans[i] = null;
+				}
 			}
 		}
 

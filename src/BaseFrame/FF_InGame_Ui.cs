@@ -2888,6 +2888,7 @@ namespace BaseFrame
 			if (inGamePartnerNotice)
 			{
 				BF_Singleton_MonoBehaviour<BF_PoolManager>.Instance.DeSpawn(BF_PoolManager.ePoolMgrCategory.Ui, inGamePartnerNotice);
+				inGamePartnerNotice = null;
 			}
 		}
 
