@@ -1086,7 +1086,7 @@ namespace BaseFrame
 					Buttons["Button_Start"].gameObject.AddOrGetComponent<CanvasGroup>().alpha = 1f;
 					// The master cup overrides the hook cost only when its cost index is 6001.
 					// CheckStartFishing repeats this rule, and the two must agree. The hook info
-					// visibility below follows the stage cost only.
+					// visibility below follows the same cost.
 					int costHook = tbStage.CostHook;
 					if (BF_Singleton<BF_DataManager>.Instance.inGameType == BF_Enum.eInGameType.MasterCup)
 					{
@@ -1099,7 +1099,7 @@ namespace BaseFrame
 					}
 
 					Labels["Text_needHookCount"].text = costHook.ToString();
-					uiNeedHookInfo.SetActive(0 < tbStage.CostHook);
+					uiNeedHookInfo.SetActive(0 < costHook);
 					_partnerViewController.gameObject.SetActive(false);
 					uiButton_Reel.SetActive(true);
 					// The FF_Fish component is destroyed before the transform returns to the pool.
@@ -1448,10 +1448,10 @@ namespace BaseFrame
 			npc.SetStatus(nowStatus);
 			rod.SetStatus(nowStatus);
 
-			// Every status change ends with the reel marked as released, after auto play has had
-			// its turn to act on the new status.
-			AutoPlayControlReelPress();
+			// Every status change marks the reel as released, and auto play then has its turn to
+			// act on the new status.
 			SetReelPress(false);
+			AutoPlayControlReelPress();
 		}
 
 		private void CheckReady()
