@@ -135,9 +135,9 @@ namespace BaseFrame
         public void OnBtnOk()
         {
             DorteTor.Data.tb_PredationInfo tbradar = DorteTor.Data.TableData.Instance.GetPredationInfo(tempPredatorRadarData.stageIndex, (int)tempPredatorRadarData.radarType);
-            // Only Default payment is checked against item count. The ticket option is only
-            // offered when enough tickets are held.
-            if (tempPredatorRadarData.radarCostType[(int)tempPredatorRadarData.radarType] == BF_Enum.eRadarCostType.Default)
+            // Only an active radar's Default payment is checked against item count. The ticket
+            // option is only offered when enough tickets are held.
+            if (tempPredatorRadarData.active && tempPredatorRadarData.radarCostType[(int)tempPredatorRadarData.radarType] == BF_Enum.eRadarCostType.Default)
             {
 				if (!GameIoc.PlayerViewModel.CompareConsumeItemCount(tbradar.CostIndex, tbradar.CostCount))
 				{

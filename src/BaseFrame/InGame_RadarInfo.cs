@@ -151,8 +151,8 @@ namespace BaseFrame
 		}
 
 		/// <summary>
-		/// The popup's OnBtnOk checks the default cost again, so saving with Default payment and
-		/// too few items shows the lack message and stores nothing.
+		/// The popup's OnBtnOk checks the default cost again, so saving an active radar with Default
+		/// payment and too few items shows the lack message and stores nothing.
 		/// </summary>
 		private void SaveSetting()
 		{
