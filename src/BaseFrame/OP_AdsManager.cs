@@ -175,12 +175,14 @@ namespace BaseFrame
             isAdmobClosed = true;
         }
 
+        bool isAdmobLoadFailed = false;
         /// <summary>
         /// A failed load starts a new load right away, with no delay or limit on retries.
         /// </summary>
         public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs arg)
         {
             isAdmobRewardLoad = false;
+            isAdmobLoadFailed = true;
             RequestGoogleAdmob();
         }
         #endregion
@@ -192,6 +194,7 @@ namespace BaseFrame
         /// </summary>
         public void ShowGoogleAdmob(bool _enable = false)
         {
+            isAdmobLoadFailed = false;
             if (_enable)
                 RequestGoogleAdmob();
             StartCoroutine(ShowGoogleAdmobRewardFull());
@@ -205,9 +208,14 @@ namespace BaseFrame
         {
             while (true)
             {
-                if (isAdmobRewardLoad)
+                if (isAdmobRewardLoad || rewardBasedVideoAd.IsLoaded())
                 {
                     break;
+                }
+                if (isAdmobLoadFailed)
+                {
+                    ResultShowFail();
+                    yield break;
                 }
                 yield return new WaitForSeconds(0.5f);
             }
@@ -215,6 +223,10 @@ namespace BaseFrame
             if (rewardBasedVideoAd.IsLoaded())
             {
                 rewardBasedVideoAd.Show();
+            }
+            else
+            {
+                ResultShowFail();
             }
         }
         #endregion
