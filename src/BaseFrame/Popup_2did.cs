@@ -127,6 +127,7 @@ namespace BaseFrame
             WaitForRun.SetReturnValue(1);
 
             _didCancel.CallSafe(); // Call didCancel action
+            _didCancel = null;
 
             strTextOk = string.Empty;
             DorteTor.FlowNavigationHelper.Pop(this);
