@@ -114,8 +114,8 @@ namespace BaseFrame
 		private void SetNextStory()
 		{
 			// After the last row, completion is reported to the server. On this path the popup
-			// closes only in the success handler. Without a server connection, nothing happens
-			// here.
+			// closes only in the success handler. Without a server connection, the popup closes
+			// at once.
 			if ( maxStoryCount <= storyProgressIndex ) 
 			{
 				if( BF_App.Instance.IsConnectServer())
@@ -126,6 +126,10 @@ namespace BaseFrame
 					{
 						OnCompleteServerTutorialIntro( res.contentstutorial );
 					});
+				}
+				else
+				{
+					FlowNavigationHelper.Pop(this);
 				}
 				
 			}
