@@ -15,7 +15,7 @@ namespace BaseFrame
 	/// <summary>
 	/// Detail popup for Story and Sudden missions. From here a mission is accepted, postponed,
 	/// given up or claimed, and its story is replayed. m_didOk is run in Hide whichever way the
-	/// popup closes.
+	/// popup closes, except after a reward claim, where NextProgress runs it.
 	/// </summary>
 	public class Popup_MissionStageInfo : PopupViewController
 	{
@@ -273,6 +273,7 @@ namespace BaseFrame
 						// The offline claim marks the mission Complete and opens the notice with
 						// only did_ok. No popup_type or reward data is passed.
 						BF_Singleton_MonoBehaviour<MissionStageStoryManager>.Instance.SetNowStageMissionStatusForOffLine(eMissionStatus.Complete);
+						isSuddenMissionRewardComplete = nowMissionDataInfo.missionType == (int) eMissionType.Sudden;
 						// Only the panel is hidden, not the popup. It stays open, with back
 						// blocked, until OnCompleteRewardReceiveNotify pops it.
 						missionInfoObj.SetActive(false);
@@ -429,8 +430,12 @@ namespace BaseFrame
 
 		public override void Hide()
 		{
-			m_didOk.CallSafe();
-			m_didOk = null;
+			// After a reward claim the info panel is hidden, and NextProgress runs m_didOk instead.
+			if (missionInfoObj.activeSelf)
+			{
+				m_didOk.CallSafe();
+				m_didOk = null;
+			}
 			isShowComplete = false;
 
 			base.Hide();
