@@ -236,6 +236,7 @@ namespace BaseFrame
 
         private void SetSound()
         {
+            CancelInvoke("PlaySound");
             if (!string.Equals("0", soundName))
             {
                 // The sound starts soundWaitTime seconds after the step loads.
@@ -269,6 +270,11 @@ namespace BaseFrame
                 else if (oldExtraImageId == extraImageId)
                 {
 
+                }
+                else
+                {
+                    DespawnExtraImage();
+                    SpawnExtraImage();
                 }
             }
             oldExtraImageId = extraImageId;
@@ -306,7 +312,7 @@ namespace BaseFrame
             {
                 if (npcId[i] == 0 || talkBoxId == 0)
                 {
-
+                    str = string.Empty;
                 }
                 else if (npcId[i] == (int)eNpcId.Player)
                 {
@@ -351,11 +357,11 @@ namespace BaseFrame
                 {
                     if (npcId[i] == 0)
                     {
-
+                        DespawnNpc(i);
                     }
                     else if (npcId[i] == (int)eNpcId.Player)
                     {
-
+                        DespawnNpc(i);
                     }
                     else
                     {
@@ -540,6 +546,7 @@ namespace BaseFrame
 
         public void OnBtnClose()
         {
+            BF_Singleton_MonoBehaviour<BF_App>.Instance.isLockBackKey = false;
             FlowNavigationHelper.Pop(this);
         }
 
