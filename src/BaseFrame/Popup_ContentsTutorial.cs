@@ -224,6 +224,7 @@ namespace BaseFrame
 				for (var i = currentTextIndex; i < wholeText.Length; ++i) 
 				{
 					typeText += wholeText[i];
+					_text = typeText;
 
 					if ( wholeText[i].ToString() == "<" ) 
 					{
@@ -233,7 +234,6 @@ namespace BaseFrame
 					{ 
 						if (wholeText[i].ToString() == ">")	
 						{
-							_text = typeText;
 							currentTextIndex += 1;
 							break;
 						} 

@@ -484,6 +484,7 @@ namespace BaseFrame
                 for (int i = currentTextIndex; i < wholeText.Length; i++)
                 {
                     typeText += wholeText[i];
+                    _text = typeText;
                     
                     if (wholeText[i].ToString() == "<")
                     {
@@ -493,7 +494,6 @@ namespace BaseFrame
                     {
                         if (wholeText[i].ToString() == ">")
                         {
-                            _text = typeText;
                             currentTextIndex += 1;
                             break;
                         }

@@ -216,9 +216,9 @@ namespace BaseFrame
         }
 
         /// <summary>
-        /// When the character just added is "&lt;", the loop pulls the whole tag up to its "&gt;"
-        /// into typeText in the same tick. This keeps the rich text from showing a half-typed tag.
-        /// _text is replaced only when the "&gt;" is found.
+        /// When the character just added is "&lt;", the loop pulls the whole tag span, up to the
+        /// "&gt;" of the next tag, into typeText in the same tick. This keeps the rich text from
+        /// showing a half-typed tag. Without a later tag, the rest of the line is pulled in.
         /// </summary>
         private void SetStoryText(string _text)
         {
@@ -228,13 +228,13 @@ namespace BaseFrame
                 for (int i = currentTextIndex; i < wholeText.Length; i++)
                 {
                     typeText += wholeText[i];
+                    _text = typeText;
                     if (wholeText[i].ToString() == "<")
                     {
                         isRich = true;
                     }
                     else if (isRich == true && wholeText[i].ToString() == ">")
                     {
-                        _text = typeText;
                         currentTextIndex++;
                         break;
                     }
@@ -253,7 +253,7 @@ namespace BaseFrame
 
         public void OnBtnNext()
         {
-            if (textStory != null && string.Equals(textStory.text, string.Empty))
+            if (textStory != null && string.Equals(textStory.text, string.Empty) && currentTextIndex < wholeText.Length)
             {
                 return;
             }

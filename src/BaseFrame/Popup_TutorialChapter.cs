@@ -398,6 +398,7 @@ namespace BaseFrame
 				for (int i = this.currentTextIndex; i < this.wholeText.Length; i++)
 				{
 					this.typeText = this.typeText + this.wholeText[i];
+					_text = this.typeText;
 					if (this.wholeText[i].ToString() == "<")
 					{
 						isActiveTagCheck = true;
@@ -406,7 +407,6 @@ namespace BaseFrame
 					{
 						if (this.wholeText[i].ToString() == ">")
 						{
-							_text = this.typeText;
 							// This counts the '>' itself, so the index lands just past the tag.
 							this.currentTextIndex++;
 							break;

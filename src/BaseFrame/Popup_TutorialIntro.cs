@@ -242,6 +242,7 @@ namespace BaseFrame
 				for (int i = this.currentTextIndex; i < this.wholeText.Length; i++)
 				{
 					this.typeText = this.typeText + this.wholeText[i];
+					_text = this.typeText;
 					if (this.wholeText[i].ToString() == "<")
 					{
 						isActiveTagCheck = true;
@@ -250,7 +251,6 @@ namespace BaseFrame
 					{
 						if (this.wholeText[i].ToString() == ">")
 						{
-							_text = this.typeText;
 							this.currentTextIndex++;
 							break;
 						}
