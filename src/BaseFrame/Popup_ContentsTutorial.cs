@@ -56,6 +56,7 @@ namespace BaseFrame
 		private bool bSkipTextAni;
 		/* 텍스트 업데이트 활성 */
 		private bool enableUpdateStoryText;
+		private bool bStepUpRequested;
 
 
 
@@ -88,6 +89,7 @@ namespace BaseFrame
 			// one.
 			maxStoryCount = tbContentsTuto.Count;
 			storyProgressIndex = 0;
+			bStepUpRequested = false;
 
 			textStory.text = string.Empty;
 
@@ -120,12 +122,16 @@ namespace BaseFrame
 			{
 				if( BF_App.Instance.IsConnectServer())
 				{
+					if( bStepUpRequested )
+						return;
+					bStepUpRequested = true;
 					DorteTor.Service.UserConstentsTutoralService svc = DorteTor.Service.UserConstentsTutoralService.Spawn();
 					svc.Context.contents_type = (int)contentsType;
 					svc.Request(true).OnSuccess(res =>
 					{
 						OnCompleteServerTutorialIntro( res.contentstutorial );
-					});
+					})
+					.OnErrorContinueWith(() => bStepUpRequested = false);
 				}
 				else
 				{
@@ -251,7 +257,7 @@ namespace BaseFrame
 		}
 		public void OnBtnNext()
 		{
-			if (textStory != null && string.Equals(textStory.text, string.Empty))
+			if (textStory != null && !enableUpdateStoryText)
 				return;
 
 			// Once the line is fully typed, a tap moves to the next row. Before that, a tap only

@@ -46,6 +46,7 @@ namespace BaseFrame
 		string typeText;
 		bool bSkipTextAni;
 		bool enableUpdateStoryText;
+		bool bStepUpRequested;
 
 		CanvasGroup targetObjectCanvasGroup;
 		GameObject targetObject;
@@ -90,6 +91,7 @@ namespace BaseFrame
 			this.tbTutorialChapterList = TableData.Instance.GetTutorialChapterRaw().Values.ToList().FindAll(x => x.TutorialChapterIndex == chapterIndex && x.StepGroupIndex == step);
 			this.maxStoryCount = this.tbTutorialChapterList.Count;
 			this.storyProgressIndex = 0;
+			this.bStepUpRequested = false;
 
 			this.SetHideAllTutorialObjects();
 			this.SetNextStory();
@@ -179,15 +181,19 @@ namespace BaseFrame
 						}
 						else if (BF_Singleton_MonoBehaviour<TutorialManager>.Instance.nowChapterIndex == BF_Singleton_MonoBehaviour<TutorialManager>.Instance.lastChapterIndex)
 						{
-							// The popup stays open until the request succeeds. No failure handler
-							// is attached here.
+							// The popup stays open until the request succeeds; after a failure the
+							// next tap sends it again.
+							if (this.bStepUpRequested)
+								return;
+							this.bStepUpRequested = true;
 							DorteTor.Service.UserTutorialStepUpService api = DorteTor.Service.UserTutorialStepUpService.Spawn();
 							api.Context.step_idx = BF_Singleton_MonoBehaviour<TutorialManager>.Instance.nowChapterIndex;
 							api.Request(true)
 								.OnSuccess(res =>
 								{
 									OnCompleteServerTutorialChapter(res);
-								});
+								})
+								.OnErrorContinueWith(() => this.bStepUpRequested = false);
 						}
 						else
 						{
@@ -429,7 +435,7 @@ namespace BaseFrame
 			if (null != this.textStory)
 			{
 				// Empty text means typing has not started yet, so the tap is ignored.
-				if (string.Equals(this.textStory.text, string.Empty))
+				if (string.Equals(this.textStory.text, string.Empty) && this.currentTextIndex < this.wholeText.Length)
 				{
 					return;
 				}

@@ -46,6 +46,7 @@ namespace BaseFrame
 		string typeText;
 		bool bSkipTextAni;
 		bool enableUpdateStoryText;
+		bool bStepUpRequested;
 
 		#region MONOBEHAVIOUR
 		private void Awake()
@@ -69,6 +70,7 @@ namespace BaseFrame
 
 			this.maxStoryCount = this.tbTutorialIntroList.Count;
 			this.storyProgressIndex = 0;
+			this.bStepUpRequested = false;
 
 			this.textStory.text = string.Empty;
 
@@ -101,8 +103,9 @@ namespace BaseFrame
 					BF_Singleton_MonoBehaviour<TutorialManager>.Instance.lastChapterIndex = 1;
 					this.SetNextTutorial();
 				}
-				else if (BF_Singleton_MonoBehaviour<BF_App>.Instance.IsConnectServer())
+				else if (!this.bStepUpRequested && BF_Singleton_MonoBehaviour<BF_App>.Instance.IsConnectServer())
 				{
+					this.bStepUpRequested = true;
 					DorteTor.Service.UserTutorialStepUpService api = DorteTor.Service.UserTutorialStepUpService.Spawn();
 					// Step 0 reports the intro as finished.
 					api.Context.step_idx = 0;
@@ -110,7 +113,8 @@ namespace BaseFrame
 						.OnSuccess(res =>
 						{
 							OnCompleteServerTutorialIntro(res);
-						});
+						})
+						.OnErrorContinueWith(() => this.bStepUpRequested = false);
 				}
 			}
 			else
@@ -143,8 +147,8 @@ namespace BaseFrame
 				this.textNpcName.gameObject.SetActive(false);
 
 				// Invoke looks the method up by name, so renaming SetTextStory breaks this without
-				// a compile error. Taps during the delay are ignored because the text is still
-				// empty.
+				// a compile error. Taps during the delay are ignored because story text updating
+				// is still disabled.
 				this.Invoke("SetTextStory", this.delayViewStory);
 			}
 		}
@@ -271,7 +275,7 @@ namespace BaseFrame
 		{
 			if (null != this.textStory)
 			{
-				if (string.Equals(this.textStory.text, string.Empty))
+				if (!this.enableUpdateStoryText)
 				{
 					return;
 				}
