@@ -54,11 +54,11 @@ namespace BaseFrame {
         public void AddUpdateCount() {
             nowUpdateCount++;
 
-            txtBarProgressInfo.text = string.Format("({0}KB / {1}KB)", string.Format("{0:f1}", totalUpdateDataKbyteSize * bar.fillAmount), string.Format("{0:f1}", totalUpdateDataKbyteSize));
             // Dividing an int by a float gives a fraction; 3 of 4 files fills 0.75. Reaching the
             // maximum hides the popup and starts loading through the stepper passed to Open. With
             // a maximum of 0, the first call already finishes.
             bar.fillAmount = nowUpdateCount / maxUpdateCount;
+            txtBarProgressInfo.text = string.Format("({0}KB / {1}KB)", string.Format("{0:f1}", totalUpdateDataKbyteSize * bar.fillAmount), string.Format("{0:f1}", totalUpdateDataKbyteSize));
             if (maxUpdateCount <= nowUpdateCount) {
                 SetActive(false);
                 _loadingStepper.StartLoading();
@@ -77,6 +77,8 @@ namespace BaseFrame {
         }
 
         public void OnBtnOk() {
+            if (_loadingStepper != null)
+                SetStartUpdateData();
             m_didOk.CallSafe();
         }
 
