@@ -344,7 +344,7 @@ namespace DorteTor
         /// </summary>
         private void GoLobby() {
             //앱 재시작 필요
-            if (LoadFirstPlay())
+            if (LoadFirstPlay() && Application.platform == RuntimePlatform.Android)
             {
                 SaveFirstPlay();
 
