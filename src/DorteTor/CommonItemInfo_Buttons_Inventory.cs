@@ -305,6 +305,8 @@ namespace DorteTor
 			// Each ItemIndex must have at most one connection row, because SingleOrDefault throws
 			// on duplicates.
 			var tbConnect = tb_ContentsConnect.Objects.SingleOrDefault(x => x.ItemIndex == tbItem.Index);
+			if (tbConnect == null)
+				return;
 			
 			switch ((BF_Enum.eConnetContentsType)tbConnect.ConnectContentsType)
 			{
