@@ -62,10 +62,10 @@ namespace DorteTor {
 			_addSlotButton.onClick.AddListener(OnBtnAddSlot);
 
 			MessageBroker.Default.Receive<FishTank_FishScrollViewController.BusyMessage>()
-									.Subscribe(msg => { _isBusyOfFishScrollView = msg.IsBusy; });
+									.Subscribe(msg => { _isBusyOfFishScrollView = msg.IsBusy; }).AddTo(this);
 
 			MessageBroker.Default.Receive<FishTank_FishDetailViewController.HideBusyMessage>()
-								  .Subscribe(msg => { _isBusyOfHideDetailView = msg.IsBusy; });
+								  .Subscribe(msg => { _isBusyOfHideDetailView = msg.IsBusy; }).AddTo(this);
 		}
 
 		public void Init(HaveFishInfo haveFishInfo, int slotIndex) {
@@ -96,6 +96,7 @@ namespace DorteTor {
 					enableGrowth = true;
 					CheckGrowth();
 					SetSelectedMark(_haveFishInfo.isSelectedFishTankSlot);
+					IsSelected = _haveFishInfo.isSelectedFishTankSlot;
 					break;
 				}
 				
