@@ -221,7 +221,7 @@ namespace DorteTor
                 // The remaining time is shown as H:MM:SS. For example, 1 h 5 min 9 s reads
                 // 1:05:09.
                 var remainTime = fishInfo.maxGrowthTime - BF_Util.GetNowDateTime(true);
-                _remainTimeLabel.text = $"{remainTime.Hours}:{remainTime.Minutes:00}:{remainTime.Seconds:00}";
+                _remainTimeLabel.text = $"{(int)remainTime.TotalHours}:{remainTime.Minutes:00}:{remainTime.Seconds:00}";
                 _fishCoinInfoObject.SetActive(true);
             }
         }
