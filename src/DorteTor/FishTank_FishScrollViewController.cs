@@ -105,6 +105,8 @@ namespace DorteTor
         }
 
         public void DestroyFish() {
+            _first.Move.DOKill();
+            _second.Move.DOKill();
             MessageBroker.Default.Publish(new BusyMessage(false));
             
             foreach (var spawnedFish in _spawnedFishList) {

@@ -31,6 +31,14 @@ namespace DG.Tweening
 
         internal static void Remove(Tween tween) => _tweens.Remove(tween);
 
+        /// <summary>Kills the running tweens whose target is <paramref name="target"/> and gives their count.</summary>
+        internal static int Kill(object target, bool complete)
+        {
+            var killed = _tweens.FindAll(t => t.active && ReferenceEquals(t.Target, target));
+            killed.ForEach(t => t.Kill(complete));
+            return killed.Count;
+        }
+
         internal static void Update(float deltaTime)
         {
             foreach (var tween in _tweens.ToArray())

@@ -72,6 +72,8 @@ namespace DG.Tweening
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             To(target, duration, () => target.anchoredPosition.y, y => { Vector2 v = target.anchoredPosition; v.y = y; target.anchoredPosition = v; }, endValue, snapping);
 
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             To(target, duration, () => target.alpha, a => target.alpha = a, endValue);
     }

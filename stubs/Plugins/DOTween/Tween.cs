@@ -16,6 +16,9 @@ namespace DG.Tweening
         internal abstract float Duration { get; }
         internal float FullDuration => delay + Duration;
 
+        /// <summary>The object whose value the tween moves, or null.</summary>
+        internal virtual object Target => null;
+
         /// <summary>True when the tween's target has been destroyed: the tween is then dropped without callbacks.</summary>
         internal virtual bool TargetGone => false;
 

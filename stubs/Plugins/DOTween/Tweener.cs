@@ -23,6 +23,8 @@ namespace DG.Tweening
 
         internal override float Duration => _duration;
 
+        internal override object Target => _target;
+
         internal override bool TargetGone => !ReferenceEquals(_target, null) && !_target;
 
         internal override void Apply(float elapsed, bool done)
