@@ -50,47 +50,47 @@ namespace DorteTor
 	        MessageBroker.Default.Receive<FishTankListUnit.EnterMessage>().Subscribe(msg =>
 	        {
 		        EnterFishTank(msg.Index);
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<FishTankSlotListUnit.AddSlotMessage>().Subscribe(_ =>
 	        {
 		        AddFishSlot();
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<FishTankSlotListUnit.SelectMessage>().Subscribe(msg =>
 	        {
 		        OnBtnSelectFromUnit(msg.SlotIndex);
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<FishTankListUnit.AddSlotMessage>().Subscribe(msg =>
 	        {
 		        AddSlotFromFishTankList(msg.Info);
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<FishTank_FishDetailViewController.SellFishMessage>().Subscribe(msg =>
 	        {
 		        PopupSellFish(msg.SellType, msg.SaleProceedsList, msg.Amount, msg.fishIdx);
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<RefreshFishListMessage>().Subscribe(_ =>
 	        {
 		        ChangeFishList();
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<SuccessSellMessage>().Subscribe(_ =>
 	        {
 		        SuccessSellAllFish();
-	        });
+	        }).AddTo(this);
 			
 	        MessageBroker.Default.Receive<SuccessMoveMessage>().Subscribe(_ =>
 	        {
 		        SuccessMoveFish();
-	        });
+	        }).AddTo(this);
 
 	        MessageBroker.Default.Receive<FishTank_FishListViewController.CloseMessage>().Subscribe(_ =>
 	        {
 		       ClosedFishList(); 
-	        });
+	        }).AddTo(this);
         }
 
 		/// <summary>
@@ -343,6 +343,7 @@ namespace DorteTor
 			}
 			
 			var alpha = _isEnjoy ? 0f : 1f;
+			_allInfoCanvasGroup.DOKill();
 			_allInfoCanvasGroup.DOFade(alpha, _allInfoFadeDuration).OnComplete(() =>
 			{
 				if (!isEnjoy)
