@@ -23,7 +23,7 @@ public class GradeShopViewModel
     /// <summary>
     /// Read-only view of the count; only this class sets it.
     /// </summary>
-    public ReadOnlyReactiveProperty<int> RefreshRemainingCount { get { return _refreshRemainingCount.ToReadOnlyReactiveProperty(); } }
+    public ReadOnlyReactiveProperty<int> RefreshRemainingCount { get { return _refreshRemainingCountReadOnly ?? (_refreshRemainingCountReadOnly = _refreshRemainingCount.ToReadOnlyReactiveProperty()); } }
     public int CurrencyIndex { get; private set; }
     public int CurrencyAmount { get; private set; }
 
@@ -31,6 +31,7 @@ public class GradeShopViewModel
     private List<GradeGroupDesc> _gradeGroups;
     private DateTime _lastSyncTime;
     private IntReactiveProperty _refreshRemainingCount;
+    private ReadOnlyReactiveProperty<int> _refreshRemainingCountReadOnly;
 
     public GradeShopViewModel()
     {
