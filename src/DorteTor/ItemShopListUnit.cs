@@ -218,8 +218,11 @@ namespace DorteTor
 					bonusText.text = "+ " + String.Format("{0}{1}", (int)bonusPercentF,"%");
 				}
 
-				gradeImage.texture = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon( BF_Enum.eIconType.ItemRarity_Grade, itemRecord.Rarity );
-				iconBg.texture = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon( BF_Enum.eIconType.ItemRarity_Bg, _itemRecord.Rarity );
+				if (_itemRecord != null)
+				{
+					gradeImage.texture = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon( BF_Enum.eIconType.ItemRarity_Grade, _itemRecord.Rarity );
+					iconBg.texture = BF_Singleton_MonoBehaviour<BF_App>.Instance.GetTextureIcon( BF_Enum.eIconType.ItemRarity_Bg, _itemRecord.Rarity );
+				}
 				_shopProductPrice.SetPrice( _productRecord );
 
 				bgAblility.SetActive(false);
@@ -385,6 +388,8 @@ namespace DorteTor
 			}
 			else if( _userGradeItem != null )
 			{
+				if (FlowNavigationHelper.HasPopup(ePopupUi.Popup_CommonItemInfo))
+					return;
 				var popup = FlowNavigationHelper.PushPopup<Popup_CommonItemInfo>(ePopupUi.Popup_CommonItemInfo);
 				popup.Open(_gradeShopDesc, _itemRecord, eCommonItemInfo_ButtonType.GradeShop);
 			}
