@@ -135,7 +135,7 @@ namespace DorteTor
 			if (curTierRecord.UnlockLv <= playerLevel)
 			{
 				var levelCost = (_nextTierRecord.UnlockLv - playerLevel) / (float)(_nextTierRecord.UnlockLv - curTierRecord.UnlockLv) * _nextTierRecord.UnlockCostCount;
-				_currencyAmountValue = Mathf.FloorToInt(levelCost);
+				_currencyAmountValue = Mathf.Max(0, Mathf.FloorToInt(levelCost));
 			}
 
 			// Only the very next tier can be bought; further tiers stay Locked but still show

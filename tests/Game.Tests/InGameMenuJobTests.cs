@@ -110,6 +110,9 @@ public class InGameMenuJobTests
             Assert.False(Part<Button>(confirm, "_okButton").interactable);
             FlowNavigationHelper.Pop(confirm);
             PlayerLoop.RunUntilIdle(1f);
+            GameIoc.PlayerViewModel.UpdatePlayer(new Player { nickname = "tester", level = 12, tier = 1, coral = 40 });
+            next.Setup(2, ListUnitTierLocked.OwnerType.Shop);
+            Assert.Equal("0", price.text);
 
             var barred = new GameObject("T3").AddComponent<ListUnitTierLocked>();
             barred.Setup(3, ListUnitTierLocked.OwnerType.Shop);
