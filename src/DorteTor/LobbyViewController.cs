@@ -424,8 +424,8 @@ public class LobbyViewController : BaseFrame.ViewController
     // -- util method
     IEnumerator CoShowChainPopups()
     {
-        // The flag is raised before the attendance request starts. Only a successful response
-        // clears it, and the loop waits one frame at a time until it does.
+        // The flag is raised before the attendance request starts. The response clears it whether
+        // or not it succeeded, and the loop waits one frame at a time until it does.
         isNextPopOn = true;
         AttandanceCheck();
         do
@@ -435,7 +435,7 @@ public class LobbyViewController : BaseFrame.ViewController
 
         // The attendance popup opens only when IsFirstAttendance is false. Yielding its WaitForRun
         // holds this coroutine until the popup finishes.
-        if (!GameIoc.AttendanceViewModel.IsFirstAttendance)
+        if (isAttendancePop && !GameIoc.AttendanceViewModel.IsFirstAttendance)
         {
             yield return TryAttandancePopup();
         }
@@ -567,10 +567,8 @@ public class LobbyViewController : BaseFrame.ViewController
     {
         WaitForResponse waitTask = GameIoc.AttendanceViewModel.RequestAttendanceInfo();
         yield return waitTask;
-        if (waitTask.IsSuccess())
-        {
-            isNextPopOn = false;
-        }
+        isAttendancePop = waitTask.IsSuccess();
+        isNextPopOn = false;
     }
 
     private IEnumerator RequestDailyPackageShopInfo()
@@ -1092,6 +1090,7 @@ public class LobbyViewController : BaseFrame.ViewController
     /// </summary>
     private void SetMailMockUpData()
     {
+        BF_DataManager.Instance.mailData.ClearMailDataInfoList();
         int randomItemIndex = 0;
         for (int i = 0; i < 20; i++)
         {

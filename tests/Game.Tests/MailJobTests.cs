@@ -202,6 +202,16 @@ public class MailJobTests : GameScene
         }
         Assert.True(GameIoc.AttendanceViewModel.IsFirstAttendance);
         Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
+
+        // A failed check ends the chain too, without the calendar.
+        using (var server = new Server(new Dictionary<string, object> { ["/attendanceinfo"] = new { code = 1001, is_attended = false } }))
+        {
+            lobby.CheckLobbyPopupContents();
+            RunUntil(() => server.Paths.Contains("/attendanceinfo"));
+            PlayerLoop.RunUntilIdle(5f);
+        }
+        Assert.True(PlayerLoop.IsIdle);
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_Attendance));
     }
 
     [Fact]
