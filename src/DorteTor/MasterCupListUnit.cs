@@ -73,6 +73,12 @@ namespace DorteTor
         private Texture2D playerTexture;
 
         /// <summary>
+        /// Bumped whenever the row's picture is released, so a download started for an earlier
+        /// use of the row can tell that its result is no longer wanted.
+        /// </summary>
+        private int imageRequestId;
+
+        /// <summary>
         /// Resetting first matters because the row may have shown a medal or the other background
         /// for its previous index.
         /// </summary>
@@ -133,7 +139,7 @@ namespace DorteTor
                     }
                     // Clears the picture and every data field, since the reused row may still hold
                     // another player's values.
-                    this.playerTexture = null;
+                    ReleasePlayerTexture();
                     SetPlayerImage();
                     this.ConturyImg.gameObject.SetActive(false);
                     this.LevelText.text = string.Empty;
@@ -263,6 +269,19 @@ namespace DorteTor
             this._rankObjs.Rank_3_Obj.SetActive(false);
         }
 
+        private void ReleasePlayerTexture()
+        {
+            this.imageRequestId++;
+            if(this.playerTexture != null)
+                Destroy(this.playerTexture);
+            this.playerTexture = null;
+        }
+
+        private void OnDestroy()
+        {
+            ReleasePlayerTexture();
+        }
+
         private void SetBg()
         {
             this._bg1.SetActive(false);
@@ -275,19 +294,21 @@ namespace DorteTor
         /// </summary>
         private void SetPlayerImage(string _imageUrl)
         {
-            this.playerTexture = null;
+            ReleasePlayerTexture();
             if(string.IsNullOrEmpty(_imageUrl))
             {
                 SetPlayerImage();
             }
             else
             {
+                ProfileImg.color = Color.clear;
                 StartCoroutine(GetTexture(_imageUrl));
             }
         }
 
         private System.Collections.IEnumerator GetTexture(string _url)
         {
+            var requestId = this.imageRequestId;
             var www = UnityEngine.Networking.UnityWebRequestTexture.GetTexture(_url);
     		yield return www.SendWebRequest();
 
@@ -295,6 +316,10 @@ namespace DorteTor
             // transparent.
             if (www.isNetworkError || www.isHttpError) 
             {
+            }
+            else if (requestId != this.imageRequestId)
+            {
+                Destroy(UnityEngine.Networking.DownloadHandlerTexture.GetContent(www));
             }
             else 
             {
