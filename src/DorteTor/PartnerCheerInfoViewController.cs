@@ -164,6 +164,8 @@ namespace DorteTor
 			// order again.
 			CheerOjectDeSpawnPool();
 
+			_preSelectVc = null;
+
 			_cheerDescArray = _partnerVm.GetPartnerCheerData();
 
 			for(int index = 0; index < _cheerDescArray.Length; index++)
@@ -197,8 +199,9 @@ namespace DorteTor
 			// Needs at least one cheer, because the child is looked up by index. It relies on the
 			// despawn above having moved the old children out of _cheerContent.
 			var selectVc = _cheerContent.GetChild(_selectIndex).GetComponent<PartnerCheerInfoItemViewController>();
+			selectVc.SetSelectObj(true);
 			// Records this item as _preSelectVc and draws the detail panel. The highlight itself
-			// was already turned on in the loop.
+			// is turned on just above.
 			SelectRefreshCheerInfo(_selectIndex, selectVc);
 		}
 
