@@ -147,6 +147,16 @@ namespace DorteTor
 				// Lets the buff list screen refresh after the active cheer changes.
 				MessageBroker.Default.Publish(new AllBuffListViewController.ChangePartnerBuff());
 			}
+			else
+			{
+				foreach(var cheerData in _cheerDescArray)
+				{
+					if(cheerData.Selected)
+					{
+						_currentCheerId = cheerData.CheerId;
+					}
+				}
+			}
 		}
 
 		/// <summary>
