@@ -81,7 +81,7 @@ namespace DorteTor
         private void Awake()
         {
             var partnerFishingVm = GameIoc.ViewModel.GetInstance<PartnerFishingViewModel>();
-            partnerFishingVm._needleCount.SubscribeToText(_castingBind.NeedleAmount);
+            partnerFishingVm._needleCount.SubscribeToText(_castingBind.NeedleAmount).AddTo(this);
 
             _castingBind.ChangePartner.onClick.AddListener(OnClickPartnerChange);
             _castingBind.UpNeedle.onClick.AddListener(() => OnChangeValueNeedle(true));
@@ -286,16 +286,17 @@ namespace DorteTor
             var instantCompleteAmount = inventoryViewModel.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 10);
             // 1 pays with a ticket and 0 with coral.
             var costType = instantCompleteAmount > 0 ? 1 : 0;
-            if (costType == 1)
-            {
-                // The ticket is removed from the local inventory before the request is sent.
-                inventoryViewModel.RemoveStackItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 1);
-            }
 
             var wait = GameIoc.ViewModel.GetInstance<PartnerFishingViewModel>().RequestFishingImmediateComplete(_fightingDesc, costType);
             yield return wait;
             if (wait.IsError()) 
                 yield break;
+
+            if (costType == 1)
+            {
+                // The ticket is removed from the local inventory once the request succeeds.
+                inventoryViewModel.RemoveStackItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 1);
+            }
 
             ChangeState(PartnerFishingFightingState.Result);
 
