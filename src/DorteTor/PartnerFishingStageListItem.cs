@@ -67,11 +67,11 @@ namespace DorteTor
       this._inspector.Thumbnail.spriteName = ResourceHelper.GetMapSmallName(this._stageDesc.Stage.Index);
       this._inspector.SelectObject.SetActive(false);
       this._inspector.TierLocked.Setup(this._stageDesc.Stage.TierMatch, ListUnitTierLocked.OwnerType.Stage);
-      // UniRx binding: the tier lock's command decides whether Select can be pressed.
-      this._inspector.TierLocked.UnlockCommand.BindTo(this._inspector.Select);
       // Drops the Notice subscription left by any earlier Setup on this reused row before
       // subscribing to the new stage's Notice stream.
       DisposableManager.Dispose((object) this);
+      // UniRx binding: the tier lock's command decides whether Select can be pressed.
+      DisposableManager.Add((object) this, this._inspector.TierLocked.UnlockCommand.BindTo(this._inspector.Select));
       DisposableManager.Add((object) this, (IDisposable) stageDesc.Notice.Subscribe<bool>(new Action<bool>(this.UpdateNotice)));
     }
 
