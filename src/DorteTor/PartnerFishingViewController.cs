@@ -78,10 +78,10 @@ namespace DorteTor
       this._uiBind.AllCasting.onClick.AddListener(new UnityAction(this.OnClickAllCasting));
       // Subscriptions go to the global broker, so any stage or catch row can drive this controller
       // without holding a reference to it.
-      MessageBroker.Default.Receive<PartnerFishingViewController.ChangeStageMessage>().Subscribe<PartnerFishingViewController.ChangeStageMessage>(new Action<PartnerFishingViewController.ChangeStageMessage>(this.ChangeStage));
-      MessageBroker.Default.Receive<PartnerFishingViewController.FinishFishingMessage>().Subscribe<PartnerFishingViewController.FinishFishingMessage>(new Action<PartnerFishingViewController.FinishFishingMessage>(this.DeleteFishing));
-      MessageBroker.Default.Receive<PartnerFishingViewController.CastingMessage>().Subscribe<PartnerFishingViewController.CastingMessage>((Action<PartnerFishingViewController.CastingMessage>) (_ => this.MakeTempFishingListItem()));
-      MessageBroker.Default.Receive<PartnerFishingViewController.RefreshMessage>().Subscribe<PartnerFishingViewController.RefreshMessage>((Action<PartnerFishingViewController.RefreshMessage>) (_ => this.UpdateInformation()));
+      MessageBroker.Default.Receive<PartnerFishingViewController.ChangeStageMessage>().Subscribe<PartnerFishingViewController.ChangeStageMessage>(new Action<PartnerFishingViewController.ChangeStageMessage>(this.ChangeStage)).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.FinishFishingMessage>().Subscribe<PartnerFishingViewController.FinishFishingMessage>(new Action<PartnerFishingViewController.FinishFishingMessage>(this.DeleteFishing)).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.CastingMessage>().Subscribe<PartnerFishingViewController.CastingMessage>((Action<PartnerFishingViewController.CastingMessage>) (_ => this.MakeTempFishingListItem())).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.RefreshMessage>().Subscribe<PartnerFishingViewController.RefreshMessage>((Action<PartnerFishingViewController.RefreshMessage>) (_ => this.UpdateInformation())).AddTo(this);
     }
 
     /// <summary>
