@@ -580,7 +580,7 @@ public class PartnerSkillDetailViewController : PopupViewController
 	                SetupSkillExplain();
 	            });
 	    }
-	    else if (_skillType == BF_Enum.ePartnerSkillType.AutoSkill)
+	    else
 	    {
 	        _partnerVm.RequestAutoSkillEnhance(_skillDesc.Auto.NextItem.SkillIndex)
 	            .OnSuccessContinueWith(() =>
@@ -606,6 +606,7 @@ public class PartnerSkillDetailViewController : PopupViewController
                 waitFor = _partnerVm.RequestActiveSkillBuffEnhance(_skillDesc.Active.Item.SkillId, _skillDesc.Active.Buffs[_selectArrayIndex].SkillId);
                 break;
             case BF_Enum.ePartnerSkillType.AutoSkill:
+            default:
                 waitFor = _partnerVm.RequestAutoSkillBuffEnhance(_skillDesc.Auto.SkillId, _skillDesc.Auto.Buffs[_selectArrayIndex].SkillId);
                 break;
         }
@@ -623,6 +624,7 @@ public class PartnerSkillDetailViewController : PopupViewController
                     _preSelectVc.ButtonSelectObj();
                     break;
                 case BF_Enum.ePartnerSkillType.AutoSkill:
+                default:
                     var autoName = ResourceHelper.GetPartnerAutoSkillBuffName(_skillDesc.Auto.Buffs[_selectArrayIndex].SkillId);
                     _preSelectVc.Set(_skillType, _selectArrayIndex, _skillDesc.Auto.Buffs[_selectArrayIndex].ConditionLevel.ToString(), autoName, _skillDesc.Auto.Buffs[_selectArrayIndex].Unlocked);
                     _preSelectVc.ButtonSelectObj();
