@@ -29,6 +29,7 @@ namespace DorteTor
         private Vector2 _defaultContent;
         private PartnerItemSlotDesc[] _partnerDescArray;
         private List<System.IDisposable> _giftAmountDisposables = new List<System.IDisposable>();
+        private bool _isGiftRequesting;
 
 
         private bool _isCorutineActive; //setText코루틴 종료여부
@@ -67,6 +68,7 @@ namespace DorteTor
             PartnerAniDelete();
             PartnerAniResist();
             _currentTotalStats = 0;
+            _isGiftRequesting = false;
             // The give button stays disabled until ShowTotalExp finds a positive total.
             _giveGiftBtn.interactable = false;
 
@@ -100,6 +102,7 @@ namespace DorteTor
             // Subscriptions to the previous rows are disposed so their amounts no longer drive the
             // total.
             _giftAmountDisposables.ForEach(x =>x.DisposeSafe());
+            _giftAmountDisposables.Clear();
             foreach (var partnerData in partnerArray)
             {
                 Transform objItem = _itemPool.Spawn(_giftPrefeb, _scrollContent);
@@ -211,8 +214,9 @@ namespace DorteTor
         {
             // The button's interactable state already needs a positive total, but this public
             // method checks again.
-            if (_currentTotalStats > 0)
+            if (_currentTotalStats > 0 && !_isGiftRequesting)
             {
+                _isGiftRequesting = true;
                 StartCoroutine(ResultGiftPartner());
             }
         }
@@ -225,6 +229,7 @@ namespace DorteTor
 
             var waitFor = _partnerVm.RequestGiveToGift(_partnerDescArray);
             yield return waitFor;
+            _isGiftRequesting = false;
 
             if (waitFor.IsSuccess())
             {
@@ -349,6 +354,8 @@ namespace DorteTor
         {
             // The box is removed before leaving so it is not left in the partner's hand.
             PartnerGiftDespawnObj();
+            _giftAmountDisposables.ForEach(x =>x.DisposeSafe());
+            _giftAmountDisposables.Clear();
 
             //파트너 정보 애니메이션 변경
             MessageBroker.Default.Publish(new Partner3DObjectViewController.ChangeAnimationMessage()
