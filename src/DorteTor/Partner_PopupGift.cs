@@ -354,6 +354,7 @@ namespace DorteTor
         {
             // The box is removed before leaving so it is not left in the partner's hand.
             PartnerGiftDespawnObj();
+            PartnerAniDelete();
             _giftAmountDisposables.ForEach(x =>x.DisposeSafe());
             _giftAmountDisposables.Clear();
 

@@ -315,6 +315,7 @@ namespace DorteTor
 			// The prop is returned first so it does not stay in the partner's hand after the popup
 			// leaves.
 			PartnerGiftDespawnObj();
+			PartnerAniDelete();
 			MessageBroker.Default.Publish(new ActivePartnerMainInteraction { isPartnerClick = true, isMainmenu = true, isPartnerbowl = true, isPartnerOtion = false, isPullView = true, isInfo = true });
 			FlowNavigationHelper.Pop(this);
         }
