@@ -115,7 +115,7 @@ namespace DorteTor
             {
                 Transform trans = _statusPool.Spawn(_statusPrefeb, _scrollContent);
                 trans.gameObject.SetActive(true);
-                trans.transform.localPosition = new Vector3(trans.transform.localRotation.x, trans.transform.localRotation.y, 0f);
+                trans.transform.localPosition = new Vector3(trans.transform.localPosition.x, trans.transform.localPosition.y, 0f);
                 var controller = trans.GetComponent<PartnerStatusListUnit>();
                 controller.SetInfo(info.Name, info.Value, info.ExtraValue, info.Type);
             }
