@@ -279,6 +279,7 @@ namespace DorteTor
                             // non-stackable item count as 3.
                             var tbOwnedPartnerItem = TableData.Instance.GetPartnerItem(itemIndex);
                             var haveItems = GameIoc.PartnerViewModel.GetPartnerItems(itemIndex);
+                            haveItemCount = 0;
                             if (0 < haveItems.Length)
                             {
                                 if (1 < tbOwnedPartnerItem.ItemStack)
