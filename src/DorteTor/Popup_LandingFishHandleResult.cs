@@ -192,13 +192,15 @@ namespace DorteTor
                 {
                     if (this.maxPartnerLevel == (this.oldPartnerLevel + 1))
                     {
+                        isParnterExpAni = false;
                         textPartnerExp.text = "MAX";
                         partnerExpBar.fillAmount = 1.0f;
 
                     }
                     else
                     {
-                        SetTextPartnerLevel(this.oldPartnerLevel + 1);                    // 지금 카운트 레벨 텍스트
+                        this.oldPartnerLevel++;
+                        SetTextPartnerLevel(this.oldPartnerLevel);                    // 지금 카운트 레벨 텍스트
                         // The remaining gift loses what was spent reaching the cap. E.g. cap 200,
                         // start 150, progress 60, gift 100: 100 + 10 - 60 = 50 left, which is 100
                         // minus the 50 needed to fill. Counting restarts at 0.
@@ -206,12 +208,15 @@ namespace DorteTor
                             partnerGiftExp + (beforePartnerExp + partnerAniExpValue - maxPartnerExp) - partnerAniExpValue;       // 변경되는경험치 다시 설정 할 경험치량 - (부족런 경험치에 최대경험치와 변경량으로 초기화 시킬 양)
                         partnerAniExpValue = 0;
                         beforePartnerExp = 0;
-                        maxPartnerExp = tbPartnerStatusEx.Exp;                            // 다음 레벨 최대 경험치 설정
+                        maxPartnerExp = Data.tb_PartnerStatus.Manager.GetItem(GameIoc.PartnerViewModel.GetSelectedPartner().PartnerIndex, this.oldPartnerLevel).Exp;                            // 다음 레벨 최대 경험치 설정
                     }
                 }
 
-                float _value = ((float)(beforePartnerExp + partnerAniExpValue) / (float)maxPartnerExp);
-                SetPartnerExpBar(_value);
+                if (isParnterExpAni)
+                {
+                    float _value = ((float)(beforePartnerExp + partnerAniExpValue) / (float)maxPartnerExp);
+                    SetPartnerExpBar(_value);
+                }
             }
 
             if (isParnterFishbowlExpAni && partnerAniFishbowlExpValue < addPartnerFishbowlExp)
