@@ -118,6 +118,10 @@ namespace DorteTor
             }
             // Tells the inventory UI to refresh after the equipment change.
             GameMessenger.Instance.Send(new Inventory_Ui.RefreshAllMessage());
+            if (m_didOk != null)
+            {
+                m_didOk();
+            }
         }
     }
 }
