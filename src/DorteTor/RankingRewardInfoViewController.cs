@@ -271,6 +271,8 @@ namespace DorteTor {
 
     private Texture2D playerTexture;
 
+    private string _currentImageUrl;
+
     /// <summary>
     /// Rows past the last real entry become placeholders only when the view model holds fewer
     /// entries than BF_Define.SHOW_RANKING_LIST_COUNT. With 3 entries, rows 0 to 2 show data and
@@ -312,8 +314,7 @@ namespace DorteTor {
             RankingText.text = (index + 1).ToString();
           }
           // Clearing the texture makes SetPlayerImage hide the profile picture with a clear color.
-          playerTexture = null;
-          SetPlayerImage();
+          SetPlayerImage(string.Empty);
           ConturyImg.gameObject.SetActive(false);
           LevelText.text = string.Empty;
           NickNameText.text = string.Empty;
@@ -411,7 +412,12 @@ namespace DorteTor {
     /// an empty URL hides the picture at once.
     /// </summary>
     private void SetPlayerImage(string _imageUrl) {
+      _currentImageUrl = _imageUrl;
+      if (playerTexture != null) {
+        Destroy(playerTexture);
+      }
       playerTexture = null;
+      ProfileImg.color = Color.clear;
       if (string.IsNullOrEmpty(_imageUrl)) {
         SetPlayerImage();
       } else {
@@ -432,10 +438,28 @@ namespace DorteTor {
         SetPlayerImage();
         yield break;
       }
-      playerTexture = ((UnityEngine.Networking.DownloadHandlerTexture)www.downloadHandler).texture;
+      Texture2D loadedTexture =
+        ((UnityEngine.Networking.DownloadHandlerTexture)www.downloadHandler).texture;
       www.DisposeSafe();
       www = null;
+      if (_url != _currentImageUrl) {
+        if (loadedTexture != null) {
+          Destroy(loadedTexture);
+        }
+        yield break;
+      }
+      if (playerTexture != null && playerTexture != loadedTexture) {
+        Destroy(playerTexture);
+      }
+      playerTexture = loadedTexture;
       SetPlayerImage();
+    }
+
+    private void OnDestroy() {
+      if (playerTexture != null) {
+        Destroy(playerTexture);
+      }
+      playerTexture = null;
     }
 
     /// <summary>
