@@ -327,8 +327,8 @@ namespace DorteTor
         /// </summary>
         private void SetSeasonRankingRewardBtnActivation()
         {
-            // Whether the reward button is interactable comes only from the view model's reward
-            // check; a reward request does not change it here.
+            // Whether the reward button is interactable comes from the view model's reward
+            // check; a successful reward request also turns it off.
             _rewardGroup.RewardedBtn.interactable = _rankingVm.IsWhetherRankingReward();
         }
         #endregion Logic method
@@ -407,12 +407,13 @@ namespace DorteTor
 
         private IEnumerator RequestRankingReward()
         {
-            // Only the popup depends on success; the view is not rebuilt after claiming.
+            // The popup and the reward button depend on success; the view is not rebuilt after claiming.
             WaitForResponse waitTask = _rankingVm.RequestRankingReward();
             yield return waitTask;
             if (waitTask.IsSuccess())
             {
                 var title = BF_Localization.Instance.GetText("Common_Notify", eTextCategory.Common);
+                _rewardGroup.RewardedBtn.interactable = false;
                 var message = BF_Localization.Instance.GetText("Ranking_PopupMsg_Reward", eTextCategory.Ranking);
                 BF_PopupManager.Open(ePopupType.ButtonType0, message, title);
             }

@@ -22,7 +22,7 @@ public class RankingJobTests : GameScene
         Assert.Contains("RewardedBtn: [button, not interactable]\n> # The season before", output);
         Assert.Contains("SeasonText: \"1\"\n> show FlowNavigation/Page/Ranking_Ui/EndDateText\nEndDateText: \"시즌 종료\"", output);
         Assert.Contains("textInfoCenter: \"시즌 보상을 받았습니다.\"", output);
-        Assert.Contains("textInfo: \"이미 받았습니다.\"", output);
+        Assert.Contains("RewardedBtn: [button, not interactable]\n> # The reward chart", output);
         Assert.Contains("Count: \"x30\"\n        _rankText: \"3위까지\"", output);
         Assert.EndsWith("SeasonText: \"2\"\n> show FlowNavigation/Page/Ranking_Ui/PrevBtn\nPrevBtn: [button]\n> show FlowNavigation/Page/Ranking_Ui/NextBtn\nNextBtn: [button, not interactable]\n", output);
     }
