@@ -63,7 +63,7 @@ public class ShopDailyViewController : ViewController
 
                 var selectItem = tb_ProductList.Manager.GetItemByIndex((int)Daily_Supplies.DailySupply);
                 var productDesc = MonoBehaviourSingleton<PlatformService>.Instance.Iap.Products.SingleOrDefault(x => x.Id == selectItem.InappId);
-                purchaseText1.text = productDesc.LocalizedPrice;
+                purchaseText1.text = productDesc?.LocalizedPrice ?? "";
             }
             else
             {
@@ -77,7 +77,7 @@ public class ShopDailyViewController : ViewController
 
                 var selectItem = tb_ProductList.Manager.GetItemByIndex((int)Daily_Supplies.SpDailySupply);
                 var productDesc = MonoBehaviourSingleton<PlatformService>.Instance.Iap.Products.SingleOrDefault(x => x.Id == selectItem.InappId);
-                purchaseText2.text = productDesc.LocalizedPrice;
+                purchaseText2.text = productDesc?.LocalizedPrice ?? "";
             }
             else
             {
@@ -90,12 +90,12 @@ public class ShopDailyViewController : ViewController
             purchaseBtn1.interactable = true;
             var selectItem = tb_ProductList.Manager.GetItemByIndex((int)Daily_Supplies.DailySupply);
             var productDesc = MonoBehaviourSingleton<PlatformService>.Instance.Iap.Products.SingleOrDefault(x => x.Id == selectItem.InappId);
-            purchaseText1.text = productDesc.LocalizedPrice;
+            purchaseText1.text = productDesc?.LocalizedPrice ?? "";
 
             purchaseBtn2.interactable = true;
             var selectItem2 = tb_ProductList.Manager.GetItemByIndex((int)Daily_Supplies.SpDailySupply);
             var productDesc2 = MonoBehaviourSingleton<PlatformService>.Instance.Iap.Products.SingleOrDefault(x => x.Id == selectItem2.InappId);
-            purchaseText2.text = productDesc2.LocalizedPrice;
+            purchaseText2.text = productDesc2?.LocalizedPrice ?? "";
         }
         
     }

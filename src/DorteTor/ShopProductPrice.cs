@@ -101,7 +101,7 @@ namespace DorteTor
                 inappConstPrice = BaseFrame.MonoBehaviourSingleton<BaseFrame.PlatformService>.Instance.Iap.Products
                     .Where(x => x.Id == inappId)
                     .SingleOrDefault()
-                    .LocalizedPrice;
+                    ?.LocalizedPrice ?? "";
             }
 
             else
