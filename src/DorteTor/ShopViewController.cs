@@ -122,7 +122,7 @@ namespace DorteTor
             if (_nowShopIndex != 0 && !_isRefresh)
             {
                 var tempIndex = shopList.FindIndex(x => x.Index == _nowShopIndex);
-                _nowShopIndex = tempIndex;
+                _nowShopIndex = tempIndex < 0 ? 0 : tempIndex;
             }
 
             if (shopList.Count == 0)
@@ -173,7 +173,7 @@ namespace DorteTor
             {
                 var tempIndex = tabList.FindIndex(x => x.Index == _nowTabIndex);
 
-                _nowTabIndex = tempIndex;
+                _nowTabIndex = tempIndex < 0 ? 0 : tempIndex;
             }
 
             var tbTap = tabList.SingleOrDefault(x => x.TapTierMatch == BF_Singleton<BF_DataManager>.Instance.playerData.tier);
