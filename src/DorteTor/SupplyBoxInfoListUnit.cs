@@ -39,7 +39,7 @@ namespace DorteTor
                 .Subscribe(msg => 
                 {
                     SetRateToggleActive(msg);
-                });
+                }).AddTo(this);
         }
 
         public void OnSpawned()
