@@ -90,7 +90,7 @@ namespace DorteTor
             }
             else
             {
-                BF_App.Instance.displayVersion = projectInformation.GetDisplayVersion();
+                BF_App.Instance.displayVersion = Application.version;
                 _versionLbl.text = BF_App.Instance.displayVersion;
             }
 
@@ -150,8 +150,8 @@ namespace DorteTor
             var svc = Service.ServiceStatusService.Spawn();
             svc.Context.lang = BF_DeviceLocale.GetCountry().ToLower();
             svc.Context.device = "a";
-            svc.Context.ver_name = projectInformation.GetBundleVersion();
-            svc.Context.ver_code = projectInformation.GetVersionCode();
+            svc.Context.ver_name = projectInformation != null ? projectInformation.GetBundleVersion() : Application.version;
+            svc.Context.ver_code = projectInformation != null ? projectInformation.GetVersionCode() : 0;
 
             svc.Request(true)
 			.OnSuccess(res =>
@@ -167,7 +167,7 @@ namespace DorteTor
 			.OnError(res =>
 			{
                 // 9999 quits the game and 1091 opens the store for an update. Any other code shows
-                // nothing, and the chain stops.
+                // its message, and confirming it closes the popup and repeats the status check.
                 if (res.code == 9999)
                 {
                     string msg = BF_Localization.Instance.GetProtocolResult(res.code);
@@ -181,6 +181,12 @@ namespace DorteTor
                 else
                 {
                     // 그 외 에러
+                    string msg = BF_Localization.Instance.GetProtocolResult(res.code);
+                    popupUpdateData.OpenPopup(msg, () =>
+                    {
+                        popupUpdateData.SetActive(false);
+                        CheckServiceStatusService();
+                    });
                 }
             });
         }
@@ -189,8 +195,8 @@ namespace DorteTor
         {
             var svc = Service.ClientInitService.Spawn();
             svc.Context.device = "a";
-            svc.Context.ver_name = projectInformation.GetBundleVersion();
-            svc.Context.ver_code = projectInformation.GetVersionCode();
+            svc.Context.ver_name = projectInformation != null ? projectInformation.GetBundleVersion() : Application.version;
+            svc.Context.ver_code = projectInformation != null ? projectInformation.GetVersionCode() : 0;
             // The env field carries the colon-separated signature fingerprint, UTF-8 encoded and
             // then Base64 encoded.
             byte[] plainTextBytes = Encoding.UTF8.GetBytes(GetSignatureMD5Hash());
