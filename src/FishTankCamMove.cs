@@ -25,12 +25,12 @@ public class FishTankCamMove : MonoBehaviour
         MessageBroker.Default.Receive<ChangeEnjoyMessage>().Subscribe(msg =>
         {
 	        _isEnjoyMode = msg.Enabled;
-        });
+        }).AddTo(this);
         
         MessageBroker.Default.Receive<ChangePlaneMessage>().Subscribe(msg =>
         {
 	        SetPlane(msg.Plane);
-        });
+        }).AddTo(this);
     }
 
     /// <summary>
@@ -119,10 +119,11 @@ public class FishTankCamMove : MonoBehaviour
 	}
 
     /// <summary>
-    /// Only stores the reference. The pan limit stays as Resize set it in Start.
+    /// Stores the reference and recomputes the pan limit with Resize.
     /// </summary>
     public void SetPlane(Transform plane)
     {
 	    _planeTransform = plane;
+	    Resize();
     }
 }
