@@ -11,6 +11,10 @@ public class IUserData
 
     protected readonly IntReactiveProperty _playerMaxExp = new IntReactiveProperty(0);
 
+    private ReadOnlyReactiveProperty<int> _playerLevelReadOnly;
+    private ReadOnlyReactiveProperty<int> _playerExpReadOnly;
+    private ReadOnlyReactiveProperty<int> _playerMaxExpReadOnly;
+
     public int totalPlayerExp;        //전체 플레이어 경험치 합계
     public bool isPlayerMaxLevelMaxExp;     //현재 레벨이 맥스 레벨일 때 max 경험치에 도달했는지
 
@@ -26,9 +30,9 @@ public class IUserData
     {
         get
         {
-            // Every read wraps the property in a new read-only view. Two reads return two separate
-            // instances.
-            return _playerLevel.ToReadOnlyReactiveProperty();
+            // The first read wraps the property in a read-only view. Later reads return the same
+            // instance.
+            return _playerLevelReadOnly ?? (_playerLevelReadOnly = _playerLevel.ToReadOnlyReactiveProperty());
         }
     }
 
@@ -36,14 +40,14 @@ public class IUserData
     {
         get
         {
-            return _playerExp.ToReadOnlyReactiveProperty();
+            return _playerExpReadOnly ?? (_playerExpReadOnly = _playerExp.ToReadOnlyReactiveProperty());
         }
     }
     public ReadOnlyReactiveProperty<int> PlayerMaxExp
     {
         get
         {
-            return _playerMaxExp.ToReadOnlyReactiveProperty();
+            return _playerMaxExpReadOnly ?? (_playerMaxExpReadOnly = _playerMaxExp.ToReadOnlyReactiveProperty());
         }
     }
 
