@@ -65,7 +65,7 @@ public class InGameMasterCupRankingListUnit : MonoBehaviour
                     TimeSpan ts = TimeSpan.FromMilliseconds(_record.score);
                     // Minutes, seconds and milliseconds parts of the span; for example 83456 ms
                     // shows as 01:23:456.
-                    val = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
+                    val = string.Format("{0:D2}:{1:D2}:{2:D3}", ts.Minutes, ts.Seconds, ts.Milliseconds);
                     break;
                 }
         }
