@@ -142,6 +142,7 @@ public class MailItemScrollItemViewController : MonoBehaviour
 
 		// Consume items use the currency atlas and read as amount then name, while table items
 		// read as name then xcount.
+		_itemBg.enabled = false;
 		if (ItemData.IsPlayerConsumeItem(mailDataInfo.itemIndex))
 		{
 			itemType = (int)ItemData.ItemType.Currency;
@@ -157,6 +158,7 @@ public class MailItemScrollItemViewController : MonoBehaviour
 				_itemIconImage.atlas = ResourceHelper.ItemSpriteAtlas(itemType);
 				itemName = string.Format("{0} x{1}", tableItem.GetName(), mailDataInfo.itemCount);
 				_itemBg.texture = BF_App.Instance.GetTextureIcon(BF_Enum.eIconType.ItemRarity_Bg, tableItem.Rarity);
+				_itemBg.enabled = true;
 			}
 
 			// Runs after the item table lookup, so a partner table match overwrites the type,
@@ -168,6 +170,7 @@ public class MailItemScrollItemViewController : MonoBehaviour
 				_itemIconImage.atlas = ResourceHelper.ItemSpriteAtlas(itemType);
 				itemName = string.Format("{0} x{1}", tablePetItem.GetName(), mailDataInfo.itemCount);
 				_itemBg.texture = BF_App.Instance.GetTextureIcon(BF_Enum.eIconType.ItemRarity_Bg, tablePetItem.Rarity);
+				_itemBg.enabled = true;
 			}
 		}
 		_itemNameText.text = itemName;
@@ -182,6 +185,7 @@ public class MailItemScrollItemViewController : MonoBehaviour
         // becomes negative and shows the expiry text.
         remainTime = (int) (expireTime - currTime).TotalSeconds;
 
+        _receiveButton.interactable = true;
         SetExpireTime();
 
         // Rows are pooled and reused, so old listeners are cleared first; otherwise one click

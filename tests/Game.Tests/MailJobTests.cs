@@ -90,6 +90,17 @@ public class MailJobTests : GameScene
     }
 
     [Fact]
+    public void ARowReusedAfterAnExpiredMailCanClaimTheNextMail()
+    {
+        MailViewController mailbox = OpenMailbox(Mail(4, 6001, 0, 3, -60));
+        BF_DataManager.Instance.mailData.ClearMailDataInfoList();
+        BF_DataManager.Instance.mailData.AddMailDataInfo(Mail(5, 6001, 0, 3, 3600));
+        mailbox.SetData();
+
+        Assert.True(Part<Button>(Rows(Sheet(mailbox, 1))[0], "_receiveButton").interactable);
+    }
+
+    [Fact]
     public void ReceivingOneMailAddsWhatItHoldsAndARefusedOneStaysListed()
     {
         FillPlayer();
