@@ -72,6 +72,10 @@ public class MailReceiveAllMessageViewController : MonoBehaviour
                         AddReceiveCount();
                     }
                 }
+                else
+                {
+                    AddReceiveCount();
+                }
             }
 
             // Summed stackable lines come after all non-stackable lines, in the dictionary's
@@ -84,8 +88,8 @@ public class MailReceiveAllMessageViewController : MonoBehaviour
                     itemName = tableItem.GetName();
 
                     str.AppendFormat("{0} x{1}\n", itemName, dicRewardStackItem[itemIndex]);
-                    AddReceiveCount();
                 }
+                AddReceiveCount();
             }
             // Emptied so the supply-box sums below start from nothing.
             dicRewardStackItem.Clear();
@@ -193,8 +197,8 @@ public class MailReceiveAllMessageViewController : MonoBehaviour
                     itemName = tableItem.GetName();
 
                     str.AppendFormat("{0} x{1}\n", itemName, dicRewardStackItem[itemIndex]);
-                    AddReceiveCount();
                 }
+                AddReceiveCount();
             }
         }
 
