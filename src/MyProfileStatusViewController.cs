@@ -100,13 +100,13 @@ public class MyProfileStatusViewController : MonoBehaviour
         // row is created and appended, so rows are added in type order.
         if (statusList.Count >= (int)BF_Enum.eAbilityType.End - 1)
         {
+            statusList[(int)_type - 1].gameObject.SetActive(0 < _value);
             statusList[(int)_type - 1].Set(_name, newValue);
         }
         else
         {
             GameObject obj = Instantiate(this.objectStatusItem, Vector3.zero, Quaternion.identity, objectStatusGrid.transform);
-            // A row's visibility is set only here, when it is created: rows for zero or negative
-            // values start hidden.
+            // A row's visibility follows its value: rows for zero or negative values are hidden.
             obj.SetActive(0 < _value);
             obj.transform.localPosition = Vector3.zero;
 
