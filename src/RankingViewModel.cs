@@ -220,7 +220,7 @@ public class RankingViewModel
             IsMyRewarded = res.player_reward_received,
             NextRank = res.next_rank,
             RewardIndex = res.player_rank_index,
-            State = (RankSeasonState)res.seasons.Find(x => x.idx == res.season_idx).status
+            State = _rankingSeasonDesc.Find(x => x.SeasonIndex == res.season_idx).SeasonState
         };
 
         _selectSeasonRankingDesc.RankingList.AddRange(rankingInfo);
