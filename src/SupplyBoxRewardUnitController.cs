@@ -30,6 +30,7 @@ public class SupplyBoxRewardUnitController : MonoBehaviour
 		// Clearing first keeps a reused unit from firing ButtonShowImg more than once per click.
 		_imgOpenBtn.onClick.RemoveAllListeners ();
 		_imgOpenBtn.onClick.AddListener (ButtonShowImg);
+        _imgItemInfoBtn.onClick.RemoveAllListeners();
         _imgItemInfoBtn.onClick.AddListener(ButtonShowItemInfo);
 
         arrayIndex = rewardArrayIndex;
