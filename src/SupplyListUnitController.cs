@@ -84,6 +84,6 @@ public class SupplyListUnitController : MonoBehaviour
 	public void ButtonDescription()
 	{
 		Popup_CommonItemInfo popup = FlowNavigationHelper.PushPopup<Popup_CommonItemInfo>(ePopupUi.Popup_CommonItemInfo, null);
-		popup.OpenGainItem (_index, _cnt, eCommonItemInfo_ButtonType.Normal, null);
+		popup.OpenGainItem (GameIoc.SupplyBoxViewModel.GetSupplyBoxInfo(_index).ShopItemIndex, _cnt, eCommonItemInfo_ButtonType.Normal, null);
 	}
 }

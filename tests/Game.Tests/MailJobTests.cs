@@ -243,6 +243,9 @@ public class MailJobTests : GameScene
             var boxes = FlowNavigationHelper.PushPopup<SupplyBoxViewController>(ePopupUi.Popup_SupplyBox);
             PlayerLoop.RunUntilIdle(5f);
             Assert.Equal("2", Part<Text>(boxes.GetComponentInChildren<SupplyListUnitController>(), "_cntText").text);
+            boxes.GetComponentInChildren<SupplyListUnitController>().ButtonDescription();
+            var info = FlowNavigation.Instance.Get<Popup_CommonItemInfo>(FlowNavigation.UiLayer.Popup, ePopupUi.Popup_CommonItemInfo.ToString());
+            Assert.Equal(5801, Part<tb_Item>(info, "tbItem").Index);
 
             Part<Button>(boxes, "_openBtn").onClick.Invoke();
             PlayerLoop.RunUntilIdle(5f);
