@@ -44,7 +44,7 @@ namespace DorteTor
 		/// level is a numeric string parsed with int.Parse, so non-numeric text throws. "0" shows
 		/// condLv as the required level instead of a current level.
 		/// </summary>
-		public void Set(int id, string level, int skillId, bool isLock, int condLv)
+		public void Set(int id, string level, int skillId, bool isUnlocked, int condLv)
 		{
 			_selectIndex = id;
 
@@ -63,8 +63,8 @@ namespace DorteTor
 
 			imageSkillThumbnail.spriteName = ResourceHelper.GetPartnerPassiveSkillName(skillId);
 
-			// The lock overlay is shown when isLock is false.
-			objectLock.SetActive(!isLock);
+			// The lock overlay is shown while the skill is locked.
+			objectLock.SetActive(!isUnlocked);
 
 			// Old listeners are removed so a reused item does not stack handlers.
 			buttonSkillInfo.onClick.RemoveAllListeners();

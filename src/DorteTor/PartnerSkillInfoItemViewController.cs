@@ -23,17 +23,17 @@ namespace DorteTor
         public Action<int, PartnerSkillInfoItemViewController> onClick;
 
         /// <summary>
-        /// id is returned unchanged through onClick. For locked skills the level text is left
+        /// id is returned unchanged through onClick. For unlocked skills the level text is left
         /// empty.
         /// </summary>
-        public void Set(BF_Enum.ePartnerSkillType type, int id, string condLevel, string skillId, bool isLock)
+        public void Set(BF_Enum.ePartnerSkillType type, int id, string condLevel, string skillId, bool isUnlocked)
         {
             _type = type;
             _selectIndex = id;
-            objectLock.SetActive(!isLock);
+            objectLock.SetActive(!isUnlocked);
             objectSelect.SetActive(false);
             
-            if(isLock)
+            if(isUnlocked)
                 textSkillLevel.text = string.Empty;
             else
                 textSkillLevel.text = "Lv " + condLevel;
