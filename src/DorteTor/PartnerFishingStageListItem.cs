@@ -48,7 +48,7 @@ namespace DorteTor
     /// </summary>
     private void Start()
     {
-      this._inspector.Select.onClick.AddListener((UnityAction) (() =>
+      this._inspector.Select.onClick.AddListener(() =>
       {
         this._inspector.Notice.SetActive(false);
         MessageBroker.Default.Publish<PartnerFishingViewController.ChangeStageMessage>(new PartnerFishingViewController.ChangeStageMessage()
@@ -56,7 +56,7 @@ namespace DorteTor
           Stage = this._stageDesc.Stage,
           ListItem = this
         });
-      }));
+      });
     }
 
     public void Setup(PartnerFishingStageDesc stageDesc, int fightingCount)
@@ -69,10 +69,10 @@ namespace DorteTor
       this._inspector.TierLocked.Setup(this._stageDesc.Stage.TierMatch, ListUnitTierLocked.OwnerType.Stage);
       // Drops the Notice subscription left by any earlier Setup on this reused row before
       // subscribing to the new stage's Notice stream.
-      DisposableManager.Dispose((object) this);
+      DisposableManager.Dispose(this);
       // UniRx binding: the tier lock's command decides whether Select can be pressed.
-      DisposableManager.Add((object) this, this._inspector.TierLocked.UnlockCommand.BindTo(this._inspector.Select));
-      DisposableManager.Add((object) this, (IDisposable) stageDesc.Notice.Subscribe<bool>(new Action<bool>(this.UpdateNotice)));
+      DisposableManager.Add(this, this._inspector.TierLocked.UnlockCommand.BindTo(this._inspector.Select));
+      DisposableManager.Add(this, stageDesc.Notice.Subscribe(this.UpdateNotice));
     }
 
     public void SetFocus(bool isSelect)

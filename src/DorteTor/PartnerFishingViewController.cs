@@ -48,40 +48,40 @@ namespace DorteTor
       this._fishingList.Clear();
       this._uiBind.StageItem.SetActive(false);
       this._uiBind.FishingItem.SetActive(false);
-      this._uiBind.BlindClose.onClick.AddListener(new UnityAction(this.OnClickClose));
-      this._uiBind.Close.onClick.AddListener(new UnityAction(this.OnClickClose));
-      this._uiBind.BuyNeedle.onClick.AddListener((UnityAction) (() =>
+      this._uiBind.BlindClose.onClick.AddListener(this.OnClickClose);
+      this._uiBind.Close.onClick.AddListener(this.OnClickClose);
+      this._uiBind.BuyNeedle.onClick.AddListener(() =>
       {
         BF_Singleton<BF_Sound>.Instance.PlayEffect(BF_Enum.eSound.FX_BT_Tok);
         BaseFrame.Parameters parameters = FlowNavigationHelper.SpawnParam();
-        parameters["shop_type"] = (object) ShopType.Currency;
-        parameters["tab_type"] = (object) eCurrencyShopListType.Hook;
-        this.StartCoroutine((IEnumerator) this.RequestShopInfo(parameters));
+        parameters["shop_type"] = ShopType.Currency;
+        parameters["tab_type"] = eCurrencyShopListType.Hook;
+        this.StartCoroutine(this.RequestShopInfo(parameters));
         this.OnClickClose();
-      }));
-      this._uiBind.BuyPartnerRod.onClick.AddListener((UnityAction) (() =>
+      });
+      this._uiBind.BuyPartnerRod.onClick.AddListener(() =>
       {
         BF_Singleton<BF_Sound>.Instance.PlayEffect(BF_Enum.eSound.FX_BT_Tok);
         BaseFrame.Parameters parameters = FlowNavigationHelper.SpawnParam();
-        parameters["shop_type"] = (object) ShopType.Item;
-        this.StartCoroutine((IEnumerator) this.RequestShopInfo(parameters));
+        parameters["shop_type"] = ShopType.Item;
+        this.StartCoroutine(this.RequestShopInfo(parameters));
         this.OnClickClose();
-      }));
-      this._uiBind.BuyDirectTicket.onClick.AddListener((UnityAction) (() =>
+      });
+      this._uiBind.BuyDirectTicket.onClick.AddListener(() =>
       {
         BF_Singleton<BF_Sound>.Instance.PlayEffect(BF_Enum.eSound.FX_BT_Tok);
         BaseFrame.Parameters parameters = FlowNavigationHelper.SpawnParam();
-        parameters["shop_type"] = (object) ShopType.Item;
-        this.StartCoroutine((IEnumerator) this.RequestShopInfo(parameters));
+        parameters["shop_type"] = ShopType.Item;
+        this.StartCoroutine(this.RequestShopInfo(parameters));
         this.OnClickClose();
-      }));
-      this._uiBind.AllCasting.onClick.AddListener(new UnityAction(this.OnClickAllCasting));
+      });
+      this._uiBind.AllCasting.onClick.AddListener(this.OnClickAllCasting);
       // Subscriptions go to the global broker, so any stage or catch row can drive this controller
       // without holding a reference to it.
-      MessageBroker.Default.Receive<PartnerFishingViewController.ChangeStageMessage>().Subscribe<PartnerFishingViewController.ChangeStageMessage>(new Action<PartnerFishingViewController.ChangeStageMessage>(this.ChangeStage)).AddTo(this);
-      MessageBroker.Default.Receive<PartnerFishingViewController.FinishFishingMessage>().Subscribe<PartnerFishingViewController.FinishFishingMessage>(new Action<PartnerFishingViewController.FinishFishingMessage>(this.DeleteFishing)).AddTo(this);
-      MessageBroker.Default.Receive<PartnerFishingViewController.CastingMessage>().Subscribe<PartnerFishingViewController.CastingMessage>((Action<PartnerFishingViewController.CastingMessage>) (_ => this.MakeTempFishingListItem())).AddTo(this);
-      MessageBroker.Default.Receive<PartnerFishingViewController.RefreshMessage>().Subscribe<PartnerFishingViewController.RefreshMessage>((Action<PartnerFishingViewController.RefreshMessage>) (_ => this.UpdateInformation())).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.ChangeStageMessage>().Subscribe(this.ChangeStage).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.FinishFishingMessage>().Subscribe(this.DeleteFishing).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.CastingMessage>().Subscribe(_ => this.MakeTempFishingListItem()).AddTo(this);
+      MessageBroker.Default.Receive<PartnerFishingViewController.RefreshMessage>().Subscribe(_ => this.UpdateInformation()).AddTo(this);
     }
 
     /// <summary>
@@ -91,18 +91,18 @@ namespace DorteTor
     private IEnumerator RequestShopInfo(BaseFrame.Parameters param)
     {
       WaitForResponse waitFor = GameIoc.ViewModel.GetInstance<ShopViewModel>().RequestShopInfo();
-      yield return (object) waitFor;
+      yield return waitFor;
       if (!waitFor.IsSuccess())
         yield break;
       else
-        FlowNavigationHelper.PushPage(ePageUi.Shop_Ui, param, (BaseFrame.ViewController.HideCompleteDelegate) null);
+        FlowNavigationHelper.PushPage(ePageUi.Shop_Ui, param);
     }
 
     public override void Show(BaseFrame.Parameters parameters)
     {
       base.Show(parameters);
       // A missing "did_ok" entry leaves this null.
-      this.m_didOk = parameters.GetValueOrDefault<System.Action>("did_ok", (System.Action) null, true);
+      this.m_didOk = parameters.GetValueOrDefault<System.Action>("did_ok", null, true);
       BF_Singleton_MonoBehaviour<TutorialManager>.Instance.CheckContentsTutorial(8);
       this._partnerFishingVm = GameIoc.ViewModel.GetInstance<PartnerFishingViewModel>();
       // The view model must be fetched before Setup, which reads it throughout.
@@ -118,7 +118,7 @@ namespace DorteTor
     private void OnClickClose()
     {
       BF_Singleton<BF_Sound>.Instance.PlayUiButtonSound();
-      FlowNavigationHelper.Pop((ViewController) this);
+      FlowNavigationHelper.Pop(this);
     }
 
     private void OnClickAllCasting()
@@ -137,10 +137,10 @@ namespace DorteTor
       for (int i = 0; i < partners.Length; ++i)
       {
         int partnerIndex = partners[i].PartnerIndex;
-        if (this._stageList.Exists((Predicate<PartnerFishingStageListItem>) (x => this._partnerFishingVm.GetFightingList(x.StageRecord.Index).Any<PartnerFishingFightingDesc>((Func<PartnerFishingFightingDesc, bool>) (y => y.BitingInfo.partner_idx == partnerIndex)))))
+        if (this._stageList.Exists(x => this._partnerFishingVm.GetFightingList(x.StageRecord.Index).Any(y => y.BitingInfo.partner_idx == partnerIndex)))
           continue;
-        PartnerFishingFishingListItem casting = this._fishingList.Last<PartnerFishingFishingListItem>();
-        yield return (object) casting.StartCoroutine(casting.Casting(i));
+        PartnerFishingFishingListItem casting = this._fishingList.Last();
+        yield return casting.StartCoroutine(casting.Casting(i));
         if (casting.GetState() == PartnerFishingFightingState.Null)
           yield break;
       }
@@ -170,7 +170,7 @@ namespace DorteTor
       this._uiBind.DirectTicketCount.text = itemCount.ToString();
       int num = inventoryInstance.GetItemCount(BF_Define.PARTNER_ROD_ITEM_INDEX, 11);
       int partnerRodAmount = this._partnerFishingVm.GetUsedRodAmount();
-      this._uiBind.PartnerRodCount.text = string.Format("{0}/{1}", (object) (num - partnerRodAmount), (object) num);
+      this._uiBind.PartnerRodCount.text = string.Format("{0}/{1}", num - partnerRodAmount, num);
     }
 
     /// <summary>
@@ -199,7 +199,7 @@ namespace DorteTor
     {
       PartnerFishingStageDesc fishingStage = this._partnerFishingVm.GetFishingStage(this._selectedStageIndex);
       tb_Partner record = GameIoc.PartnerViewModel.GetSelectedPartner().Item;
-      this.AddFishing((PartnerFishingFightingDesc) null, fishingStage, record, PartnerFishingFightingState.Casting);
+      this.AddFishing(null, fishingStage, record, PartnerFishingFightingState.Casting);
     }
 
     private void AddFishing(PartnerFishingFightingDesc fightingDesc, PartnerFishingStageDesc fishingDesc, tb_Partner partnerRecord, PartnerFishingFightingState state)
@@ -268,12 +268,12 @@ namespace DorteTor
     /// </summary>
     private void RefreshFishingCount()
     {
-      this._stageList.Find((Predicate<PartnerFishingStageListItem>) (x => x.Selected)).UpdateFishingCount(this._fishingList.Count<PartnerFishingFishingListItem>((Func<PartnerFishingFishingListItem, bool>) (x =>
+      this._stageList.Find(x => x.Selected).UpdateFishingCount(this._fishingList.Count(x =>
       {
         if (x.GetState() != PartnerFishingFightingState.Fighting)
           return x.GetState() == PartnerFishingFightingState.Result;
         return true;
-      })));
+      }));
     }
 
     [Serializable]
