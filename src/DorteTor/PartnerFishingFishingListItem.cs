@@ -198,7 +198,7 @@ namespace DorteTor
                     var inventoryViewModel = GameIoc.InventoryViewModel;
                     // With at least one ticket, the ticket icon is shown. Otherwise the coral
                     // price from cost_data is shown.
-                    var count = inventoryViewModel.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 10);
+                    var count = inventoryViewModel.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, (int)BF_Enum.eItemType.Material);
                     if (count > 0)
                     {
                         _fightingBind.Ticket.SetActive(true);
@@ -283,7 +283,7 @@ namespace DorteTor
             BF_Sound.Instance.PlayUiButtonSound();
 
             var inventoryViewModel = GameIoc.InventoryViewModel;
-            var instantCompleteAmount = inventoryViewModel.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 10);
+            var instantCompleteAmount = inventoryViewModel.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, (int)BF_Enum.eItemType.Material);
             // 1 pays with a ticket and 0 with coral.
             var costType = instantCompleteAmount > 0 ? 1 : 0;
 

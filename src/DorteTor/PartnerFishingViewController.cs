@@ -165,10 +165,10 @@ namespace DorteTor
     private void UpdateInformation()
     {
       InventoryViewModel inventoryInstance = GameIoc.InventoryViewModel;
-      int itemCount = inventoryInstance.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, 10);
+      int itemCount = inventoryInstance.GetItemCount(BF_Define.PARTNER_FISHING_INSTANT_COMPLETION_ITEM_INDEX, (int)BF_Enum.eItemType.Material);
       this._uiBind.NeedleCount.text = GameIoc.PlayerViewModel.GetHook().ToString();
       this._uiBind.DirectTicketCount.text = itemCount.ToString();
-      int num = inventoryInstance.GetItemCount(BF_Define.PARTNER_ROD_ITEM_INDEX, 11);
+      int num = inventoryInstance.GetItemCount(BF_Define.PARTNER_ROD_ITEM_INDEX, (int)BF_Enum.eItemType.Ticket);
       int partnerRodAmount = this._partnerFishingVm.GetUsedRodAmount();
       this._uiBind.PartnerRodCount.text = string.Format("{0}/{1}", num - partnerRodAmount, num);
     }
