@@ -60,7 +60,6 @@ namespace DorteTor
         private int partnerAniExpValue;
         private int beforePartnerExp;       // 업데이트 전 기존에 갖고 있던 경험치
         private bool isParnterExpAni;
-        private DorteTor.Data.tb_PartnerStatusEx tbPartnerStatusEx;
         private DorteTor.Data.tb_PartnerStatusEx tbOldPartnerStatusEx;
         private int maxPartnerLevel;
         private int updateExpValuePerFrame;
@@ -126,9 +125,7 @@ namespace DorteTor
             PartnerDesc selectedPartner = GameIoc.PartnerViewModel.GetSelectedPartner();
 
             maxPartnerLevel = Data.tb_PartnerStatus.Manager.GetMaxLevel(selectedPartner.PartnerIndex);
-            int level = selectedPartner.Level;
             int exp = selectedPartner.Exp;
-            tbPartnerStatusEx = Data.tb_PartnerStatus.Manager.GetItem(selectedPartner.PartnerIndex, level);
             SetTextPartnerLevel(this.oldPartnerLevel);
             tbOldPartnerStatusEx = Data.tb_PartnerStatus.Manager.GetItem(selectedPartner.PartnerIndex, this.oldPartnerLevel);
             // Exp into the old level. E.g. exp 1250 with old-level TotalExp 1000 gives 250. With a
