@@ -312,8 +312,9 @@ namespace BaseFrame
 			}
 			else
 			{
-				// With no talk box text, the next mark shows at once.
+				// With no talk box text, the next mark shows at once, and the row counts as shown.
 				this.SetActiveNextMark(true);
+				this.storyProgressIndex++;
 			}
 		}
 
@@ -507,7 +508,10 @@ namespace BaseFrame
 					case eTutorialObjectType.Game_Ui:
 						// SetParent keeps the world position by default, so the object stays where
 						// it is on screen while moving under the tutorial parent.
-						this.targetObjectTrans.SetParent(this.targetObjectTutorialParent);
+						if (this.targetObject != null)
+						{
+							this.targetObjectTrans.SetParent(this.targetObjectTutorialParent);
+						}
 						break;
 
 					case eTutorialObjectType.Game_Button:
@@ -517,8 +521,11 @@ namespace BaseFrame
 							// The real button stays in place but is made invisible. The popup's
 							// own object with the same name is placed over it and forwards its
 							// clicks.
-							this.targetObjectCanvasGroup = this.targetObjectTrans.gameObject.AddOrGetComponent<CanvasGroup>();
-							this.targetObjectCanvasGroup.alpha = 0.0f;
+							if (this.targetObject != null)
+							{
+								this.targetObjectCanvasGroup = this.targetObjectTrans.gameObject.AddOrGetComponent<CanvasGroup>();
+								this.targetObjectCanvasGroup.alpha = 0.0f;
+							}
 
 							this.tutorialObjectTrans = BF_Util.FindObject(this.gameObject, this.tutorialObjectName).transform;
 							this.tutorialObjectCanvasGroup = this.tutorialObjectTrans.gameObject.AddOrGetComponent<CanvasGroup>();
@@ -527,7 +534,7 @@ namespace BaseFrame
 							// Only x and y are copied. z is forced to 0.
 							this.tutorialObjectTrans.position = new Vector3(this.targetObjectPosition.x, this.targetObjectPosition.y, 0);
 
-							Button targetObjectButton = this.targetObjectCanvasGroup.GetComponent<Button>();
+							Button targetObjectButton = this.targetObject != null ? this.targetObjectCanvasGroup.GetComponent<Button>() : null;
 							if (targetObjectButton)
 							{
 								// Old listeners are removed first so repeated steps do not stack
@@ -544,8 +551,11 @@ namespace BaseFrame
 							this.isActiveTutorialButtonObject = _isActive;
 
 							//  실제 버튼 숨기기
-							this.targetObjectCanvasGroup = this.targetObjectTrans.gameObject.AddOrGetComponent<CanvasGroup>();
-							this.targetObjectCanvasGroup.alpha = 0.0f;
+							if (this.targetObject != null)
+							{
+								this.targetObjectCanvasGroup = this.targetObjectTrans.gameObject.AddOrGetComponent<CanvasGroup>();
+								this.targetObjectCanvasGroup.alpha = 0.0f;
+							}
 
 							//  어디를 눌러야 할 지 알려주는 화살표 표시하기
 							this.tutorialObjectTrans = BF_Util.FindObject(this.gameObject, this.tutorialObjectName).transform;
@@ -554,7 +564,7 @@ namespace BaseFrame
 							this.tutorialObjectCanvasGroup.gameObject.SetActive(true);
 							this.tutorialObjectTrans.position = new Vector3(this.targetObjectPosition.x, this.targetObjectPosition.y, 0);
 
-							Button targetObjectButton = this.targetObjectCanvasGroup.GetComponent<Button>();
+							Button targetObjectButton = this.targetObject != null ? this.targetObjectCanvasGroup.GetComponent<Button>() : null;
 							if (targetObjectButton)
 							{
 								this.tutorialObjectTrans.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -575,9 +585,9 @@ namespace BaseFrame
 						this.tutorialObjectCanvasGroup.alpha = 1.0f;
 						this.tutorialObjectCanvasGroup.gameObject.SetActive(true);
 						
-						// After this, the target fields refer to the tutorial object itself.
+						// After this, the target transform refers to the tutorial object itself. The
+						// canvas group stays the real object's, so closing shows it again.
 						this.targetObjectTrans =this.tutorialObjectTrans;
-                        this.targetObjectCanvasGroup = this.tutorialObjectCanvasGroup;
 
 						Animator tutorialAni = this.tutorialObjectTrans.GetComponent<Animator>();
 						// An ani name of "0" means no animation is played.
@@ -599,8 +609,11 @@ namespace BaseFrame
 					case eTutorialObjectType.Game_Ui:
 						// Only the parent and the sibling order are restored. The saved local
 						// position, scale and angles are not reapplied.
-						this.targetObjectTrans.SetParent(this.targetObjectParentTrans);
-						this.targetObjectTrans.SetSiblingIndex(this.targetObjectSiblingIndex);
+						if (this.targetObject != null)
+						{
+							this.targetObjectTrans.SetParent(this.targetObjectParentTrans);
+							this.targetObjectTrans.SetSiblingIndex(this.targetObjectSiblingIndex);
+						}
 						break;
 
 					case eTutorialObjectType.Game_Button:

@@ -132,13 +132,13 @@ public class GradeShopViewModel
 
     /// <summary>
     /// Takes the first group whose limit is at or above the level, so groups must be in ascending
-    /// order. With limits 10, 20, 30 and 40, level 15 gives id 2.
+    /// order. With limits 10, 20, 30 and 40, level 15 gives id 2, and level 50 the last group, id 4.
     /// </summary>
     public int GetGradeGroupId(int gradeLevel)
     {
         // NOTE: 그룹 아이템은 오름차순, limit 보다 작거나 같을 때
-        return _gradeGroups
-            .FirstOrDefault(x => gradeLevel <= x.LimitGradeLevel)
+        return (_gradeGroups
+            .FirstOrDefault(x => gradeLevel <= x.LimitGradeLevel) ?? _gradeGroups.Last())
             .Id;
     }
 

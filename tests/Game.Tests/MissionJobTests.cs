@@ -212,6 +212,34 @@ public class MissionRuleTests : GameScene
     }
 
     [Fact]
+    public void RowsWithoutATalkBoxGoOnAtATapAndAShownObjectIsGivenBackWhenItsRowCloses()
+    {
+        FillPlayer();
+        var guide = new GameObject("Guide");
+        guide.transform.SetParent(new GameObject("Page").transform);
+        var rows = TableData.Instance.GetTutorialChapterRaw().Values.Where(x => x.TutorialChapterIndex == 1 && x.StepGroupIndex == 1).ToList();
+        rows[0].ChatImageId = 0;
+        rows[0].TutorialObjectType = rows[2].TutorialObjectType = (int)eTutorialObjectType.Game_Ui;
+        rows[0].TutorialObjectName = rows[2].TutorialObjectName = "Missing";
+        rows[1].TutorialObjectType = (int)eTutorialObjectType.Tutorial_Ui;
+        rows[1].TutorialObjectName = "Guide";
+        TutorialManager.Instance.CheckTutorialChapter(1);
+        var popup = FlowNavigationHelper.GetPopupViewController<Popup_TutorialChapter>(ePopupUi.Popup_TutorialChapter);
+        var tutorialGuide = new GameObject("Guide");
+        tutorialGuide.transform.SetParent(popup.transform);
+
+        for (int taps = 0; taps < 12 && FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter); taps++)
+        {
+            PlayerLoop.RunUntilIdle(2f);
+            popup.OnBtnNext();
+        }
+        Assert.False(FlowNavigationHelper.HasPopup(ePopupUi.Popup_TutorialChapter));
+        Assert.Equal(1f, guide.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, tutorialGuide.GetComponent<CanvasGroup>().alpha);
+        Assert.Same(popup.transform, tutorialGuide.transform.parent);
+    }
+
+    [Fact]
     public void TheRadarTutorialGoesOnOnlyOnTheConditionItWaitsFor()
     {
         FillPlayer();

@@ -444,6 +444,7 @@ public class ViewModelTests : IDisposable
         Assert.Equal(new[] { true, false }, gradeShop.GradeItems.Select(x => x.is_soldout));
         Assert.Equal(1, gradeShop.GetGradeGroupId(1));
         Assert.Equal(2, gradeShop.GetGradeGroupId(4));
+        Assert.Equal(4, gradeShop.GetGradeGroupId(20));
     }
 
     [Fact]
